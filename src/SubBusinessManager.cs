@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Etc.Classes.Lang;
-using Etc.Classes.Json;
-using Etc.Classes.HTTP;
 
 /// <summary>
 /// Screen for buying or selling the hotel, limousine service and travel agency at the airport of

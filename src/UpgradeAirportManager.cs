@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Etc.Classes.Lang;
-using Etc.Classes.Json;
-using Etc.Classes.HTTP;
 
 /// <summary>
 /// Popup that previews the next airport level, its slot total and cost, and starts the upgrade once

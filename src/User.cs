@@ -377,7 +377,7 @@ public class User : MonoBehaviour {
 		gl.RouteNum [mna_user_idx] = 0;
 		gl.PlaneNum [mna_user_idx] = 0;
 		// Competitor routes are recomputed after the route tables change.
-		Route.FindCompetitorRoute ();
+		RouteController.FindCompetitorRoute ();
 		UpdateUserRank();
 	}
 }

@@ -1,0 +1,123 @@
+// The start: loads the first scene, runs frames and reads the player's commands from standard input.
+//   call OBJECT METHOD [ARG]   what a scene-wired button or touch does
+//   click OBJECT               select it and invoke its Button.onClick
+//   frames N                   run N frames (1/30 s each)
+//   show                       each active root's visible texts and its buttons' states
+//   pause                      the app leaves the screen (OnApplicationPause true, then false)
+//   quit
+using System;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		Tables.Register();
+		Engine.BuildScene("Title");
+		Run(30);
+		Console.WriteLine(Show());
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) continue;
+			Console.WriteLine("> " + line);
+			if (line == "quit") break;
+			string output = Command(line);
+			if (output.Length > 0) Console.WriteLine(output);
+		}
+		return 0;
+	}
+
+	public static void Run(int frames)
+	{
+		for (int i = 0; i < frames; i++) Engine.Frame();
+	}
+
+	/// <summary>Carries out one command line and returns what it prints.</summary>
+	public static string Command(string line)
+	{
+		string[] parts = line.Split(new[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
+		switch (parts[0])
+		{
+			case "frames":
+				Run(parts.Length > 1 ? int.Parse(parts[1]) : 1);
+				return "";
+			case "show":
+				return Show();
+			case "pause":
+				Engine.Pause(true);
+				Engine.Pause(false);
+				Run(1);
+				return "";
+			case "call":
+				if (parts.Length < 3) return "usage: call OBJECT METHOD [ARG]";
+				return Call(parts[1], parts[2], parts.Length > 3 ? parts[3] : null);
+			case "click":
+				if (parts.Length < 2) return "usage: click OBJECT";
+				return Click(parts[1]);
+			default:
+				return "unknown command: " + parts[0];
+		}
+	}
+
+	static string Call(string name, string method, string arg)
+	{
+		GameObject g = Engine.Find(name, false);
+		if (g == null) return "no active object " + name;
+		foreach (var mb in g.GetComponents<MonoBehaviour>())
+			if (Engine.Call(mb, method, arg))
+			{
+				Run(2);
+				return "";
+			}
+		return "no method " + method + " on " + name;
+	}
+
+	static string Click(string name)
+	{
+		GameObject g = Engine.Find(name, false);
+		if (g == null) return "no active object " + name;
+		Button b = g.GetComponents<Button>().FirstOrDefault();
+		if (b == null) return name + " is not a button";
+		if (!b.interactable || !b.enabled) return "button " + name + " is disabled";
+		EventSystem.current.SetSelectedGameObject(g);
+		b.onClick.Invoke();
+		Run(2);
+		return "";
+	}
+
+	/// <summary>Each active root, its visible texts (with the path below the root) and its buttons.</summary>
+	public static string Show()
+	{
+		var sb = new StringBuilder();
+		sb.Append("[scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "]");
+		foreach (GameObject root in Engine.Roots.Where(r => r.activeInHierarchy))
+		{
+			sb.Append("\n" + root.name);
+			foreach (Transform t in root.GetComponentsInChildren<Transform>())
+			{
+				if (t == root.transform) continue;
+				string path = Path(t, root.transform);
+				Text text = t.GetComponents<Text>().FirstOrDefault();
+				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+					sb.Append("\n  " + path + ": " + text.text.Replace("\n", " / "));
+				Button b = t.GetComponents<Button>().FirstOrDefault();
+				if (b != null)
+					sb.Append("\n  [" + path + "] " + (b.interactable && b.enabled ? "on" : "off"));
+			}
+		}
+		return sb.ToString();
+	}
+
+	static string Path(Transform t, Transform root)
+	{
+		string p = t.name;
+		for (Transform x = t.parent; x != null && x != root; x = x.parent) p = x.name + "/" + p;
+		return p;
+	}
+}
