@@ -103,12 +103,18 @@ public static class Program
 			{
 				if (t == root.transform) continue;
 				string path = Path(t, root.transform);
-				Text text = t.GetComponents<Text>().FirstOrDefault();
-				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
-					sb.Append("\n  " + path + ": " + text.text.Replace("\n", " / "));
 				Button b = t.GetComponents<Button>().FirstOrDefault();
+				Text text = t.GetComponents<Text>().FirstOrDefault();
+				bool inButton = false;
+				for (Transform x = t.parent; x != null && x != root.transform; x = x.parent) inButton |= x.GetComponents<Button>().Any();
+				// A button's own texts are shown on its line.
 				if (b != null)
-					sb.Append("\n  [" + path + "] " + (b.interactable && b.enabled ? "on" : "off"));
+				{
+					string label = string.Join(" | ", t.GetComponentsInChildren<Text>().Where(x => x.enabled && !string.IsNullOrEmpty(x.text)).Select(x => x.text.Replace("\n", " / ")));
+					sb.Append("\n  [" + path + "] " + (b.interactable && b.enabled ? "on" : "off") + (label.Length > 0 ? "  " + label : ""));
+				}
+				else if (text != null && text.enabled && !string.IsNullOrEmpty(text.text) && !inButton)
+					sb.Append("\n  " + path + ": " + text.text.Replace("\n", " / "));
 			}
 		}
 		return sb.ToString();

@@ -38,7 +38,44 @@ public static class Tables
 			Wire(title.buttonLandingSimulation, title.OnTouchLandingSimulation);
 		};
 
+		Scenes["SelectMainHub"] = () =>
+		{
+			var planet = Add<PlanetManager>(Root("Planet"));
+			Add<CameraManager>(Root("MainCamera", "MainCamera"));
+			Add<SceneChangeManager>(Root("SceneChangeManager"));
+			var vcRoot = Root("SelectMainHubVC");
+			// Each list's layer sits in its own scroll view, which OnShowScrollView shows and hides.
+			var layers = new RectTransform[3];
+			for (int i = 0; i < 3; i++)
+				layers[i] = (RectTransform)Child(Child(vcRoot, "ScrollView" + i), "Layer").transform;
+			var hub = vcRoot.AddComponent<SelectMainHub>();
+			hub.rectTrScrollLayer = layers;
+			hub.planet_mgr = planet;
+			hub.prefabScrollUnit = Resources.Load<GameObject>("Prefabs/SelectMainHub/ScrollUnit");
+			Fill(hub, ("buttonShowScrollView", 3), ("spriteShow", 2));
+		};
+
+		Scenes["GameMain"] = () =>
+		{
+			Add<PlanetManager>(Root("Planet"));
+			Add<CameraManager>(Root("MainCamera", "MainCamera"), ("cityLabel", 10));
+			var canvas = Root("GameMainCanvas", "GameMainCanvas");
+			Add<GameMainScene>(canvas);
+			Add<CitySearch>(canvas);
+			Add<MoneyVCmgr>(Child(canvas, "MoneyVC"), ("buttons", 2));
+			Add<MainButtonMgr>(Child(canvas, "MainButton"), ("main_button", 10), ("main_button_text", 10), ("buy_plane_button_text", 1));
+		};
+
+		Scenes["Airport"] = () => { };
+
 		// ---- prefabs ----
+
+		Prefabs["Prefabs/SelectMainHub/ScrollUnit"] = root =>
+		{
+			root.AddComponent<Button>();
+			root.AddComponent<Image>();
+			Child(root, "Text").AddComponent<Text>();
+		};
 
 		Prefabs["Prefabs/Misc/ConnectingVC"] = root => { };
 		Prefabs["Prefabs/Misc/LoadingVC"] = root => Add<LoadingMgr>(root);

@@ -295,7 +295,7 @@ public class Global : MonoBehaviour {
 		EndYear = 2020;
 		StartTurnNum = TurnNum = 0;
 		EndTurnNum = (EndYear - 1960) * 12;
-		TimePassing = 0;
+		TimePassing = 1;
 		MinPeriod = 0;
 		SelectedCityNum = CITY_NUM;
 		EconomyGrowth = 1f;

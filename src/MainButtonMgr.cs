@@ -21,10 +21,6 @@ public class MainButtonMgr : BaseObject
 		UpdateMenuText();
 		UpdateNewQuestMark();
 		button_change_company.gameObject.SetActive(gl.CompanyIndex != 0);
-		if (gl.TutorialOn)
-		{
-			FreezeAllButton(true);
-		}
 	}
 
 	public void UpdateMenuText()

@@ -146,7 +146,7 @@ namespace UnityEngine
 				T c = t.gameObject.GetComponents<T>().FirstOrDefault();
 				if (c != null) return c;
 			}
-			return blank ? GetComponent<T>() : default(T);
+			return default(T);
 		}
 
 		public bool CompareTag(string t) { return tag == t; }

@@ -374,7 +374,8 @@ namespace UnityEngine
 			return g;
 		}
 
-		static void Fill(Component c, (string field, int length)[] lengths)
+		/// <summary>Fills the null serialized fields of a component the host set up itself (see Add).</summary>
+		public static void Fill(Component c, params (string field, int length)[] lengths)
 		{
 			for (Type t = c.GetType(); t != null && !IsEngineType(t); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
