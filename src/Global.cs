@@ -529,22 +529,26 @@ public class Global : MonoBehaviour {
 		return (int)(GetDistance(city0, city1) / speed * 60f) + 30;
 	}
 
-	/// <summary>Round trips one plane can fly on the leg in a month of 30 days, 18 flying hours a day.</summary>
+	/// <summary>
+	/// Round trips one plane can fly on the leg in a week (a schedule is flights a week; a month
+	/// counts four), with 18 flying hours a day.
+	/// </summary>
 	public int GetMaxSchedule(int city0, int city1, float speed)
 	{
-		int minutes = GetFlightTime(city0, city1, speed);
-		if (minutes <= 0)
-			return 0;
-		return Mathf.Max(1, 30 * 18 * 60 / (minutes * 2));
+		return MaxSchedule(GetFlightTime(city0, city1, speed));
 	}
 
-	/// <summary>Round trips on a route with a stop: both legs are flown each way.</summary>
+	/// <summary>The same for a route with a stop: both legs are flown each way.</summary>
 	public int GetMaxScheduleStopOver(int city0, int city1, int city2, float speed)
 	{
-		int minutes = GetFlightTime(city0, city1, speed) + GetFlightTime(city1, city2, speed);
+		return MaxSchedule(GetFlightTime(city0, city1, speed) + GetFlightTime(city1, city2, speed));
+	}
+
+	static int MaxSchedule(int minutes)
+	{
 		if (minutes <= 0)
 			return 0;
-		return Mathf.Max(1, 30 * 18 * 60 / (minutes * 2));
+		return Mathf.Max(1, 7 * 18 * 60 / (minutes * 2));
 	}
 
 	/// <summary>The guide economy fare (classify 0), or the cargo fare per ton (classify 1), in dollars.</summary>

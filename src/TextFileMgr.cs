@@ -343,10 +343,10 @@ public class TextFileMgr : MonoBehaviour
 	
 			// From here on, every read must match the write order in SaveGameSlot one for one. One
 			// missing or extra read misaligns everything that follows.
-			version = int.Parse (spl [splitIndex++]);
 			// Any parse failure or index overrun lands in the catch below and returns false.
 			// Fields assigned before the failure keep their new values.
 			try {
+				version = int.Parse (spl [splitIndex++]);
 				// Files older than version 100 are rejected. Every newer field below is gated by
 				// version, so older saves load with defaults instead of shifting the stream.
 				if (version >= 100) {
