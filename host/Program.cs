@@ -3,6 +3,7 @@
 //   click OBJECT               select it and invoke its Button.onClick
 //   frames N                   run N frames (1/30 s each)
 //   show                       each active root's visible texts and its buttons' states
+//   scene NAME                 loads a scene, as the game's own code does
 //   pause                      the app leaves the screen (OnApplicationPause true, then false)
 //   quit
 using System;
@@ -49,6 +50,11 @@ public static class Program
 				return "";
 			case "show":
 				return Show();
+			case "scene":
+				if (parts.Length < 2) return "usage: scene NAME";
+				UnityEngine.SceneManagement.SceneManager.LoadScene(parts[1]);
+				Run(2);
+				return "";
 			case "pause":
 				Engine.Pause(true);
 				Engine.Pause(false);

@@ -19,6 +19,18 @@ public static class Tables
 		button.onClick.AddListener(action);
 	}
 
+	/// <summary>An editor-wired click: target's method with an argument.</summary>
+	static void Wire(Button button, MonoBehaviour target, string method, object arg = null)
+	{
+		button.onClick.AddPersistentListener(target, method, arg);
+	}
+
+	/// <summary>Puts a filled part under another (where the editor nested it).</summary>
+	static void Under(Component part, GameObject parent)
+	{
+		part.transform.SetParent(parent.transform, false);
+	}
+
 	public static void Register()
 	{
 		Scenes.Clear();
@@ -63,10 +75,44 @@ public static class Tables
 			Add<GameMainScene>(canvas);
 			Add<CitySearch>(canvas);
 			Add<MoneyVCmgr>(Child(canvas, "MoneyVC"), ("buttons", 2));
-			Add<MainButtonMgr>(Child(canvas, "MainButton"), ("main_button", 10), ("main_button_text", 10), ("buy_plane_button_text", 1));
+			var menu = Add<MainButtonMgr>(Child(canvas, "MainButton"), ("main_button", 10), ("main_button_text", 10), ("buy_plane_button_text", 1));
+			for (int i = 0; i < 10; i++)
+				Under(menu.main_button_text[i], menu.main_button[i].gameObject);
+			Under(menu.buy_plane_button_text[0], Child(menu.gameObject, "buttonBuyPlane").AddComponent<Button>().gameObject);
+			var side = Add<SideStatusManager>(Child(canvas, "SideStatus"), ("group_status", 9), ("group_status_move_point", 18),
+				("airplane_button", 2), ("airplane_button_symbol", 2), ("airplane_button_sprite", 3),
+				("delivery_airplane_model", 2), ("delivery_airplane_num", 2), ("delivery_airplane_remain_time", 2));
+			side.group_status_show = new bool[9];
+			Wire(side.airport_button, side.OnTouchAirportButton);
+			for (int i = 0; i < 2; i++)
+				Wire(side.airplane_button[i], side, "OnTouchAirplaneButton", i);
 		};
 
 		Scenes["Airport"] = () => { };
+
+		Scenes["SelectChannel"] = () =>
+		{
+			var vc = Add<SelectChannel>(Root("SelectChannelVC"), ("buttonChannel", 10), ("textChannel", 10), ("textDate", 10), ("textPlayer", 10));
+			for (int i = 0; i < 10; i++)
+			{
+				Under(vc.textChannel[i], vc.buttonChannel[i].gameObject);
+				Under(vc.textDate[i], vc.buttonChannel[i].gameObject);
+				Under(vc.textPlayer[i], vc.buttonChannel[i].gameObject);
+				Wire(vc.buttonChannel[i], vc, "OnShowChannelInfo", i);
+			}
+			foreach (var t in new[] { vc.textSelectedChannel, vc.textSelectedDate, vc.textSelectedUsers, vc.textConfirm })
+				Under(t, vc.ConfirmVC);
+			var ok = Child(vc.ConfirmVC, "buttonConfirmOk").AddComponent<Button>();
+			Under(vc.textConfirmOk, ok.gameObject);
+			Wire(ok, vc.OnConfirmOk);
+			var cancel = Child(vc.ConfirmVC, "buttonConfirmCancel").AddComponent<Button>();
+			Under(vc.textConfirmCancel, cancel.gameObject);
+			Wire(cancel, vc.OnConfirmCancel);
+			vc.ConfirmVC.SetActive(false);
+			Wire(vc.buttonPrevious, vc.OnLeftPage);
+			Wire(vc.buttonNext, vc.OnRightPage);
+			Wire(vc.buttonBack.AddComponent<Button>(), vc.OnBack);
+		};
 
 		// ---- prefabs ----
 
@@ -78,11 +124,24 @@ public static class Tables
 		};
 
 		Prefabs["Prefabs/Misc/ConnectingVC"] = root => { };
+		Prefabs["SubView/InApp/InAppVC"] = root =>
+		{
+			var shop = Add<InApp>(root, ("textCost", 2), ("textCash", 2), ("buttonBuys", 2));
+			for (int i = 0; i < 2; i++)
+			{
+				Under(shop.textCost[i], shop.buttonBuys[i].gameObject);
+				Under(shop.textCash[i], shop.buttonBuys[i].gameObject);
+				Wire(shop.buttonBuys[i], shop, "OnBuyCredit", i);
+			}
+			Wire(Child(root, "buttonClose").AddComponent<Button>(), shop.OnClose);
+		};
 		Prefabs["Prefabs/Misc/LoadingVC"] = root => Add<LoadingMgr>(root);
 		Prefabs["Prefabs/Misc/ToastBox"] = root => Add<SetToastBox>(root);
 		Prefabs["Prefabs/Misc/MessageBox"] = root =>
 		{
 			var box = Add<MessageMgr>(Child(root, "MessageMgr"), ("spriteCharacter", 3));
+			Under(box.textButtonOk, box.buttonOk.gameObject);
+			Under(box.textButtonCancel, box.buttonCancel.gameObject);
 			Wire(box.buttonMessage, box.closeMessage);
 			Wire(box.buttonOk, box.closeMessage);
 			Wire(box.buttonCancel, box.closeMessage);

@@ -339,7 +339,7 @@ public class Global : MonoBehaviour {
 			User[i] = new user();
 			User[i].running = i < TotalPlayerNum ? 1 : 0;
 			User[i].request_slot_max = 1;
-			User[i].order_plane_max = 3;
+			User[i].order_plane_max = 1;
 			SalaryRate[i] = 3;
 			EmployeeRate[i] = 3;
 			// A negative colour keeps the model's own paint until the company picks one.

@@ -344,7 +344,7 @@ public class InApp : BaseObject
         headers.Add("Content-Type", "application/x-www-form-urlencoded; charset=utf-8");
         headers.Add("User-Agent", "AirTycoon4");
 
-        string encoded_data = GalroVo.TGEncode.Encode(body);
+        string encoded_data = TGlib.TGEncode.Encode(body);
         string data = "at4=" + encoded_data;
 
         WWW www = null;

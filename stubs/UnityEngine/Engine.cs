@@ -286,16 +286,17 @@ namespace UnityEngine
 
 		static void EndOfFrame()
 		{
-			while (pendingDestroy.Count > 0)
+			bool loaded = false;
+			while (pendingDestroy.Count > 0 || pendingLoads.Count > 0)
 			{
 				var d = pendingDestroy.ToList(); pendingDestroy.Clear();
 				foreach (var o in d) DestroyNow(o);
+				var loads = pendingLoads.ToList(); pendingLoads.Clear();
+				foreach (var l in loads) { BuildScene(l.Key, l.Value); loaded = true; }
 			}
-			var loads = pendingLoads.ToList(); pendingLoads.Clear();
-			foreach (var l in loads) BuildScene(l.Key, l.Value);
 			foreach (var op in pendingOps) op.isDone = true;
 			pendingOps.Clear();
-			if (loads.Count > 0)
+			if (loaded)
 				foreach (var mb in LiveBehaviours()) Call(mb, "OnLevelWasLoaded", 0);
 		}
 

@@ -216,6 +216,13 @@ namespace UnityEngine
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
+			// Only this machine is reached: any other host fails at once, as with no network.
+			if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri) || !uri.IsLoopback)
+			{
+				err = "Couldn't resolve host " + (uri == null ? url : uri.Host);
+				finished = true;
+				return;
+			}
 			try
 			{
 				var msg = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
@@ -244,7 +251,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Waits a moment for the reply, so a frame loop that polls it does not spin for long.</summary>
-		public bool isDone { get { if (!finished && request != null) { try { request.Wait(20); } catch { } } Finish(); return finished; } }
+		public bool isDone { get { if (!finished && request != null) { try { request.Wait(5); } catch { } } Finish(); return finished; } }
 		public string error { get { Finish(); return err; } }
 		public string text { get { Finish(); return body ?? ""; } }
 		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }

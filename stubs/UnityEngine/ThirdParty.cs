@@ -225,7 +225,7 @@ namespace UnityEngine
 					if (PurchaseSucceeds) Answer(Manager, "PurchasedTransaction", "game.package` full_version` " + Guid.NewGuid().ToString("N"));
 					else Answer(Manager, "FailedTransaction", null);
 					break;
-				case "javaInAppInfo": Answer(Store, "unityInAppInfo", string.Join("` ", Prices)); break;
+				case "javaInAppInfo": Answer(Store, "unityInAppInfo", Prices.Length + "` " + string.Join("` ", Prices)); break;
 				case "javaInAppPurchase":
 					if (PurchaseSucceeds) Answer(Store, "unityInAppPurchase", "signature` {\"productId\":\"cash_" + args[0] + "\"}` payload");
 					else Answer(Store, "unityInAppPurchaseFail", null);

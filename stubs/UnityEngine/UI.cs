@@ -13,14 +13,31 @@ namespace UnityEngine.Events
 	/// pointed at the copies, as the editor's persistent listeners are.</summary>
 	public abstract class UnityEventBase
 	{
-		protected readonly List<Delegate> listeners = new List<Delegate>();
+		/// <summary>A call the editor stores: a method of a component by name, with its argument.</summary>
+		protected class PersistentCall { public Object target; public string method; public object arg; }
+
+		protected readonly List<object> listeners = new List<object>();
 		public void RemoveAllListeners() { listeners.Clear(); }
 		public int GetPersistentEventCount() { return listeners.Count; }
+		/// <summary>Wires target's method (with arg) as the editor does.</summary>
+		public void AddPersistentListener(MonoBehaviour target, string method, object arg = null) { listeners.Add(new PersistentCall { target = target, method = method, arg = arg }); }
+		protected void InvokePersistent(object l)
+		{
+			var p = (PersistentCall)l;
+			if (p.target) Engine.Call((MonoBehaviour)p.target, p.method, p.arg);
+		}
 		internal UnityEventBase CloneWith(Dictionary<Object, Object> map)
 		{
 			var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
-			foreach (var d in listeners)
-				copy.listeners.Add(d.Target is Object o && map.TryGetValue(o, out Object n) ? Delegate.CreateDelegate(d.GetType(), n, d.Method) : d);
+			foreach (var l in listeners)
+			{
+				if (l is PersistentCall p)
+					copy.listeners.Add(new PersistentCall { target = map.TryGetValue(p.target, out Object t) ? t : p.target, method = p.method, arg = p.arg });
+				else if (l is Delegate d && d.Target is Object o && map.TryGetValue(o, out Object n))
+					copy.listeners.Add(Delegate.CreateDelegate(d.GetType(), n, d.Method));
+				else
+					copy.listeners.Add(l);
+			}
 			return copy;
 		}
 	}
@@ -28,13 +45,13 @@ namespace UnityEngine.Events
 	{
 		public void AddListener(UnityAction a) { listeners.Add(a); }
 		public void RemoveListener(UnityAction a) { listeners.Remove(a); }
-		public void Invoke() { foreach (UnityAction a in listeners.ToList()) a(); }
+		public void Invoke() { foreach (var l in listeners.ToList()) if (l is UnityAction a) a(); else InvokePersistent(l); }
 	}
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> a) { listeners.Add(a); }
 		public void RemoveListener(UnityAction<T0> a) { listeners.Remove(a); }
-		public void Invoke(T0 v) { foreach (UnityAction<T0> a in listeners.ToList()) a(v); }
+		public void Invoke(T0 v) { foreach (var l in listeners.ToList()) if (l is UnityAction<T0> a) a(v); else InvokePersistent(l); }
 	}
 }
 
