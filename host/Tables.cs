@@ -124,6 +124,25 @@ public static class Tables
 		};
 
 		Prefabs["Prefabs/Misc/ConnectingVC"] = root => { };
+		Prefabs["SubView/Misc/TurnOverVC"] = root =>
+		{
+			Add<TurnOverInfoState>(Child(root, "State"));
+			var message = Child(root, "Message");
+			var list = message.AddComponent<TurnOverInfoMessage>();
+			list.prefab_scroll_list = Resources.Load<GameObject>("Prefabs/TurnOver/MessageUnit");
+			Fill(list);
+			var all = Child(root, "AllRoute");
+			var routes = all.AddComponent<TrunOverInfoAllRoute>();
+			routes.CompanyUnit = Resources.Load<GameObject>("Prefabs/TurnOver/CompanyUnit");
+			Fill(routes, ("spriteRouteType", 3));
+			Wire(routes.buttonRouteType, routes.OnRouteType);
+		};
+		Prefabs["Prefabs/TurnOver/MessageUnit"] = root => Add<TurnOverInfoUnit>(root);
+		Prefabs["Prefabs/TurnOver/CompanyUnit"] = root =>
+		{
+			root.AddComponent<Button>();
+			Add<TurnOverInfoCompanyUnit>(root);
+		};
 		Prefabs["SubView/InApp/InAppVC"] = root =>
 		{
 			var shop = Add<InApp>(root, ("textCost", 2), ("textCash", 2), ("buttonBuys", 2));

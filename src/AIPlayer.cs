@@ -266,7 +266,7 @@ public class AIPlayer : MonoBehaviour
 				int k = rnd.Next(0,155);
 				for(int p=0; p<155; p++)
 				{
-					if(p == 94 || gl.PlaneInfo[k].time_production > gl.TurnNum || gl.PlaneInfo[k].time_prod_end < gl.TurnNum || gl.PlaneInfo[k].price >= plane_price_limit)
+					if(k == 94 || gl.PlaneInfo[k].time_production > gl.TurnNum || gl.PlaneInfo[k].time_prod_end < gl.TurnNum || gl.PlaneInfo[k].price >= plane_price_limit)
 					{
 						k = (k+1)%155;
 						continue;

@@ -362,6 +362,7 @@ public class Global : MonoBehaviour {
 			}
 		}
 		CompanyLogoIndex[0] = 0;
+		CompanyName[0] = playerName;
 
 		RouteSum = new route_sum[CITY_NUM, CITY_NUM];
 		for (int i = 0; i < CITY_NUM; i++)
@@ -414,6 +415,7 @@ public class Global : MonoBehaviour {
 	static float F(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
 
 	List<string[]> cityRows, airportRows;
+	string playerName = "";
 
 	void LoadData()
 	{
@@ -428,8 +430,9 @@ public class Global : MonoBehaviour {
 		for (int i = 0; i < CONTINENT_NUM; i++)
 			ContinentName[i] = i < rows.Count ? rows[i][0] : "";
 		rows = ReadTable("company_name");
+		playerName = rows.Count > 0 ? rows[0][0] : "";
 		for (int i = 0; i < CompanyNamePool.Length; i++)
-			CompanyNamePool[i] = i < rows.Count ? rows[i][0] : "";
+			CompanyNamePool[i] = i + 1 < rows.Count ? rows[i + 1][0] : "";
 		rows = ReadTable("plane_info");
 		PlaneInfo = new plane_info[PLANE_MODEL_NUM];
 		for (int i = 0; i < PLANE_MODEL_NUM; i++) {

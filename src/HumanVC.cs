@@ -199,6 +199,21 @@ public class HumanVC : NetworkObject
         totalSalary.text = Currency.currencyL(c_sum) + "/" + lang_mgr.getString("month");
     }
 
+    /// <summary>
+    /// A company's route seat totals and head counts by this screen's formulas; the monthly turn
+    /// runs it for every company.
+    /// </summary>
+    public static void CountStaffAndSeats(int company)
+    {
+        HumanVC counter = new HumanVC();
+        counter.gl = SceneLoader.gl;
+        int viewed = counter.gl.CompanyIndex;
+        counter.gl.CompanyIndex = company;
+        counter.CalcTotalSeat();
+        counter.UpdateEmployeeNum();
+        counter.gl.CompanyIndex = viewed;
+    }
+
     private void UpdateEmployeeNum()
     {
         for (int i=0; i<5; i++)
@@ -313,7 +328,7 @@ public class HumanVC : NetworkObject
                 if (gl.Route[gl.CompanyIndex][i].plane_idx[j] > 0) 
                 {
                     // get speed
-                    int speed =  gl.Plane[gl.CompanyIndex][gl.getPlaneArrayIndex(gl.CompanyIndex, gl.Route[gl.CompanyIndex][i].plane_idx[j])].speed;
+                    int speed =  (int)gl.Plane[gl.CompanyIndex][gl.getPlaneArrayIndex(gl.CompanyIndex, gl.Route[gl.CompanyIndex][i].plane_idx[j])].speed;
                     // get maximum of possible schedule
                     int max  = gl.GetMaxSchedule(gl.Route[gl.CompanyIndex][i].city[0], gl.Route[gl.CompanyIndex][i].city[1], speed);
 

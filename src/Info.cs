@@ -34,4 +34,31 @@ public static class Info
 		gl.AlarmNum = gl.Alarm.Count;
 		gl.IsNewAlarm = true;
 	}
+
+	/// <summary>
+	/// The text of a news or alarm record, from the language's news_L or alarm_L table. Each line
+	/// is "index=kinds|format": one letter per argument says what it names (m model, c city,
+	/// u company, p a city pair as city0*1000+city1, n a number) and {0} {1} {2} take them.
+	/// </summary>
+	public static string Text(bool alarm, int msg_index, int[] arg)
+	{
+		Global gl = SceneLoader.gl;
+		string line = new Etc.Classes.Lang.Lang("language", (alarm ? "alarm_" : "news_") + gl.Language).getString(msg_index.ToString());
+		int bar = line.IndexOf('|');
+		if (bar < 0)
+			return line;
+		string kinds = line.Substring(0, bar);
+		object[] values = new object[3];
+		for (int i = 0; i < 3; i++)
+		{
+			char kind = i < kinds.Length ? kinds[i] : 'n';
+			int a = arg[i];
+			if (kind == 'm') values[i] = gl.PlaneInfo[a].name;
+			else if (kind == 'c') values[i] = gl.City[a].name;
+			else if (kind == 'u') values[i] = gl.CompanyName[a];
+			else if (kind == 'p') values[i] = gl.City[a / 1000].name + " - " + gl.City[a % 1000].name;
+			else values[i] = Currency.currency(a);
+		}
+		return string.Format(line.Substring(bar + 1), values);
+	}
 }

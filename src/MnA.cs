@@ -256,7 +256,7 @@ public class MnA : NetworkObject {
 
 		} else if (request_idx == REQUEST.TAKEOVER_COMPANY) {
 			// Merges the selected company into player 0, the local player.
-			NetworkObject.User.MergeCompany(0,mna_company[selected_company_idx].user_idx);
+			User.MergeCompany(0,mna_company[selected_company_idx].user_idx);
 			UpdateMoneyView();
 			// Message 26 is shown after a delay; closing it destroys this window.
 			showDelayMessageBox(1,26,1);

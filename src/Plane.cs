@@ -379,8 +379,8 @@ public class Plane : MonoBehaviour
                         }
                     }
                     // After the removal, schedule is capped at the sum of the per-plane maximum
-                    // for every plane still listed; each term uses the retired plane's speed, and
-                    // the loop stops at the first negative slot.
+                    // for every plane still listed, each at its own speed, and the loop stops at
+                    // the first negative slot.
                     int maxSchedule = 0;
                     for (int j = 0; j < 5; ++j)
                     {
@@ -388,11 +388,11 @@ public class Plane : MonoBehaviour
                         {
                             if (gl.Route[user_idx][route_array_idx].stop_over == 0)
                             {
-                                maxSchedule += gl.GetMaxSchedule(gl.Route[user_idx][route_array_idx].city[0], gl.Route[user_idx][route_array_idx].city[1], gl.PlaneInfo[gl.Plane[user_idx][planeArrayIdx].model].speed);
+                                maxSchedule += gl.GetMaxSchedule(gl.Route[user_idx][route_array_idx].city[0], gl.Route[user_idx][route_array_idx].city[1], gl.PlaneInfo[gl.Plane[user_idx][gl.getPlaneArrayIndex(user_idx, gl.Route[user_idx][route_array_idx].plane_idx[j])].model].speed);
                             }
                             else if (gl.Route[user_idx][route_array_idx].stop_over == 1)
                             {
-                                maxSchedule += gl.GetMaxScheduleStopOver(gl.Route[user_idx][route_array_idx].city[0], gl.Route[user_idx][route_array_idx].city[1], gl.Route[user_idx][route_array_idx + 1].city[1], gl.PlaneInfo[gl.Plane[user_idx][planeArrayIdx].model].speed);
+                                maxSchedule += gl.GetMaxScheduleStopOver(gl.Route[user_idx][route_array_idx].city[0], gl.Route[user_idx][route_array_idx].city[1], gl.Route[user_idx][route_array_idx + 1].city[1], gl.PlaneInfo[gl.Plane[user_idx][gl.getPlaneArrayIndex(user_idx, gl.Route[user_idx][route_array_idx].plane_idx[j])].model].speed);
                             }
                         }
                         else

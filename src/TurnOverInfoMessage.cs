@@ -29,6 +29,7 @@ public class TurnOverInfoMessage : MonoBehaviour {
 	[HideInInspector]
     private int total_item_num = 0;	//アイテム数（メッセージの数）
 	private List<GameObject> unit_list;	//アイテムのリスト
+	private List<string> texts;	// the messages shown
 	private Vector3 begin_drag_position;	//スクロールバーの初期配置場所
 	private int start_main_idx;	//先頭に表示されているitem_idxの値
 	private bool is_init_complete;	//初期化完了判定
@@ -45,6 +46,14 @@ public class TurnOverInfoMessage : MonoBehaviour {
 		// The scroll step is the item height plus the gap. Example: a 60-tall prefab gives a step
 		// of 66.
 		scroll_item_distance = (int)prefab_scroll_list.GetComponent<RectTransform>().rect.height + ofs; //スクロールバーの大きさ＋オフセット
+
+        // This turn's news, then its alarms.
+        texts = new List<string>();
+        for (int i = 0; i < gl.NewsNum; i++)
+            if (gl.News[i].turn == gl.TurnNum) texts.Add(Info.Text(false, gl.News[i].msg_index, gl.News[i].arg));
+        foreach (Global.alarm alarm in gl.Alarm)
+            if (alarm.turn == gl.TurnNum) texts.Add(Info.Text(true, alarm.msg_index, alarm.arg));
+        total_item_num = texts.Count;
 
         //スクロールリストの初期化を実行
         InitScrollList();
@@ -149,6 +158,7 @@ public class TurnOverInfoMessage : MonoBehaviour {
                 if (idx < total_item_num)
                 {
                     item.SetActive(true);
+                    item_script.textMessage.text = texts[idx];
                 }
                 else
                 {

@@ -34,13 +34,17 @@ public class NewGameTests
 		Assert.Null(GameHost.Find("LoadingVC(Clone)"));
 		Assert.Equal(12, gl.TurnNum);
 		Assert.True(gl.TutorialOn);
-		Assert.Equal(888888888L, gl.CompanyCash[0]);
+		// A year of the AI companies: they bought planes, opened routes and carried passengers,
+		// while the player paid a year of slot and staff costs.
+		Assert.InRange(gl.CompanyCash[0], 888800000L, 888888887L);
 		for (int i = 1; i < gl.TotalPlayerNum; i++)
 		{
-			Assert.InRange(gl.CompanyCash[i], 400000, 440000);
 			Assert.NotEqual("", gl.CompanyName[i]);
-			Assert.Equal(20, gl.UserAirport[i, gl.MainCity[i]].owned_slot);
+			Assert.True(gl.PlaneNum[i] > 0 && gl.RouteNum[i] > 0, gl.CompanyName[i]);
+			Assert.True(gl.User[i].passenger_history[0] > 0);
+			Assert.True(gl.UserAirport[i, gl.MainCity[i]].owned_slot >= 20);
 		}
+		Assert.Equal("First Light Airways", gl.CompanyName[0]);
 		Assert.Contains("MoneyVC/textDate: 1961.1", Program.Show());
 	}
 }

@@ -80,6 +80,7 @@ public class ServerTests : IDisposable
 	public void OrderSlotWithoutCreditLeadsToTheStoreWhereABuyEndsUnpaid()
 	{
 		ContinueInGameMain();
+		long cash = GameHost.gl.CompanyCash[0];
 		GameHost.Do("call SideStatus OnTouchAirplaneButton 1");
 		Assert.Equal("Spend 100 credit on more order slots?", Message());
 		GameHost.Do("click buttonOk", "frames 12");
@@ -90,7 +91,7 @@ public class ServerTests : IDisposable
 		GameHost.Do("click buttonBuys1", "frames 15");
 		Assert.Equal("The purchase did not go through.", Message());
 		Assert.Contains("[buttonBuys1] on", Program.Show());
-		Assert.Equal(888888888L, GameHost.gl.CompanyCash[0]);
+		Assert.Equal(cash, GameHost.gl.CompanyCash[0]);
 	}
 
 	[Fact]
