@@ -88,7 +88,27 @@ public static class Tables
 				Wire(side.airplane_button[i], side, "OnTouchAirplaneButton", i);
 		};
 
-		Scenes["Airport"] = () => { };
+		Scenes["Airport"] = () =>
+		{
+			var root = Root("AirportObject");
+			var ui = Child(root, "AirportUI");
+			var airport = Add<AirportManager>(Child(root, "AirportField"));
+			airport.Planes[0] = Child(root, "Plane_0_0");
+			Add<Plane_0_0>(airport.Planes[0]).gameObject.AddComponent<AudioSource>();
+			airport.Planes[1] = Child(root, "Plane_0_1");
+			Add<Plane_0_1>(airport.Planes[1]).gameObject.AddComponent<AudioSource>();
+			foreach (var plane in airport.Planes) if (plane != null) plane.SetActive(false);
+			var info = Add<AirportInfoManager>(Child(ui, "AirportInfo"));
+			var city = Add<CItyInfoManager>(Child(ui, "CityInfo"));
+			var manager = ui.AddComponent<AirportUIManager>();
+			manager._AirportManager = airport;
+			manager._AirportInfoManager = info;
+			manager._CItyInfoManager = city;
+			Fill(manager);
+			ui.AddComponent<Animator>();
+			var objects = root.AddComponent<AirportObjectManager>();
+			objects._AirportUIManager = manager;
+		};
 
 		Scenes["SelectChannel"] = () =>
 		{
@@ -124,6 +144,19 @@ public static class Tables
 		};
 
 		Prefabs["Prefabs/Misc/ConnectingVC"] = root => { };
+		Prefabs["SubView/Misc/TutorialVC"] = root =>
+		{
+			var tutorial = Add<Tutorial>(root);
+			Wire(tutorial.buttonNext, tutorial.Next);
+			Wire(tutorial.buttonSkip, tutorial.Skip);
+		};
+		// The aircraft models are art: a blank model whose renderer has the named paint parts.
+		string models = System.IO.Path.Combine(ResourcesDir, "Data", "plane_info.txt");
+		if (System.IO.File.Exists(models))
+			foreach (string line in System.IO.File.ReadAllLines(models).Where(l => l.Length > 0 && !l.StartsWith("#")))
+				Prefabs["Airplane/Modelling/" + line.Split('\t')[0]] = root =>
+					root.AddComponent<MeshRenderer>().sharedMaterials = new[] { "body_1", "body_2", "body_3", "body_4", "wingTop", "backwing_1", "backwing_2", "enginebody", "logo" }
+						.Select(n => new Material { name = n }).ToArray();
 		Prefabs["SubView/Misc/TurnOverVC"] = root =>
 		{
 			Add<TurnOverInfoState>(Child(root, "State"));

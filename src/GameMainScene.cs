@@ -10,6 +10,19 @@ public class GameMainScene : MonoBehaviour
 		SceneLoader.GameMainScene = this;
 	}
 
+	/// <summary>A new game starts with the tutorial: the menus wait until it ends.</summary>
+	void Start()
+	{
+		if (!SceneLoader.gl.TutorialOn)
+			return;
+		SceneLoader.MainButtonMgr.FreezeAllButton(true);
+		SceneLoader.MoneyVCmgr.FreezeAllButton(true);
+		SetGui.SetButton(SceneLoader.Pmgr.make_route_cargo, false);
+		SetGui.SetButton(SceneLoader.Pmgr.so_button, false);
+		GetComponent<CitySearch>().input_search.enabled = false;
+		Instantiate(Resources.Load<GameObject>("SubView/Misc/TutorialVC"), transform);
+	}
+
 	/// <summary>Shows or hides the main objects; the second argument is true when the route list opens over them.</summary>
 	public void SetGameMainObject(bool state, bool routeList)
 	{

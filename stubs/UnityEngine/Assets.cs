@@ -52,11 +52,22 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		Material[] mats = { new Material() };
-		public Material material { get { return mats.Length > 0 ? mats[0] : null; } set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials { get { return mats; } set { mats = value ?? new Material[0]; } }
-		public Material[] sharedMaterials { get { return mats; } set { materials = value; } }
+		Material[] shared = { new Material() };
+		Material[] instances;
+		/// <summary>The object's own copies of its materials, named "name (Instance)", made on first use.</summary>
+		public Material[] materials
+		{
+			get
+			{
+				if (instances == null)
+					instances = Array.ConvertAll(shared, m => m == null ? null : new Material(m) { name = m.name + " (Instance)" });
+				return instances;
+			}
+			set { instances = value ?? new Material[0]; }
+		}
+		public Material material { get { return materials.Length > 0 ? materials[0] : null; } set { if (materials.Length == 0) instances = new Material[1]; instances[0] = value; } }
+		public Material[] sharedMaterials { get { return shared; } set { shared = value ?? new Material[0]; instances = null; } }
+		public Material sharedMaterial { get { return shared.Length > 0 ? shared[0] : null; } set { sharedMaterials = new[] { value }; } }
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public int sortingOrder;
 	}
