@@ -1,6 +1,6 @@
 // The start: loads the first scene, runs frames and reads the player's commands from standard input.
 //   call OBJECT METHOD [ARG]   what a scene-wired button or touch does
-//   click OBJECT               select it and invoke its Button.onClick
+//   click OBJECT               a tap: select it, press, invoke its Button.onClick, release
 //   frames N                   run N frames (1/30 s each)
 //   show                       each active root's visible texts and its buttons' states
 //   scene NAME                 loads a scene, as the game's own code does
@@ -84,15 +84,18 @@ public static class Program
 		return "no method " + method + " on " + name;
 	}
 
+	/// <summary>A finger on the object: it is selected, pressed, its button (if any) clicked, and released.</summary>
 	static string Click(string name)
 	{
 		GameObject g = Engine.Find(name, false);
 		if (g == null) return "no active object " + name;
 		Button b = g.GetComponents<Button>().FirstOrDefault();
-		if (b == null) return name + " is not a button";
-		if (!b.interactable || !b.enabled) return "button " + name + " is disabled";
+		if (b != null && (!b.interactable || !b.enabled)) return "button " + name + " is disabled";
 		EventSystem.current.SetSelectedGameObject(g);
-		b.onClick.Invoke();
+		Input.Press();
+		Run(1);
+		if (b != null) b.onClick.Invoke();
+		Input.Release();
 		Run(2);
 		return "";
 	}

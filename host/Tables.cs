@@ -79,6 +79,8 @@ public static class Tables
 			for (int i = 0; i < 10; i++)
 				Under(menu.main_button_text[i], menu.main_button[i].gameObject);
 			Under(menu.buy_plane_button_text[0], Child(menu.gameObject, "buttonBuyPlane").AddComponent<Button>().gameObject);
+			Wire(menu.main_button[0], menu.OnTouchRouteList);
+			Wire(menu.main_button[9], menu.ShowNextTurnMessage);
 			var side = Add<SideStatusManager>(Child(canvas, "SideStatus"), ("group_status", 9), ("group_status_move_point", 18),
 				("airplane_button", 2), ("airplane_button_symbol", 2), ("airplane_button_sprite", 3),
 				("delivery_airplane_model", 2), ("delivery_airplane_num", 2), ("delivery_airplane_remain_time", 2));
@@ -144,6 +146,72 @@ public static class Tables
 		};
 
 		Prefabs["Prefabs/Misc/ConnectingVC"] = root => { };
+		Prefabs["SubView/HelpVC"] = root => Wire(Child(root, "buttonClose").AddComponent<Button>(), Add<Help>(root).Close);
+		Prefabs["SubView/RouteListVC"] = root =>
+		{
+			var panel = Child(root, "RouteList");
+			panel.AddComponent<Animator>();
+			var list = panel.AddComponent<RouteList>();
+			list.prefab_scroll_list = Resources.Load<GameObject>("Prefabs/RouteList/RouteListUnit");
+			Fill(list, ("spriteUpDown", 3), ("spritePassenger", 2), ("spriteCargo", 2));
+			foreach (var b in new[] { list.buttonPassenger, list.buttonCargo })
+				Child(b.gameObject, "Text").AddComponent<Text>();
+			Wire(list.buttonPassenger, list.Passenger);
+			Wire(list.buttonCargo, list.Cargo);
+			Wire(list.buttonFare, list.Fare);
+			Wire(list.buttonAllRouteSet, list.SetAllRoute);
+			for (int i = 0; i < 7; i++)
+				Wire(list.buttonSort[i], list, "SortItem", i + 1);
+			foreach (var t in list.textTooltip) Under(t, list.groupTooltip);
+			foreach (var t in list.imageTooltip) Under(t.transform, list.groupTooltip);
+			list.groupTooltip.SetActive(false);
+			list.FrameRouteMarking.SetActive(false);
+		};
+		Prefabs["Prefabs/RouteList/RouteListUnit"] = root =>
+		{
+			root.AddComponent<Image>();
+			root.AddComponent<Button>();
+			var favorite = Child(root, "ButtonFavorite").AddComponent<Button>();
+			var unit = root.AddComponent<RouteListUnit>();
+			unit.buttonFavorite = favorite;
+			unit.imageButtonFavorite = favorite.image;
+			Fill(unit);
+		};
+		Prefabs["SubView/MakeRoute/RouteManagementVC"] = root =>
+		{
+			var vc = Add<RouteManagement>(Child(root, "RouteManagement"));
+			Child(vc.buttonCloseRoute.gameObject, "Text").AddComponent<Text>();
+			Wire(vc.buttonLeft, vc.Left);
+			Wire(vc.buttonRight, vc.Right);
+			Wire(vc.buttonSwap, vc.Swap);
+			Wire(vc.buttonBack, vc.Back);
+			Wire(vc.buttonStartAirport, vc.SelectStartAirport);
+			Wire(vc.buttonEndAirport, vc.SelectEndAirport);
+			Wire(vc.buttonSetAirplanes, vc.SetAirplanes);
+			Wire(vc.buttonSetSchedules, vc.SetSchedules);
+			Wire(vc.buttonSetService, vc.SetService);
+			Wire(vc.buttonCompetitors, vc.ViewCompetitor);
+			Wire(vc.buttonFavorite, vc.TabFavorite);
+			Wire(vc.buttonCloseRoute, vc.CloseRoute);
+		};
+		Prefabs["SubView/MakeRoute/RouteTrendVC"] = root => Add<RouteTrend>(Child(root, "RouteTrend"));
+		Prefabs["SubView/MakeRoute/MakeRouteVC"] = root =>
+		{
+			var vc = Add<MakeRoute>(Child(root, "MakeRoute"));
+			Wire(vc.buttonOpen, vc.OpenRoute);
+			Wire(vc.buttonCompetitor, vc.ViewCompetitor);
+			Wire(vc.buttonPlane, vc.OrderPlane);
+			for (int i = 0; i < 2; i++)
+				Wire(vc.buttonSlot[i], vc, "AirportFromMakeRoute", i);
+		};
+		Prefabs["SubView/MakeRoute/MakeRouteStopOverVC"] = root =>
+		{
+			var vc = Add<MakeRouteStopOver>(Child(root, "MakeRouteStopOver"));
+			Wire(vc.buttonOpen, vc.OpenRoute);
+			for (int i = 0; i < 2; i++)
+				Wire(vc.buttonCompetitor[i], vc, "ViewCompetitor", i);
+		};
+		Prefabs["SubView/MakeRoute/EndMakeRouteVC"] = root => Add<EndMakeRoute>(Child(root, "EndMakeRoute"));
 		Prefabs["SubView/Misc/TutorialVC"] = root =>
 		{
 			var tutorial = Add<Tutorial>(root);

@@ -63,6 +63,14 @@ public class MainButtonMgr : BaseObject
 		SceneLoader.Pmgr.ReDrawCurve();
 	}
 
+	/// <summary>The routes menu: the viewed company's route list over the main screen.</summary>
+	public void OnTouchRouteList()
+	{
+		gl.PlaySound_OpeningPage();
+		GameObject list = Instantiate(Resources.Load<GameObject>("SubView/RouteListVC"));
+		list.transform.SetParent(SceneLoader.GameMainScene.transform);
+	}
+
 	/// <summary>Asks whether to end the month; Yes runs one turn and opens the turn report.</summary>
 	public void ShowNextTurnMessage()
 	{

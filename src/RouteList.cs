@@ -1159,7 +1159,7 @@ public class RouteList : NetworkObject
 					int basic_fare = gl.GetBasicFare(gl.Route[gl.CompanyIndex][route[index]].city[0], gl.Route[gl.CompanyIndex][route[index]].city[1], gl.IsCargo);
 					
 					// Model 94 gets triple the basic fare as its reference.
-					if (gl.Route[gl.CompanyIndex][route[index]].plane_idx[0] > 0 && gl.Plane[0][gl.getPlaneArrayIndex(gl.CompanyIndex, gl.Route[gl.CompanyIndex][route[index]].plane_idx[0])].model == 94)
+					if (gl.Route[gl.CompanyIndex][route[index]].plane_idx[0] > 0 && gl.Plane[gl.CompanyIndex][gl.getPlaneArrayIndex(gl.CompanyIndex, gl.Route[gl.CompanyIndex][route[index]].plane_idx[0])].model == 94)
 					{
 						basic_fare *= 3;
 					}

@@ -671,6 +671,7 @@ public class TextFileMgr : MonoBehaviour
 					}
 					// Ranks are recomputed only after all companies, routes and totals are in
 					// place.
+					Function.MakeArrayIndex ();
 					User.UpdateUserRank (); //updating init rank
 					Plane.CheckCurrentRunningPlaneModel ();
 
