@@ -181,6 +181,8 @@ public static class Tables
 		{
 			var vc = Add<RouteManagement>(Child(root, "RouteManagement"));
 			Child(vc.buttonCloseRoute.gameObject, "Text").AddComponent<Text>();
+			// The mark button sits in its own group, which the screen hides for other companies.
+			Under(vc.buttonFavorite, Child(vc.gameObject, "FavoriteGroup"));
 			Wire(vc.buttonLeft, vc.Left);
 			Wire(vc.buttonRight, vc.Right);
 			Wire(vc.buttonSwap, vc.Swap);

@@ -64,7 +64,6 @@ public static class TurnOverMgr
 		gl.TurnNum++;
 		Plane.SearchNewAirplane();
 		Plane.CheckCurrentRunningPlaneModel();
-		gl.IsEndTurn = true;
 	}
 
 	/// <summary>Last month's figures move to [1]; the settings before this month's changes are kept in RoutePre.</summary>
