@@ -213,7 +213,11 @@ public static class Tables
 			for (int i = 0; i < 2; i++)
 				Wire(vc.buttonCompetitor[i], vc, "ViewCompetitor", i);
 		};
-		Prefabs["SubView/MakeRoute/EndMakeRouteVC"] = root => Add<EndMakeRoute>(Child(root, "EndMakeRoute"));
+		Prefabs["SubView/MakeRoute/EndMakeRouteVC"] = root =>
+		{
+			var vc = Add<EndMakeRoute>(Child(root, "EndMakeRoute"));
+			Wire(vc.buttonOK, vc.Close);
+		};
 		Prefabs["SubView/Misc/TutorialVC"] = root =>
 		{
 			var tutorial = Add<Tutorial>(root);

@@ -67,15 +67,15 @@ namespace UnityEngine
 			foreach (var c in g.transform.children.ToList()) Walk(c.gameObject, list);
 		}
 
-		/// <summary>Finds a live, active object by name or by a path from a root; the newest wins.</summary>
+		/// <summary>Finds a live, active object by name, or by a path that starts at any object's name; the newest wins.</summary>
 		public static GameObject Find(string name, bool includeInactive)
 		{
 			if (name.Contains("/"))
 			{
 				string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-				foreach (var r in roots.ToList().OrderByDescending(r => r.serial))
+				foreach (var r in AllLive().OrderByDescending(r => r.serial))
 				{
-					if (r.destroyed || r.name != parts[0]) continue;
+					if (r.name != parts[0]) continue;
 					Transform t = r.transform.Find(parts[1]);
 					if (t != null && (includeInactive || t.gameObject.activeInHierarchy)) return t.gameObject;
 				}
