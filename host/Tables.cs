@@ -108,6 +108,22 @@ public static class Tables
 			manager._CItyInfoManager = city;
 			Fill(manager);
 			ui.AddComponent<Animator>();
+			ui.tag = "UICanvas";
+			Wire(manager.buttonSlot, manager.Slot);
+			// The facility buttons carry their number as their tag, as the screens read it.
+			var facilities = new[] { manager.buttonCounter, manager.buttonOffice, manager.buttonTank, manager.buttonCargo, manager.buttonMaintenance, manager.buttonLounge };
+			for (int i = 0; i < facilities.Length; i++)
+			{
+				facilities[i].gameObject.tag = (i + 1).ToString();
+				Wire(facilities[i], i < 3 ? (UnityAction)manager.RequestSub : manager.BuildSub);
+			}
+			Wire(info.buttonBuyAirport, manager.BuyAirport);
+			Wire(info.buttonSubBusiness, manager.SubBusiness);
+			Wire(info.buttonShowRoute, manager.ViewRoute);
+			Wire(info.buttonCompanyList, manager.CompanyList);
+			Wire(info.buttonAirportSetting, manager.AirportManagement);
+			Wire(info.buttonAirportDesign, manager.AirportDesign);
+			Wire(city.buttonBack, manager.Back);
 			var objects = root.AddComponent<AirportObjectManager>();
 			objects._AirportUIManager = manager;
 		};
@@ -146,6 +162,26 @@ public static class Tables
 		};
 
 		Prefabs["Prefabs/Misc/ConnectingVC"] = root => { };
+		Prefabs["SubView/AirportScene/UpgradeAirportVC"] = root =>
+		{
+			var vc = Add<UpgradeAirportManager>(Child(root, "UpgradeAirport"));
+			Wire(vc.buttonUpgrade, vc.UpgradeAirport);
+			Wire(Child(root, "buttonClose").AddComponent<Button>(), vc.Close);
+		};
+		Prefabs["SubView/AirportScene/RequestSubVC"] = root =>
+		{
+			var vc = Add<RequestSubManager>(Child(root, "RequestSub"));
+			Wire(vc.buttonRequest, vc.RequestSub);
+			Wire(Child(root, "buttonClose").AddComponent<Button>(), vc.Close);
+		};
+		Prefabs["SubView/AirportScene/SubBusinessVC"] = root =>
+		{
+			var vc = Add<SubBusinessManager>(Child(root, "SubBusiness"));
+			Wire(vc.buttonHotel, vc.SetHotel);
+			Wire(vc.buttonLimousine, vc.SetLimousine);
+			Wire(vc.buttonTravel, vc.SetTravel);
+			Wire(Child(root, "buttonClose").AddComponent<Button>(), vc.Close);
+		};
 		Prefabs["SubView/HelpVC"] = root => Wire(Child(root, "buttonClose").AddComponent<Button>(), Add<Help>(root).Close);
 		Prefabs["SubView/RouteListVC"] = root =>
 		{

@@ -230,8 +230,7 @@ public class AirportManager : MonoBehaviour {
 	public void updateParkingPlanes() {
 		int i = 0;
 
-		// Parked plane count by level: 0,1,2,2,4 then 6 from level 5; this only turns planes on,
-		// so ones active before stay active.
+		// Parked plane count by level: 0,1,2,2,4 then 6 from level 5; the rest are turned off.
 		if(gl.AirportInfo [gl.SelectedCityforAirport].level <= 0) {
 			i = 0;
 		}
@@ -251,8 +250,8 @@ public class AirportManager : MonoBehaviour {
 			i = 6;
 		}
 
-		for(int j=0; j<i; j++) {
-			ParkingPlanes[j].SetActive(true);
+		for(int j=0; j<ParkingPlanes.Length; j++) {
+			ParkingPlanes[j].SetActive(j < i);
 		}
 	}
 }

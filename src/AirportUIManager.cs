@@ -370,7 +370,7 @@ public class AirportUIManager : BaseObject
 				// are integers the quotient truncates, and any fill below 100% shows as 0.
 				// Example: 300 / (40 * 10) gives 0, not 0.75.
 				sliderTankPer.value = gl.HoldingFuel[0] / (40 * totalFuelTank);
-				textTankPer.text = string.Format("{0}", string.Format("{0:f1}", (gl.HoldingFuel[0] / (40 * totalFuelTank) * 100)));		// (e) 59-4. 비용 월 부
+				textTankPer.text = string.Format("{0}%", string.Format("{0:f1}", (gl.HoldingFuel[0] / (40 * totalFuelTank) * 100)));		// (e) 59-4. 비용 월 부
 			}
 			sliderTankPer.enabled = false;
 		}

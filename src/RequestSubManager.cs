@@ -370,13 +370,13 @@ public class RequestSubManager : NetworkObject
 
         if (gl.SelectedFacility == 3)
         {
-			// Projects usage onto the changed network-wide tank count, preNum minus this airport's
-			// tanks plus setNum. Example: 50% with preNum 4, local tanks 2 and setNum 3 gives 50 *
-			// 4/5 = 40%.
-			if ((preUsageRate * ((float)preNum / ((float)preNum - (float)gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank + (float)setNum))) > 0)
+			// Projects usage onto the changed network-wide tank count, totalFuelTank minus this
+			// airport's tanks plus setNum. Example: 50% with 4 tanks in all, local tanks 2 and
+			// setNum 3 gives 50 * 4/5 = 40%.
+			if ((preUsageRate * ((float)totalFuelTank / ((float)totalFuelTank - (float)gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank + (float)setNum))) > 0)
             {
-				textUsingRate.text = string.Format("{0:f1}", (preUsageRate * ((float)preNum / ((float)preNum - (float)gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank + (float)setNum)))) + "%";
-				newUsageRate = preUsageRate * ((float)preNum / ((float)preNum - (float)gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank + (float)setNum));
+				textUsingRate.text = string.Format("{0:f1}", (preUsageRate * ((float)totalFuelTank / ((float)totalFuelTank - (float)gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank + (float)setNum)))) + "%";
+				newUsageRate = preUsageRate * ((float)totalFuelTank / ((float)totalFuelTank - (float)gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank + (float)setNum));
             }
 			else
             {

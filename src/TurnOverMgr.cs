@@ -332,6 +332,19 @@ public static class TurnOverMgr
 			gl.TravelerHistory[i] = gl.TravelerHistory[i - 1];
 		gl.TravelerHistory[0] = traveler / Global.CITY_NUM;
 
+		// An ordered airport upgrade is done when its turn comes: one level up, with the slots and
+		// runways of the new level (the new-game rule).
+		for (int c = 0; c < Global.CITY_NUM; c++)
+		{
+			Global.airport_info a = gl.AirportInfo[c];
+			if (a.order_status == 0 || gl.TurnNum + 1 < a.upgrade_turn)
+				continue;
+			a.order_status = 0;
+			a.level = Mathf.Min(a.level + 1, 7);
+			a.total_slot = a.level == 7 ? 2600 : (int)(Mathf.Pow(a.level + 1, 1.2f) * 2) * 100;
+			a.runaway_num = Mathf.Min((a.level + 2) / 2, 3);
+		}
+
 		// An event that has run its period ends; the list stays packed, as the demand step reads it.
 		int n = 0;
 		for (int i = 0; i < gl.gameEvent.Length; i++)

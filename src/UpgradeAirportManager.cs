@@ -114,7 +114,7 @@ public class UpgradeAirportManager : NetworkObject {
 			updateCost ();
 		} else if (request_idx == REQUEST.UPGRADE_AIRPORT) {
 			gl.AirportInfo [gl.SelectedCityforAirport].order_status = 3;
-			gl.CompanyCash [gl.CompanyIndex] -= upgradeCost;
+			gl.CompanyCash [0] -= upgradeCost;
 			// The upgrade finishes three turns from now, which matches the "3 month" time shown in
 			// updateView.
 			gl.AirportInfo[gl.SelectedCityforAirport].upgrade_turn = gl.TurnNum + 3;
