@@ -1,6 +1,8 @@
 // The start: loads the first scene, runs frames and reads the player's commands from standard input.
 //   call OBJECT METHOD [ARG]   what a scene-wired button or touch does
 //   click OBJECT               a tap: select it, press, invoke its Button.onClick, release
+//   hold OBJECT SECONDS        a finger held on it, then lifted
+//   drag OBJECT DX             a finger put on it and moved sideways by DX
 //   frames N                   run N frames (1/30 s each)
 //   show                       each active root's visible texts and its buttons' states
 //   scene NAME                 loads a scene, as the game's own code does
@@ -66,6 +68,12 @@ public static class Program
 			case "click":
 				if (parts.Length < 2) return "usage: click OBJECT";
 				return Click(parts[1]);
+			case "hold":
+				if (parts.Length < 3) return "usage: hold OBJECT SECONDS";
+				return Hold(parts[1], float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture));
+			case "drag":
+				if (parts.Length < 3) return "usage: drag OBJECT DX";
+				return Drag(parts[1], float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture));
 			default:
 				return "unknown command: " + parts[0];
 		}
@@ -95,6 +103,44 @@ public static class Program
 		Input.Press();
 		Run(1);
 		if (b != null) b.onClick.Invoke();
+		Input.Release();
+		Run(2);
+		return "";
+	}
+
+	/// <summary>A finger held on the object for a while, then lifted (buttons that repeat while held).</summary>
+	static string Hold(string name, float seconds)
+	{
+		GameObject g = Engine.Find(name, false);
+		if (g == null) return "no active object " + name;
+		EventSystem.current.SetSelectedGameObject(g);
+		Input.Press();
+		Run(1);
+		for (int i = 0; i < (int)(seconds * 30); i++)
+		{
+			Input.Touch(TouchPhase.Stationary, Vector2.zero);
+			Run(1);
+		}
+		Input.Release();
+		Run(2);
+		return "";
+	}
+
+	/// <summary>A finger put on the object and moved sideways by dx, in steps of ten.</summary>
+	static string Drag(string name, float dx)
+	{
+		GameObject g = Engine.Find(name, false);
+		if (g == null) return "no active object " + name;
+		EventSystem.current.SetSelectedGameObject(g);
+		Input.Press();
+		Run(1);
+		float x = 0;
+		while (Mathf.Abs(x) < Mathf.Abs(dx))
+		{
+			x += Mathf.Sign(dx) * Mathf.Min(10f, Mathf.Abs(dx) - Mathf.Abs(x));
+			Input.Touch(TouchPhase.Moved, new Vector2(x, 0));
+			Run(1);
+		}
 		Input.Release();
 		Run(2);
 		return "";

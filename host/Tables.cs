@@ -79,7 +79,13 @@ public static class Tables
 			for (int i = 0; i < 10; i++)
 				Under(menu.main_button_text[i], menu.main_button[i].gameObject);
 			Under(menu.buy_plane_button_text[0], Child(menu.gameObject, "buttonBuyPlane").AddComponent<Button>().gameObject);
-			Wire(menu.main_button[0], menu.OnTouchRouteList);
+			Wire(menu.main_button[0], menu, "OpenView", "SubView/RouteListVC");
+			Wire(menu.main_button[4], menu, "OpenView", "SubView/Investment/InvestmentVC");
+			Wire(menu.main_button[5], menu, "OpenView", "SubView/Human/HumanVC");
+			Wire(menu.main_button[6], menu, "OpenView", "SubView/MnA/MnAVC");
+			var preview = Child(canvas, "PlanePreview");
+			preview.AddComponent<PlaneRotate>();
+			preview.AddComponent<SelectPlanesModel>();
 			Wire(menu.main_button[9], menu.ShowNextTurnMessage);
 			var side = Add<SideStatusManager>(Child(canvas, "SideStatus"), ("group_status", 9), ("group_status_move_point", 18),
 				("airplane_button", 2), ("airplane_button_symbol", 2), ("airplane_button_sprite", 3),
@@ -162,6 +168,59 @@ public static class Tables
 		};
 
 		Prefabs["Prefabs/Misc/ConnectingVC"] = root => { };
+		Prefabs["SubView/MnA/MnAVC"] = root =>
+		{
+			var panel = Child(root, "MnA");
+			var vc = panel.AddComponent<MnA>();
+			vc.prefab = Resources.Load<GameObject>("Prefabs/MnA/MnAUnit");
+			Fill(vc);
+			Wire(Child(root, "buttonClose").AddComponent<Button>(), vc.Close);
+			Wire(Child(root, "buttonHelp").AddComponent<Button>(), vc.Help);
+		};
+		Prefabs["Prefabs/MnA/MnAUnit"] = root =>
+		{
+			var unit = root.AddComponent<MnAUnit>();
+			unit.buttonBuy = Child(root, "ButtonBuy").AddComponent<Button>();
+			Child(unit.buttonBuy.gameObject, "Text").AddComponent<Text>();
+			unit.buttonView = Child(root, "ButtonView").AddComponent<Button>();
+			Fill(unit);
+		};
+		Prefabs["SubView/Investment/InvestmentVC"] = root =>
+		{
+			var vc = Add<InvestmentVC>(Child(root, "Investment"), ("inveContinentName", 6), ("nameValueCircle", 6), ("nameValue", 6));
+			Wire(vc.serviceMinusButton, vc.OnTouchMinusButton);
+			Wire(vc.servicePlusButton, vc.OnTouchPlusButton);
+			Wire(vc.namevalueButton, vc.OnTouchModify);
+			Wire(vc.fuelTradeButton, vc.OnTouchTrade);
+			Wire(Child(root, "buttonClose").AddComponent<Button>(), vc.OnTouchClose);
+		};
+		Prefabs["SubView/Human/HumanVC"] = root =>
+		{
+			var vc = Add<HumanVC>(Child(root, "Human"), ("humanEmptype", 5), ("humanTotalsalary", 5), ("empRate", 5), ("empSalary", 5), ("empTotalSalary", 5),
+				("levelImg", 6), ("imageEmpRateGraph", 5), ("imageEmpSalaryGraph", 5), ("empRateBtn", 2), ("empSalaryBtn", 2), ("satisImg", 2));
+			for (int i = 0; i < 2; i++)
+			{
+				Wire(vc.empRateBtn[i], vc, "OnTouchRateButton", i);
+				Wire(vc.empSalaryBtn[i], vc, "OnTouchSalaryButton", i);
+			}
+			Wire(Child(root, "buttonClose").AddComponent<Button>(), vc.OnTouchClose);
+		};
+		Prefabs["SubView/Misc/SelectCompanyLogoVC"] = root =>
+		{
+			var vc = root.AddComponent<SelectCompanyLogo>();
+			vc.prefabScrollUnit = Resources.Load<GameObject>("Prefabs/Misc/LogoUnit");
+			Fill(vc);
+		};
+		Prefabs["Prefabs/Misc/LogoUnit"] = root =>
+		{
+			root.AddComponent<Button>();
+			Child(root, "Image").AddComponent<Image>();
+		};
+		Prefabs["SubView/Misc/UserInfomationVC"] = root =>
+		{
+			var vc = Add<UserInfomationVC>(root, ("textValue", 3));
+			Add<UserInfomationLongClick>(root, ("longClickButton", 6));
+		};
 		Prefabs["SubView/AirportScene/UpgradeAirportVC"] = root =>
 		{
 			var vc = Add<UpgradeAirportManager>(Child(root, "UpgradeAirport"));

@@ -63,12 +63,12 @@ public class MainButtonMgr : BaseObject
 		SceneLoader.Pmgr.ReDrawCurve();
 	}
 
-	/// <summary>The routes menu: the viewed company's route list over the main screen.</summary>
-	public void OnTouchRouteList()
+	/// <summary>A menu button: its screen (a Resources path) over the main screen.</summary>
+	public void OpenView(string path)
 	{
 		gl.PlaySound_OpeningPage();
-		GameObject list = Instantiate(Resources.Load<GameObject>("SubView/RouteListVC"));
-		list.transform.SetParent(SceneLoader.GameMainScene.transform);
+		GameObject view = Instantiate(Resources.Load<GameObject>(path));
+		view.transform.SetParent(SceneLoader.GameMainScene.transform);
 	}
 
 	/// <summary>Asks whether to end the month; Yes runs one turn and opens the turn report.</summary>

@@ -52,7 +52,7 @@ public class SelectPlanesModel : BaseObject {
 		for (int _i=0; _i<8; _i++) {
 			// Colour channels are divided by 255 to fit Color's 0 to 1 range; a part the model
 			// lacks stays null and is skipped.
-			if(partMaterial[_i]!=null) partMaterial[_i].color=new Color(gl.CompanyPlaneColor[0,_i,0]/255,gl.CompanyPlaneColor[0,_i,1]/255,gl.CompanyPlaneColor[0,_i,2]/255);
+			if(partMaterial[_i]!=null) partMaterial[_i].color=new Color(gl.CompanyPlaneColor[0,_i,0]/255f,gl.CompanyPlaneColor[0,_i,1]/255f,gl.CompanyPlaneColor[0,_i,2]/255f);
 		}
 		// With no logo chosen, the placeholder texture is made fully transparent.
 		if (gl.CompanyLogoIndex [0] < 0) {

@@ -361,7 +361,19 @@ namespace UnityEngine
 		public Vector2 sizeDelta = new Vector2(100, 100);
 		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
 		public Vector2 offsetMin, offsetMax;
-		public Vector2 anchoredPosition { get { return new Vector2(localPosition.x, localPosition.y); } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
+		/// <summary>The position against the anchors' point in the parent's rect.</summary>
+		public Vector2 anchoredPosition
+		{
+			get { Vector2 a = AnchorPoint(); return new Vector2(localPosition.x - a.x, localPosition.y - a.y); }
+			set { Vector2 a = AnchorPoint(); localPosition = new Vector3(value.x + a.x, value.y + a.y, localPosition.z); }
+		}
+		Vector2 AnchorPoint()
+		{
+			var p = parentValue as RectTransform;
+			if (p == null) return Vector2.zero;
+			Rect r = p.rect;
+			return new Vector2(r.x + r.width * (anchorMin.x + anchorMax.x) / 2, r.y + r.height * (anchorMin.y + anchorMax.y) / 2);
+		}
 		public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
 	}
 }

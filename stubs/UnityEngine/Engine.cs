@@ -396,6 +396,8 @@ namespace UnityEngine
 						f.SetValue(c, a);
 					}
 					else if (v == null && IsFillable(ft)) f.SetValue(c, Blank(c.gameObject, ft, f.Name));
+					// An event the editor serializes is never null, even with no listener.
+					else if (v == null && typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(ft)) f.SetValue(c, Activator.CreateInstance(ft));
 				}
 		}
 

@@ -46,30 +46,31 @@ namespace UnityEngine
 		public int tapCount;
 	}
 
-	/// <summary>No key is ever down. A finger touches only when the host taps the screen (Press, then
-	/// Release): Fire1 and the first mouse button go down and up, as a one-finger touch in place.</summary>
+	/// <summary>No key is ever down. A finger touches only where the host puts it, one frame at a
+	/// time (Touch): Fire1 and the first mouse button follow it, as a one-finger touch.</summary>
 	public static class Input
 	{
-		static long downFrame = -1, upFrame = -1;
-		/// <summary>The finger goes down in the next frame.</summary>
-		public static void Press() { downFrame = Engine.frameCount + 1; }
-		/// <summary>The finger comes up in the next frame.</summary>
-		public static void Release() { upFrame = Engine.frameCount + 1; }
-		static bool Down { get { return Engine.frameCount == downFrame; } }
-		static bool Up { get { return Engine.frameCount == upFrame; } }
-		public static int touchCount { get { return Down || Up ? 1 : 0; } }
-		public static Touch GetTouch(int i) { return new Touch { phase = Down ? TouchPhase.Began : TouchPhase.Ended, tapCount = 1 }; }
-		public static Touch[] touches { get { return touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) }; } }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static bool GetMouseButton(int b) { return b == 0 && Engine.frameCount >= downFrame && Engine.frameCount < upFrame; }
-		public static bool GetMouseButtonDown(int b) { return b == 0 && Down; }
-		public static bool GetMouseButtonUp(int b) { return b == 0 && Up; }
+		static long frame = -1;
+		static TouchPhase phase;
+		static Vector2 position;
+		/// <summary>The finger's state in the next frame.</summary>
+		public static void Touch(TouchPhase p, Vector2 at) { frame = Engine.frameCount + 1; phase = p; position = at; }
+		public static void Press() { Touch(TouchPhase.Began, Vector2.zero); }
+		public static void Release() { Touch(TouchPhase.Ended, position); }
+		static bool On { get { return Engine.frameCount == frame; } }
+		public static int touchCount { get { return On ? 1 : 0; } }
+		public static Touch GetTouch(int i) { return new Touch { phase = phase, position = position, tapCount = 1 }; }
+		public static Touch[] touches { get { return On ? new[] { GetTouch(0) } : new Touch[0]; } }
+		public static Vector3 mousePosition { get { return position; } }
+		public static bool GetMouseButton(int b) { return b == 0 && On && phase != TouchPhase.Ended && phase != TouchPhase.Canceled; }
+		public static bool GetMouseButtonDown(int b) { return b == 0 && On && phase == TouchPhase.Began; }
+		public static bool GetMouseButtonUp(int b) { return b == 0 && On && phase == TouchPhase.Ended; }
 		public static bool GetKeyDown(KeyCode k) { return false; }
 		public static bool GetKey(KeyCode k) { return false; }
 		public static bool GetKeyUp(KeyCode k) { return false; }
 		public static float GetAxis(string name) { return 0; }
-		public static bool GetButtonDown(string name) { return name == "Fire1" && Down; }
-		public static bool GetButtonUp(string name) { return name == "Fire1" && Up; }
+		public static bool GetButtonDown(string name) { return name == "Fire1" && GetMouseButtonDown(0); }
+		public static bool GetButtonUp(string name) { return name == "Fire1" && GetMouseButtonUp(0); }
 		public static bool GetButton(string name) { return name == "Fire1" && GetMouseButton(0); }
 		public static bool multiTouchEnabled { get; set; }
 	}

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -51,8 +52,18 @@ public class SaveLoadTests
 		Assert.Equal(830.5f, gl.Plane[2][0].speed);
 		Assert.Equal(new[] { hubs[2], hubs[3] }, gl.Route[2][0].city);
 		Assert.Equal(1234, gl.Route[2][0].passenger[3]);
-		Assert.Equal(1, gl.RouteSum[hubs[2], hubs[3]].company_num[0]);
-		Assert.Equal(4, gl.RouteSum[hubs[3], hubs[2]].schedule_num[0]);
+		// The competition on each city pair is counted again from the loaded routes.
+		int flying = 0, flights = 0;
+		for (int u = 0; u < gl.TotalPlayerNum; u++)
+			for (int r = 0; r < gl.RouteNum[u]; r++)
+			{
+				var x = gl.Route[u][r];
+				if (x.classify == 0 && x.schedule > 0 && x.city.OrderBy(c => c).SequenceEqual(new[] { hubs[2], hubs[3] }.OrderBy(c => c)))
+				{ flying++; flights += x.schedule; }
+			}
+		Assert.True(flying >= 1);
+		Assert.Equal(flying, gl.RouteSum[hubs[2], hubs[3]].company_num[0]);
+		Assert.Equal(flights, gl.RouteSum[hubs[3], hubs[2]].schedule_num[0]);
 		Assert.Equal(1, gl.AlarmNum);
 		Assert.Equal(new[] { 1, 2, 3 }, gl.Alarm[0].arg);
 
