@@ -1,6 +1,7 @@
 // The start: loads the first scene, runs frames and reads the player's commands from standard input.
 //   call OBJECT METHOD [ARG]   what a scene-wired button or touch does
 //   click OBJECT               a tap: select it, press, invoke its Button.onClick, release
+//   type OBJECT TEXT           typing into an input field, or setting a slider
 //   hold OBJECT SECONDS        a finger held on it, then lifted
 //   drag OBJECT DX             a finger put on it and moved sideways by DX
 //   frames N                   run N frames (1/30 s each)
@@ -68,6 +69,9 @@ public static class Program
 			case "click":
 				if (parts.Length < 2) return "usage: click OBJECT";
 				return Click(parts[1]);
+			case "type":
+				if (parts.Length < 3) return "usage: type OBJECT TEXT";
+				return Type(parts[1], parts.Length > 3 ? parts[2] + " " + parts[3] : parts[2]);
 			case "hold":
 				if (parts.Length < 3) return "usage: hold OBJECT SECONDS";
 				return Hold(parts[1], float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture));
@@ -103,7 +107,27 @@ public static class Program
 		Input.Press();
 		Run(1);
 		if (b != null) b.onClick.Invoke();
+		Toggle t = g.GetComponents<Toggle>().FirstOrDefault();
+		if (t != null && t.interactable) t.isOn = t.group != null || !t.isOn;
 		Input.Release();
+		Run(2);
+		return "";
+	}
+
+	/// <summary>Typing into an input field (ended with enter), or setting a slider to a value.</summary>
+	static string Type(string name, string text)
+	{
+		GameObject g = Engine.Find(name, false);
+		if (g == null) return "no active object " + name;
+		InputField field = g.GetComponents<InputField>().FirstOrDefault();
+		Slider slider = g.GetComponents<Slider>().FirstOrDefault();
+		if (field != null)
+		{
+			field.text = text;
+			field.onEndEdit.Invoke(text);
+		}
+		else if (slider != null) slider.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+		else return name + " takes no typing";
 		Run(2);
 		return "";
 	}

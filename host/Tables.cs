@@ -31,6 +31,34 @@ public static class Tables
 		part.transform.SetParent(parent.transform, false);
 	}
 
+	/// <summary>The options screen: sliders, toggles in their groups, graphic buttons, the auto-save stepper.</summary>
+	static void Options(GameObject root)
+	{
+		var save = Add<MinusPlusManager>(Child(root, "AutoSave"));
+		var vc = root.AddComponent<OptionVC>();
+		vc._AutoSaveMinusPlusManager = save;
+		Fill(vc, ("btnImage", 2), ("distanceToggle", 2), ("incrementToggle", 2), ("graphicButton", 3), ("graphicButtonSprite", 2));
+		save.OnEvent.AddPersistentListener(vc, "updateAutoSave");
+		foreach (var slider in new[] { vc.musicVolumeSlider, vc.soundVolumeSlider })
+		{
+			slider.maxValue = 10;
+			slider.wholeNumbers = true;
+		}
+		vc.musicVolumeSlider.onValueChanged.AddPersistentListener(vc, "OnMusicValueChanged");
+		vc.soundVolumeSlider.onValueChanged.AddPersistentListener(vc, "OnSoundValueChanged");
+		var distance = Child(root, "DistanceGroup").AddComponent<ToggleGroup>();
+		var increment = Child(root, "IncrementGroup").AddComponent<ToggleGroup>();
+		foreach (var t in vc.distanceToggle) { t.group = distance; t.onValueChanged.AddPersistentListener(vc, "OnDistanceValueChanged"); }
+		foreach (var t in vc.incrementToggle) { t.group = increment; t.onValueChanged.AddPersistentListener(vc, "OnIncrementValueChanged"); }
+		for (int i = 0; i < 3; i++)
+			Wire(vc.graphicButton[i], vc, "OnClickGraphicQuality", i);
+		Wire(vc.musicOnOff, vc.OnTouchMusic);
+		Wire(vc.soundOnOff, vc.OnTouchSound);
+		Wire(Child(root, "buttonEmission").AddComponent<Button>(), vc.OnTouchEmission);
+		Wire(Child(root, "buttonPlaneAutoReplace").AddComponent<Button>(), vc.OnTouchPlaneAutoReplace);
+		Wire(Child(root, "buttonClose").AddComponent<Button>(), vc.OnTouchClose);
+	}
+
 	public static void Register()
 	{
 		Scenes.Clear();
@@ -41,13 +69,19 @@ public static class Tables
 		Scenes["Title"] = () =>
 		{
 			Add<Global>(Root("Global", "Global"));
-			Add<GameManager>(Root("GameManager", "GameManager"), ("prefabLoadingVC", -1));
+			var manager = Add<GameManager>(Root("GameManager", "GameManager"), ("prefabLoadingVC", -1));
+			manager.gameObject.AddComponent<GameCenterMgr>();
+			// The title shows the globe behind its menu.
+			Add<PlanetManager>(Root("Planet"));
 			var title = Add<TitleManager>(Root("TitleVC"));
 			Wire(title.buttonLoadGame, title.OnLoadGame);
 			Wire(title.buttonPreGame, title.OnPreviousGame);
 			Wire(title.buttonFull, title.OnFullVersion);
 			Wire(title.buttonGameCenter, title.OnLeaderBoard);
 			Wire(title.buttonLandingSimulation, title.OnTouchLandingSimulation);
+			Wire(Child(title.gameObject, "buttonCredit").AddComponent<Button>(), title.OnCredit);
+			Wire(Child(title.gameObject, "buttonGraphicSetting").AddComponent<Button>(), title.OnGraphicSetting);
+			Wire(Child(title.gameObject, "buttonTips").AddComponent<Button>(), title.OnTips);
 		};
 
 		Scenes["SelectMainHub"] = () =>
@@ -83,6 +117,7 @@ public static class Tables
 			Wire(menu.main_button[4], menu, "OpenView", "SubView/Investment/InvestmentVC");
 			Wire(menu.main_button[5], menu, "OpenView", "SubView/Human/HumanVC");
 			Wire(menu.main_button[6], menu, "OpenView", "SubView/MnA/MnAVC");
+			Wire(menu.main_button[7], menu, "OpenView", "SubView/Option/OptionVC");
 			var preview = Child(canvas, "PlanePreview");
 			preview.AddComponent<PlaneRotate>();
 			preview.AddComponent<SelectPlanesModel>();
@@ -168,6 +203,23 @@ public static class Tables
 		};
 
 		Prefabs["Prefabs/Misc/ConnectingVC"] = root => { };
+		Prefabs["SubView/Option/OptionVC"] = Options;
+		Prefabs["SubView/Option/GraphicSettingVC"] = Options;
+		Prefabs["SubView/Title/CreditVC"] = root =>
+		{
+			var credits = Add<Credits>(root);
+			// The list of names is taller than the view it scrolls through.
+			credits.scrolling_layer.GetComponent<RectTransform>().sizeDelta = new Vector2(900, 2400);
+			Wire(Child(root, "buttonClose").AddComponent<Button>(), credits.Close);
+		};
+		Prefabs["Prefabs/Misc/WebViewVC"] = root => Wire(Child(root, "buttonBack").AddComponent<Button>(), Add<WebViewVC>(root).OnTouchBack);
+		Prefabs["SubView/Title/RegisterNicknameVC"] = root =>
+		{
+			var vc = Add<RegisterNickname>(root);
+			vc.inputNickname.onEndEdit.AddPersistentListener(vc, "OnInputEnded");
+			Wire(vc.buttonRegister, vc.OnRegister);
+			Wire(Child(root, "buttonClose").AddComponent<Button>(), vc.OnClose);
+		};
 		Prefabs["SubView/MnA/MnAVC"] = root =>
 		{
 			var panel = Child(root, "MnA");

@@ -83,11 +83,11 @@ public class OptionVC : MonoBehaviour
 		{
 			if (i == gl.DistanceUnits)
 			{
-				distanceToggle[gl.DistanceUnits].isOn = true;
+				distanceToggle[i].isOn = true;
 			}
 			else
 			{
-				distanceToggle[gl.DistanceUnits].isOn = false;
+				distanceToggle[i].isOn = false;
 			}
 		}
 
@@ -95,11 +95,11 @@ public class OptionVC : MonoBehaviour
 		{
 			if (i == gl.IncrementRoutes)
 			{
-				incrementToggle[gl.IncrementRoutes].isOn = true;
+				incrementToggle[i].isOn = true;
 			}
 			else
 			{
-				incrementToggle[gl.IncrementRoutes].isOn = false;
+				incrementToggle[i].isOn = false;
 			}
 		}
 

@@ -183,7 +183,16 @@ namespace UnityEngine.UI
 		public bool isOn
 		{
 			get { return on; }
-			set { if (on == value) return; on = value; onValueChanged.Invoke(value); }
+			set
+			{
+				if (on == value) return;
+				on = value;
+				// In a group, the toggle turned on turns the others off.
+				if (value && group != null)
+					foreach (var other in transform.root.GetComponentsInChildren<Toggle>(true))
+						if (other != this && other.group == group) other.isOn = false;
+				onValueChanged.Invoke(value);
+			}
 		}
 	}
 
