@@ -56,8 +56,13 @@ public class CompanyTests
 	{
 		InGameMain();
 		gl.InvestService[0] = 6;
+		// One route flown by a B737-600: the service base is its payload / 15, the cost base * 6^1.7.
+		gl.CompanyCash[0] += gl.PlaneInfo[15].price;
+		Function.AddPlaneForAI(0, 15, 0);
+		Function.AddNewRoute(0, 0, new[] { gl.MainCity[0], gl.MainCity[1] }, 0);
 		GameHost.Do("click main_button4", "frames 2");
 		Assert.Contains("customserviceLevel: 6", Program.Show());
+		Assert.Contains("customserviceCost: " + Currency.currencyL((long)(gl.PlaneInfo[15].max_payload / 15 * Mathf.Pow(6, 1.7f))) + "/month", Program.Show());
 		GameHost.Do("click servicePlusButton");
 		Assert.Equal(7, gl.InvestService[0]);
 		Assert.False(GameHost.Find("servicePlusButton").GetComponent<Button>().interactable);
@@ -79,6 +84,8 @@ public class CompanyTests
 		HumanVC.CountStaffAndSeats(u);
 		int pilots = gl.EmployeeNum[u, 0];
 		Assert.True(pilots > 0);
+		// Pay is the job's base raised 10% a pay level.
+		Assert.Equal((int)(8200 * (gl.SalaryRate[u] * 0.1f + 1)), gl.EmployeeSalary[u, 0]);
 		gl.CompanyIndex = 0;
 		GameHost.Do("click main_button5", "frames 2");
 		Assert.Contains("humanEmptype0: Pilots", Program.Show());

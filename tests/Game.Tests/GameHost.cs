@@ -39,6 +39,12 @@ public static class GameHost
 		return output;
 	}
 
+	/// <summary>Runs frames until the condition holds (a reply from the server takes a few), at most max.</summary>
+	public static void Until(Func<bool> condition, int max = 300)
+	{
+		for (int i = 0; i < max && !condition(); i++) Engine.Frame();
+	}
+
 	public static Global gl { get { return SceneLoader.gl; } }
 	public static GameObject Find(string name) { return Engine.Find(name, false); }
 }

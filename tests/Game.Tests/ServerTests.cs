@@ -36,6 +36,7 @@ public class ServerTests : IDisposable
 	}
 
 	static string Message() { return GameHost.Find("textMessage")?.GetComponent<UnityEngine.UI.Text>().text; }
+	static void Await(string start) { GameHost.Until(() => Message() != null && Message().StartsWith(start)); }
 
 	static void ContinueInGameMain()
 	{
@@ -49,9 +50,11 @@ public class ServerTests : IDisposable
 	public void FullVersionFromTheTitleIsRefusedByTheStore()
 	{
 		GameHost.Start();
-		GameHost.Do("click btnApply", "call TitleVC OnFullVersion", "frames 10");
+		GameHost.Do("click btnApply", "call TitleVC OnFullVersion");
+		Await("You do not own");
 		Assert.Equal("You do not own the full version yet. Buy it now?", Message());
-		GameHost.Do("click buttonOk", "frames 15");
+		GameHost.Do("click buttonOk");
+		Await("The purchase");
 		Assert.Equal("The purchase did not go through.", Message());
 		Assert.Equal(0, GameHost.gl.FullVersion);
 		Assert.False(File.Exists(Path.Combine(GameHost.DataDir, "at4_full_ver.dat")));
@@ -63,7 +66,10 @@ public class ServerTests : IDisposable
 	{
 		GameHost.Start();
 		AndroidPlugin.PurchaseSucceeds = true;
-		GameHost.Do("click btnApply", "call TitleVC OnFullVersion", "frames 10", "click buttonOk", "frames 20");
+		GameHost.Do("click btnApply", "call TitleVC OnFullVersion");
+		Await("You do not own");
+		GameHost.Do("click buttonOk");
+		Await("The purchase");
 		Assert.Equal("The purchase could not be confirmed.", Message());
 		Assert.Equal(0, GameHost.gl.FullVersion);
 		Assert.False(File.Exists(Path.Combine(GameHost.DataDir, "at4_full_ver.dat")));
@@ -71,7 +77,7 @@ public class ServerTests : IDisposable
 		// An account that owns the full version gets no key from the server either.
 		GameHost.Do("click buttonMessage");
 		GameHost.Find("GameManager").SendMessage("FullVerState", "1");
-		GameHost.Do("frames 20");
+		Await("Something");
 		Assert.Equal("Something went wrong.\n[full_ver_code_refused]", Message());
 		Assert.False(File.Exists(Path.Combine(GameHost.DataDir, "at4_full_ver.dat")));
 	}
@@ -83,12 +89,15 @@ public class ServerTests : IDisposable
 		long cash = GameHost.gl.CompanyCash[0];
 		GameHost.Do("call SideStatus OnTouchAirplaneButton 1");
 		Assert.Equal("Spend 100 credit on more order slots?", Message());
-		GameHost.Do("click buttonOk", "frames 12");
+		GameHost.Do("click buttonOk");
+		Await("You do not have enough credit");
 		Assert.Equal("You do not have enough credit. Open the store?", Message());
-		GameHost.Do("click buttonOk", "frames 15");
+		GameHost.Do("click buttonOk");
+		GameHost.Until(() => GameHost.Find("buttonBuys0") != null && GameHost.Find("buttonBuys0").GetComponent<UnityEngine.UI.Button>().interactable);
 		string screen = Program.Show();
 		Assert.Contains("[buttonBuys0] on  $0.99 | $ 200,000K", screen);
-		GameHost.Do("click buttonBuys1", "frames 15");
+		GameHost.Do("click buttonBuys1");
+		Await("The purchase");
 		Assert.Equal("The purchase did not go through.", Message());
 		Assert.Contains("[buttonBuys1] on", Program.Show());
 		Assert.Equal(cash, GameHost.gl.CompanyCash[0]);
@@ -100,7 +109,8 @@ public class ServerTests : IDisposable
 		ContinueInGameMain();
 		GameHost.Do("call SideStatus OnTouchAirportCancel");
 		Assert.Equal("Stop building this airport?", Message());
-		GameHost.Do("click buttonOk", "frames 5");
+		GameHost.Do("click buttonOk");
+		GameHost.Until(() => GameHost.Find("ConnectingVC(Clone)") == null);
 		Assert.Contains(server.Log, l => l.StartsWith("/AT4/airport/cancel_airport_build.php"));
 		Assert.Null(GameHost.Find("ConnectingVC(Clone)"));
 	}
@@ -109,7 +119,8 @@ public class ServerTests : IDisposable
 	public void ChannelListPagesAndJoinsAChannel()
 	{
 		GameHost.Start();
-		GameHost.Do("click btnApply", "scene SelectChannel", "frames 5");
+		GameHost.Do("click btnApply", "scene SelectChannel");
+		GameHost.Until(() => GameHost.Find("buttonChannel0") != null && GameHost.Find("textChannel0").GetComponent<UnityEngine.UI.Text>().text != "");
 		string screen = Program.Show();
 		Assert.Contains("[buttonChannel0] on  Ch.1 | 1960.1 | Users : 40", screen);
 		Assert.Contains("[buttonPrevious] off", screen);
@@ -118,7 +129,8 @@ public class ServerTests : IDisposable
 		Assert.Contains("[buttonChannel2] on  Ch.23", screen);
 		Assert.Null(GameHost.Find("buttonChannel3"));
 		Assert.Contains("[buttonNext] off", screen);
-		GameHost.Do("click buttonPrevious", "click buttonChannel4", "click buttonConfirmOk", "frames 10");
+		GameHost.Do("click buttonPrevious", "click buttonChannel4", "click buttonConfirmOk");
+		Await("You have joined");
 		Assert.Equal(15, PlayerPrefs.GetInt("SAVE_CH"));
 		Assert.Equal("You have joined channel 15.", Message());
 	}
@@ -135,13 +147,15 @@ public class ServerTests : IDisposable
 		// A server that is down: five tries, then message 69 with the error.
 		server.Stop();
 		GameHost.Start();
-		GameHost.Do("click btnApply", "scene SelectChannel", "frames 80");
+		GameHost.Do("click btnApply", "scene SelectChannel");
+		Await("The server");
 		Assert.StartsWith("The server could not be reached.\n[", Message());
 		Assert.Null(GameHost.Find("ConnectingVC(Clone)"));
 
 		// The full-version check's fallbacks are fixed addresses: none is reached.
 		GameHost.Start();
-		GameHost.Do("click btnApply", "call TitleVC OnFullVersion", "frames 60");
+		GameHost.Do("click btnApply", "call TitleVC OnFullVersion");
+		Await("The server");
 		Assert.StartsWith("The server could not be reached.\n[Couldn't resolve host", Message());
 	}
 
@@ -151,7 +165,8 @@ public class ServerTests : IDisposable
 		// A server that answers 404 to everything: each try fails.
 		GameHost.Start();
 		Global.IP = server.Prefix + "missing/";
-		GameHost.Do("click btnApply", "scene SelectChannel", "frames 80");
+		GameHost.Do("click btnApply", "scene SelectChannel");
+		Await("The server");
 		Assert.Equal(5, server.Log.Count(l => l.StartsWith("/missing/initial_set/channel_info.php")));
 		Assert.StartsWith("The server could not be reached.\n[404", Message());
 
