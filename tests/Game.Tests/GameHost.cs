@@ -24,6 +24,7 @@ public static class GameHost
 	public static void Restart()
 	{
 		Engine.Reset();
+		UnityEngine.Random.InitState(1);
 		PlayerPrefs.Reload();
 		typeof(GameManager).GetField("count", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
 		foreach (var f in typeof(SceneLoader).GetFields(BindingFlags.Static | BindingFlags.Public)) f.SetValue(null, null);
