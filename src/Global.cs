@@ -117,6 +117,11 @@ public class Global : MonoBehaviour {
 	public class route_pre {
 		public int[] fare = new int[3];
 		public int schedule;
+
+		public route_pre Copy()
+		{
+			return new route_pre { fare = (int[])fare.Clone(), schedule = schedule };
+		}
 	}
 
 	public class route_sum {
@@ -492,18 +497,17 @@ public class Global : MonoBehaviour {
 		}
 	}
 
-	/// <summary>The message-box texts of a language, by message number (language/message_L).</summary>
+	/// <summary>The message-box texts of a language, by message number: the Lang table
+	/// language/message_L (English where the language has none).</summary>
 	public static string[] LoadMessages(int language)
 	{
 		var texts = new string[300];
-		TextAsset t = Resources.Load<TextAsset>("language/message_" + language) ?? Resources.Load<TextAsset>("language/message_0");
-		if (t != null)
-			foreach (string line in t.text.Split('\n')) {
-				int eq = line.IndexOf('=');
-				int idx;
-				if (eq > 0 && int.TryParse(line.Substring(0, eq), out idx) && idx < texts.Length)
-					texts[idx] = line.Substring(eq + 1).TrimEnd('\r').Replace("\\n", "\n");
-			}
+		int table = Resources.Load<TextAsset>("language/message_" + language) != null ? language : 0;
+		var lang = new Etc.Classes.Lang.Lang("language", "message_" + table);
+		for (int i = 0; i < texts.Length; i++) {
+			string text = lang.getString(i.ToString());
+			texts[i] = text == i.ToString() ? null : text;
+		}
 		return texts;
 	}
 
@@ -589,8 +593,7 @@ public class Global : MonoBehaviour {
 
 	public void CopyRoutePreData(int company, int dst, int src)
 	{
-		route_pre s = RoutePre[company, src];
-		RoutePre[company, dst] = new route_pre { fare = (int[])s.fare.Clone(), schedule = s.schedule };
+		RoutePre[company, dst] = RoutePre[company, src].Copy();
 	}
 
 	public void CopyMnAPlaneData(int dst_company, int src_company, int dst, int src)
@@ -601,8 +604,7 @@ public class Global : MonoBehaviour {
 	public void CopyMnARouteData(int dst_company, int src_company, int dst, int src)
 	{
 		Route[dst_company][dst] = Route[src_company][src].Copy();
-		route_pre s = RoutePre[src_company, src];
-		RoutePre[dst_company, dst] = new route_pre { fare = (int[])s.fare.Clone(), schedule = s.schedule };
+		RoutePre[dst_company, dst] = RoutePre[src_company, src].Copy();
 	}
 
 	// ---- sound ----
