@@ -2,6 +2,37 @@ using UnityEngine;
 
 public class AIPlayer : MonoBehaviour
 {	
+	/// <summary>The price an AI pays for an airport: by its level and its city's levels.</summary>
+	public static int AirportPrice(int viplounge_select)
+	{
+		Global gl = SceneLoader.gl;
+		int price = 0;
+		int viplounge_level = gl.AirportInfo[viplounge_select].level;
+		
+		if(viplounge_level >= 7)
+			price += 4600000;
+		else if(viplounge_level == 6)
+			price += 3400000;
+		else if(viplounge_level == 5)
+			price += 2650000;
+		else if(viplounge_level == 4)
+			price += 2050000;
+		else if(viplounge_level == 3)
+			price += 1500000;
+		else if(viplounge_level == 2)
+			price += 1000000;
+		else if(viplounge_level == 1)
+			price += 600000;
+		else if(viplounge_level == 0)
+			price += 300000;
+			
+		// Price example: airport level 3, busi_level 50, tour_level 30 gives 1500000 +
+		// (50*2+30)*400 + 300000 = 1852000.
+		price += (int)((gl.City[viplounge_select].busi_level * 2 + gl.City[viplounge_select].tour_level) * 400);
+		price += 300000;
+		return price;
+	}
+
 	public static void DoAIPlayer(int user)
 	{
 		Global gl = SceneLoader.gl;
@@ -174,30 +205,7 @@ public class AIPlayer : MonoBehaviour
 				
 				if(viplounge_select >= 0)
 				{
-					int price = 0;
-					int viplounge_level = gl.AirportInfo[viplounge_select].level;
-					
-					if(viplounge_level >= 7)
-						price += 4600000;
-					else if(viplounge_level == 6)
-						price += 3400000;
-					else if(viplounge_level == 5)
-						price += 2650000;
-					else if(viplounge_level == 4)
-						price += 2050000;
-					else if(viplounge_level == 3)
-						price += 1500000;
-					else if(viplounge_level == 2)
-						price += 1000000;
-					else if(viplounge_level == 1)
-						price += 600000;
-					else if(viplounge_level == 0)
-						price += 300000;
-						
-					// Price example: airport level 3, busi_level 50, tour_level 30 gives 1500000 +
-					// (50*2+30)*400 + 300000 = 1852000.
-					price += (int)((gl.City[viplounge_select].busi_level * 2 + gl.City[viplounge_select].tour_level) * 400);
-					price += 300000;
+					int price = AirportPrice(viplounge_select);
 					
 					if(gl.CompanyCash[user] >= price)
 					{

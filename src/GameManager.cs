@@ -135,6 +135,20 @@ public class GameManager : BaseObject {
 	/// before slots and the rank snapshot, and the city levels must be final before demand is
 	/// computed.
 	/// </summary>
+	/// <summary>
+	/// City growth scales with the turn count up to a 40% cap; at turn 240 it is 0.18, and from
+	/// about turn 534 it stays at 0.4. A new game grows the cities' levels by it once, and each
+	/// month by its change, so a level at a turn is the same however the game got there.
+	/// </summary>
+	public static float CityGrowthRate(int turn)
+	{
+		float rateVal = (turn/120f) * (0.09f);
+		if ( rateVal > 0.40f) {
+			rateVal = 0.4f;
+		}
+		return rateVal;
+	}
+
 	private void SetStartValue()
 	{
 		int i, j;
@@ -347,12 +361,7 @@ public class GameManager : BaseObject {
 			}
 		}
 
-		// City growth scales with the turn count up to a 40% cap; at turn 240 it is 0.18, and from
-		// about turn 534 it stays at 0.4.
-		float rateVal = (gl.TurnNum/120f) * (0.09f);
-		if ( rateVal > 0.40f) {
-			rateVal = 0.4f;
-		}
+		float rateVal = CityGrowthRate(gl.TurnNum);
 
 		for (i = 0; i < 487; i++)
 		{
@@ -421,56 +430,7 @@ public class GameManager : BaseObject {
 
 
 		for (i = 0; i < 487; i++) {
-			if (gl.CitySelection [i] == 1) {
-				int res = 6;
-				// Any level of 7 or more is priced as level 6.
-				if (gl.AirportInfo [i].level < 7) {
-					res = gl.AirportInfo [i].level;
-				}
-
-				if (gl.AirportInfo [i].level >= -2 && gl.AirportInfo [i].own == 0) {
-					gl.AirportInfo [i].slot_cost = res + 2;
-					gl.AirportInfo [i].office_cost = (res + 2) * 13;
-					gl.AirportInfo [i].counter_cost = (res + 2) * 9;
-					gl.AirportInfo [i].lounge_cost =  (res + 12) * 8 * 3;
-					gl.AirportInfo [i].warehouse_cost = (int)((res + 3) * 7.5);
-					gl.AirportInfo [i].turn = 0;
-				}
-
-				if( gl.AirportInfo [i].level >= -2 )
-				{
-					gl.AirportInfo [i].fueltank_cost = (res + 35) * 2;
-					gl.AirportInfo [i].mnt_depot_cost = (int)((res + 40) * 2.5 * 3);
-				}
-				// For owned airports, levels -1 and -2 get fixed prices; all other levels are
-				// capped at the level-6 values, for example slot 8 = 6 + 2.
-				if (gl.AirportInfo [i].own > 0) {
-					if (gl.AirportInfo [i].level == -1 || gl.AirportInfo [i].level == -2) {
-						gl.AirportInfo[i].slot_cost = 5;
-						gl.AirportInfo [i].office_cost = 65;
-						gl.AirportInfo [i].counter_cost = 45;
-						gl.AirportInfo [i].lounge_cost = 360;
-						gl.AirportInfo [i].warehouse_cost = 45;
-					} else {
-						if (gl.AirportInfo[i].slot_cost > 8)
-						{
-							gl.AirportInfo [i].slot_cost = 8;
-						}
-						if (gl.AirportInfo [i].office_cost > 104) {
-							gl.AirportInfo [i].office_cost = 104;
-						}
-						if (gl.AirportInfo [i].counter_cost > 72) {
-							gl.AirportInfo [i].counter_cost = 72;
-						}
-						if (gl.AirportInfo [i].lounge_cost > 432) {
-							gl.AirportInfo [i].lounge_cost = 432;
-						}
-						if (gl.AirportInfo [i].warehouse_cost > 67) {
-							gl.AirportInfo [i].warehouse_cost = 67;
-						}
-					}
-				}
-			}
+			SetAirportCost(i);
 		}
 
 		gl.User[0].landing_trial = 1;
@@ -480,6 +440,62 @@ public class GameManager : BaseObject {
 
 		// Shows the loader, then fast-forwards the turns without blocking the frame.
 		StartCoroutine( "TimePass" );
+	}
+
+	/// <summary>An airport's monthly slot, counter, office and facility costs by its level.</summary>
+	public static void SetAirportCost(int i)
+	{
+		Global gl = SceneLoader.gl;
+		if (gl.CitySelection [i] == 1) {
+			int res = 6;
+			// Any level of 7 or more is priced as level 6.
+			if (gl.AirportInfo [i].level < 7) {
+				res = gl.AirportInfo [i].level;
+			}
+
+			if (gl.AirportInfo [i].level >= -2 && gl.AirportInfo [i].own == 0) {
+				gl.AirportInfo [i].slot_cost = res + 2;
+				gl.AirportInfo [i].office_cost = (res + 2) * 13;
+				gl.AirportInfo [i].counter_cost = (res + 2) * 9;
+				gl.AirportInfo [i].lounge_cost =  (res + 12) * 8 * 3;
+				gl.AirportInfo [i].warehouse_cost = (int)((res + 3) * 7.5);
+				gl.AirportInfo [i].turn = 0;
+			}
+
+			if( gl.AirportInfo [i].level >= -2 )
+			{
+				gl.AirportInfo [i].fueltank_cost = (res + 35) * 2;
+				gl.AirportInfo [i].mnt_depot_cost = (int)((res + 40) * 2.5 * 3);
+			}
+			// For owned airports, levels -1 and -2 get fixed prices; all other levels are
+			// capped at the level-6 values, for example slot 8 = 6 + 2.
+			if (gl.AirportInfo [i].own > 0) {
+				if (gl.AirportInfo [i].level == -1 || gl.AirportInfo [i].level == -2) {
+					gl.AirportInfo[i].slot_cost = 5;
+					gl.AirportInfo [i].office_cost = 65;
+					gl.AirportInfo [i].counter_cost = 45;
+					gl.AirportInfo [i].lounge_cost = 360;
+					gl.AirportInfo [i].warehouse_cost = 45;
+				} else {
+					if (gl.AirportInfo[i].slot_cost > 8)
+					{
+						gl.AirportInfo [i].slot_cost = 8;
+					}
+					if (gl.AirportInfo [i].office_cost > 104) {
+						gl.AirportInfo [i].office_cost = 104;
+					}
+					if (gl.AirportInfo [i].counter_cost > 72) {
+						gl.AirportInfo [i].counter_cost = 72;
+					}
+					if (gl.AirportInfo [i].lounge_cost > 432) {
+						gl.AirportInfo [i].lounge_cost = 432;
+					}
+					if (gl.AirportInfo [i].warehouse_cost > 67) {
+						gl.AirportInfo [i].warehouse_cost = 67;
+					}
+				}
+			}
+		}
 	}
 
 	void NextTimePass()

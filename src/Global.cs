@@ -528,11 +528,14 @@ public class Global : MonoBehaviour {
 		return (int)(km * 0.6213712f);
 	}
 
-	/// <summary>Minutes in the air at speed km/h, plus half an hour on the ground.</summary>
+	/// <summary>Minutes in the air at speed km/h, plus half an hour on the ground. The new-route
+	/// screens pass a block-time factor (0.8) instead of a plane's speed: a factor of 1,000 km/h.</summary>
 	public int GetFlightTime(int city0, int city1, float speed)
 	{
 		if (speed <= 0f)
 			return 0;
+		if (speed < 10f)
+			speed *= 1000f;
 		return (int)(GetDistance(city0, city1) / speed * 60f) + 30;
 	}
 

@@ -583,6 +583,12 @@ public class RequestSubManager : NetworkObject
 				// going from 1 to 3 costs 12. Removing tanks refunds nothing.
 				if (setNum > gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank)
                 {
+					// Short of credit: the store is offered (message 58) and nothing is rented.
+					if (gl.Credit < (setNum - gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank) * creditFacility)
+					{
+						showMessageBox(3, 58);
+						return;
+					}
 					gl.Credit -= ((setNum - gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank) * creditFacility);
 					gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank = setNum;
                     UpdateMoneyView();

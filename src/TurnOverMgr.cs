@@ -6,6 +6,8 @@ using UnityEngine;
 /// </summary>
 public static class TurnOverMgr
 {
+	const int PASSENGERS_PER_DESK = 20000;
+
 	public static void TurnOver(int turns)
 	{
 		for (int t = 0; t < turns; t++)
@@ -181,6 +183,9 @@ public static class TurnOverMgr
 			{
 				Global.user_airport ua = gl.UserAirport[u, c];
 				Global.airport_info a = gl.AirportInfo[c];
+				// Each counter and each office serves PASSENGERS_PER_DESK passengers a month; more is 100%.
+				ua.counter_usage = ua.counter > 0 ? Mathf.Min(100f, ua.passenger_num * 100f / (ua.counter * PASSENGERS_PER_DESK)) : 0f;
+				ua.office_usage = ua.office > 0 ? Mathf.Min(100f, ua.passenger_num * 100f / (ua.office * PASSENGERS_PER_DESK)) : 0f;
 				slot += (long)ua.owned_slot * a.slot_cost;
 				office += (long)ua.counter * a.counter_cost + (long)ua.office * a.office_cost;
 				facility += (long)ua.lounge * a.lounge_cost + (long)ua.fuel_tank * a.fueltank_cost + (long)ua.warehouse * a.warehouse_cost + (long)ua.mnt_depot * a.mnt_depot_cost;
@@ -192,11 +197,14 @@ public static class TurnOverMgr
 				subbiz += ua.hotel_profit + ua.limousine_profit + ua.travel_agency_profit;
 			}
 
+			// The company's own airports count in its value at the price an AI pays for them.
 			long airport = 0;
+			user.airport_value = 0;
 			for (int c = 0; c < Global.CITY_NUM; c++)
 			{
 				if (gl.AirportInfo[c].own != u + 1)
 					continue;
+				user.airport_value += AIPlayer.AirportPrice(c);
 				gl.AirportInfo[c].slot_income = gl.AirportInfo[c].used_slot * gl.AirportInfo[c].slot_cost;
 				gl.AirportInfo[c].total_income = gl.AirportInfo[c].slot_income;
 				airport += gl.AirportInfo[c].total_income;
@@ -321,9 +329,13 @@ public static class TurnOverMgr
 				ir = (ir + 1) % Global.CITY_NUM;
 			}
 		}
+		// The cities grow by the new game's rule, to the next month's rate.
+		float grow = (1f + GameManager.CityGrowthRate(gl.TurnNum + 1)) / (1f + GameManager.CityGrowthRate(gl.TurnNum));
 		float traveler = 0f;
 		for (int i = 0; i < Global.CITY_NUM; i++)
 		{
+			gl.City[i].busi_level_pre *= grow;
+			gl.City[i].tour_level_pre *= grow;
 			gl.City[i].busi_level = gl.City[i].busi_level_pre * gl.City[i].development_rate;
 			gl.City[i].tour_level = gl.City[i].tour_level_pre * gl.City[i].development_rate;
 			traveler += Mathf.Pow(gl.City[i].busi_level + gl.City[i].tour_level, 1.4f);
@@ -332,8 +344,8 @@ public static class TurnOverMgr
 			gl.TravelerHistory[i] = gl.TravelerHistory[i - 1];
 		gl.TravelerHistory[0] = traveler / Global.CITY_NUM;
 
-		// An ordered airport upgrade is done when its turn comes: one level up, with the slots and
-		// runways of the new level (the new-game rule).
+		// An ordered airport upgrade is done when its turn comes: one level up, with the slots,
+		// runways and costs of the new level (the new-game rule).
 		for (int c = 0; c < Global.CITY_NUM; c++)
 		{
 			Global.airport_info a = gl.AirportInfo[c];
@@ -343,6 +355,7 @@ public static class TurnOverMgr
 			a.level = Mathf.Min(a.level + 1, 7);
 			a.total_slot = a.level == 7 ? 2600 : (int)(Mathf.Pow(a.level + 1, 1.2f) * 2) * 100;
 			a.runaway_num = Mathf.Min((a.level + 2) / 2, 3);
+			GameManager.SetAirportCost(c);
 		}
 
 		// An event that has run its period ends; the list stays packed, as the demand step reads it.

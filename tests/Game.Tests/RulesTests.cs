@@ -24,6 +24,8 @@ public class RulesTests
 
 		// 5570 km at 900 km/h is about 371 minutes in the air, plus half an hour.
 		Assert.InRange(gl.GetFlightTime(london, newYork, 900f), 395, 405);
+		// The new-route screens pass a block-time factor: 0.8 flies at 800 km/h.
+		Assert.Equal(gl.GetFlightTime(london, newYork, 800f), gl.GetFlightTime(london, newYork, 0.8f));
 		// A week of 18-hour days holds 9 such round trips, and far more short ones.
 		Assert.Equal(9, gl.GetMaxSchedule(london, newYork, 900f));
 		Assert.True(gl.GetMaxSchedule(london, paris, 900f) > 20);

@@ -173,4 +173,35 @@ public class TurnTests
 		Assert.Equal(new[] { City("Tokyo"), City("Seoul") }, gl.Route[0][0].city);
 		Assert.InRange(cash - gl.CompanyCash[0], price - 1, price + 1);
 	}
+
+	[Fact]
+	public void TheMonthSetsDeskUsageGrowsCitiesAndValuesOwnAirports()
+	{
+		Fresh();
+		for (int u = 1; u < gl.TotalPlayerNum; u++) gl.User[u].running = 0;
+		int london = City("London");
+		Fly(0, 15, "London", "Paris");
+		gl.UserAirport[0, london].counter = 1;
+		gl.UserAirport[0, london].office = 4;
+		gl.AirportInfo[london].own = 1;
+		long price = AIPlayer.AirportPrice(london);
+		int start = gl.TurnNum;
+		float basis = gl.City[london].busi_level_pre / (1 + GameManager.CityGrowthRate(start));
+		TurnOverMgr.TurnOver(1);
+
+		// Usage is the airport's passengers over what its desks serve, at most 100%.
+		int passengers = gl.UserAirport[0, london].passenger_num;
+		Assert.True(passengers > 0);
+		Assert.Equal(Math.Min(100f, passengers / 200f), gl.UserAirport[0, london].counter_usage, 3);
+		Assert.Equal(Math.Min(100f, passengers / 800f), gl.UserAirport[0, london].office_usage, 3);
+		Assert.Equal(0f, gl.UserAirport[0, City("Paris")].counter_usage);
+
+		// The airport owned counts in the company's value at its price.
+		Assert.Equal(price, gl.User[0].airport_value);
+		Assert.Equal(gl.CompanyCash[0] + gl.Plane[0][0].value + price, gl.CompanyValue[0]);
+
+		// A city's level at a turn is the new game's for that turn.
+		TurnOverMgr.TurnOver(23);
+		Assert.Equal(basis * (1 + GameManager.CityGrowthRate(start + 24)), gl.City[london].busi_level_pre, 2);
+	}
 }
