@@ -18,7 +18,7 @@ public class PlanetManager : MonoBehaviour
 	/// <summary>The cities shown as not existing yet, and the one selected in the hub selection.</summary>
 	public readonly List<int> notExistCities = new List<int>();
 	public int selectedCity = -1;
-	public int[] routeInfoCity = { -1, -1 };
+	public int[] routeInfoCity = { -1, -1, -1 };
 
 	private readonly List<VectorLine> curves = new List<VectorLine>();
 
@@ -73,11 +73,59 @@ public class PlanetManager : MonoBehaviour
 		return new Vector3(Mathf.Cos(loc[1]) * Mathf.Cos(loc[0]), Mathf.Sin(loc[1]), Mathf.Cos(loc[1]) * Mathf.Sin(loc[0]));
 	}
 
+	/// <summary>
+	/// A touch on a city of the globe: its info is on and it is the next city of the route panel
+	/// (a city the game does not hold yet, one already there, or a full panel takes nothing).
+	/// </summary>
+	public void OnTouchCity(int city)
+	{
+		Global gl = SceneLoader.gl;
+		gl.PlaySound_ClickButton();
+		int next = System.Array.IndexOf(routeInfoCity, -1);
+		if (gl.CitySelection[city] == 0 || gl.City[city].exist == 0 || next < 0 || System.Array.IndexOf(routeInfoCity, city) >= 0)
+			return;
+		routeInfoCity[next] = city;
+		gl.CityInfoOn = true;
+		routeInfo.SetActive(true);
+		UpdateRouteInfoCityText();
+	}
+
+	/// <summary>make_route_cargo: a direct route between the panel's first two cities.</summary>
+	public void OnTouchMakeRoute()
+	{
+		if (routeInfoCity[1] >= 0)
+			OpenMakeRoute("SubView/MakeRoute/MakeRouteVC", -1);
+	}
+
+	/// <summary>so_button: a route from the first city to the third with a stop at the second.</summary>
+	public void OnTouchMakeStopOverRoute()
+	{
+		if (routeInfoCity[2] >= 0)
+			OpenMakeRoute("SubView/MakeRoute/MakeRouteStopOverVC", routeInfoCity[2]);
+	}
+
+	void OpenMakeRoute(string path, int stop_over_end)
+	{
+		Global gl = SceneLoader.gl;
+		gl.PlaySound_OpeningPage();
+		gl.CityForRoute[0] = gl.AirportForRoute[0] = routeInfoCity[0];
+		gl.CityForRoute[1] = gl.AirportForRoute[1] = routeInfoCity[1];
+		gl.CityForRoute[2] = gl.AirportForRoute[2] = stop_over_end;
+		gl.IsNewRoute = true;
+		Instantiate(Resources.Load<GameObject>(path));
+	}
+
+	/// <summary>Empties the route panel; the city's info closes with it, and so does the airport's route-opened view.</summary>
 	public void OnTouchRouteInfoClear(int idx)
 	{
-		routeInfoCity[0] = routeInfoCity[1] = -1;
+		Global gl = SceneLoader.gl;
+		for (int i = 0; i < routeInfoCity.Length; i++)
+			routeInfoCity[i] = -1;
 		routeInfo.SetActive(false);
 		UpdateRouteInfoCityText();
+		if (gl.CityInfoOn && !gl.IsAirportView)
+			SceneLoader.AirportScene.SetAirportObject(false);
+		gl.CityInfoOn = false;
 	}
 
 	public void UpdateRouteInfoCityText()

@@ -25,6 +25,19 @@ public class RouteTests
 		TurnOverMgr.TurnOver(1);
 	}
 
+	/// <summary>A free plane of the model, and a slot, a counter and an office in each city.</summary>
+	static int FreePlaneAndAirports(int model, params string[] cities)
+	{
+		gl.CompanyCash[0] += gl.PlaneInfo[model].price;
+		Function.AddPlaneForAI(0, model, 0);
+		foreach (var c in cities)
+		{
+			gl.UserAirport[0, City(c)].owned_slot += 10;
+			gl.UserAirport[0, City(c)].counter = gl.UserAirport[0, City(c)].office = 1;
+		}
+		return gl.PlaneNum[0] - 1;
+	}
+
 	static string[] Rows()
 	{
 		return Enumerable.Range(0, 3).Select(i => GameHost.Find("scroll_content_" + i).GetComponent<RouteListUnit>().textCity1.text.Trim()).ToArray();
@@ -65,6 +78,15 @@ public class RouteTests
 		int fareType = PlayerPrefs.GetInt("FARE_TYPE");
 		GameHost.Do("click buttonFare");
 		Assert.NotEqual(fareType, PlayerPrefs.GetInt("FARE_TYPE"));
+
+		// Unmarked from its detail in the marked list, a route stays on the detail.
+		foreach (var r in gl.Route[0].Take(3)) r.favorite = 1;
+		gl.RouteListType = 3;
+		GameHost.Do("call RouteList Next", "frames 2", "click scroll_content_0", "frames 2");
+		string city = GameHost.Find("textEndCity").GetComponent<Text>().text;
+		GameHost.Do("click buttonFavorite");
+		Assert.Equal(0, gl.Route[0][gl.SelectedRoute].favorite);
+		Assert.Equal(city, GameHost.Find("textEndCity").GetComponent<Text>().text);
 	}
 
 	[Fact]
@@ -157,5 +179,68 @@ public class RouteTests
 		// Three routes reach the first quest's mark.
 		Assert.True(gl.IsNewQuestComplete);
 		Assert.Null(GameHost.Find("EndMakeRouteVC(Clone)"));
+	}
+
+	[Fact]
+	public void TwoCitiesOnTheGlobeOpenARouteWithTheCheckedPlane()
+	{
+		PlayerWithRoutes();
+		int plane = FreePlaneAndAirports(15, "London", "Rome", "Sydney");
+		// Sydney is out of the free plane's range: MakeRoute keeps Open off.
+		GameHost.Do($"call Planet OnTouchCity {City("London")}", $"call Planet OnTouchCity {City("Sydney")}", "click make_route_cargo", "frames 2");
+		Assert.Contains("textRange: Not enough range", Program.Show());
+		Assert.Equal("button buttonOpen is disabled", GameHost.Do("click buttonOpen").Trim());
+		GameHost.Do("click MakeRouteVC(Clone)/buttonClose", "click buttonRouteInfoClear");
+
+		GameHost.Do($"call Planet OnTouchCity {City("London")}", $"call Planet OnTouchCity {City("Rome")}", "click make_route_cargo", "frames 2", "click buttonOpen", "frames 2");
+		Assert.Contains("[SelectPlanes/UnitFrame/unit_0] on  " + gl.PlaneInfo[15].name, Program.Show());
+		Assert.Null(GameHost.Find("unit_1"));
+		// Nothing checked makes no route.
+		GameHost.Do("click buttonConfirm");
+		Assert.Equal(3, gl.RouteNum[0]);
+		GameHost.Do("click unit_0", "click buttonConfirm", "frames 2");
+		Assert.Equal(4, gl.RouteNum[0]);
+		Assert.Equal(new[] { City("London"), City("Rome") }, gl.Route[0][3].city);
+		Assert.Equal(gl.Plane[0][plane].idx, gl.Route[0][3].plane_idx[0]);
+		Assert.Equal(gl.Route[0][3].idx, gl.Plane[0][plane].route_idx);
+		Assert.Equal(1, gl.RouteSum[City("Rome"), City("London")].company_num[0]);
+		Assert.Contains("textRouteOpenCitys: London - Rome", Program.Show());
+		Assert.Contains("textRoute: London - Rome", Program.Show());
+
+		GameHost.Do("click buttonOK", "frames 2");
+		Assert.False(SceneLoader.AirportScene.gameObject.activeSelf);
+		Assert.False(GameHost.Find("Planet").GetComponent<PlanetManager>().routeInfo.activeSelf);
+		GameHost.Do("click main_button0", "frames 3");
+		Assert.Contains("textRouteNum: 4 Routes", Program.Show());
+	}
+
+	[Fact]
+	public void ThreeCitiesOpenAStopOverRoute()
+	{
+		PlayerWithRoutes();
+		int plane = FreePlaneAndAirports(1, "Delhi", "Rome", "London");
+		foreach (var c in new[] { "Delhi", "Rome", "London" })
+			GameHost.Do($"call Planet OnTouchCity {City(c)}");
+		GameHost.Do("click so_button", "frames 2", "click buttonOpen", "frames 2", "click unit_0", "click buttonConfirm", "frames 2");
+		Assert.Equal(5, gl.RouteNum[0]);
+		Assert.Equal(new[] { 1, 2 }, new[] { gl.Route[0][3].stop_over, gl.Route[0][4].stop_over });
+		Assert.Equal(new[] { City("Rome"), City("London") }, gl.Route[0][4].city);
+		Assert.Equal(gl.Plane[0][plane].idx, gl.Route[0][4].plane_idx[0]);
+		Assert.Equal(gl.Route[0][3].idx, gl.Plane[0][plane].route_idx);
+		Assert.Contains("textRoute: Delhi - Rome - London", Program.Show());
+	}
+
+	[Fact]
+	public void SetPlanesGivesTheRouteAnotherFreePlane()
+	{
+		PlayerWithRoutes();
+		int plane = FreePlaneAndAirports(15);
+		GameHost.Do("click main_button0", "frames 3", "click scroll_content_0", "frames 2", "click buttonSetAirplanes", "frames 2");
+		// The route's own plane comes checked, the free one after it.
+		Assert.Contains("[SelectPlanes/UnitFrame/unit_0] on  checked", Program.Show());
+		GameHost.Do("click unit_1", "click buttonConfirm", "frames 2");
+		Assert.Equal(gl.Plane[0][plane].idx, gl.Route[0][gl.SelectedRoute].plane_idx[1]);
+		Assert.Equal(gl.Route[0][gl.SelectedRoute].idx, gl.Plane[0][plane].route_idx);
+		Assert.Equal(gl.PlaneInfo[15].name, GameHost.Find("textAirplanes1").GetComponent<Text>().text);
 	}
 }
