@@ -7,6 +7,7 @@
 //   frames N                   run N frames (1/30 s each)
 //   show                       each active root's visible texts and its buttons' states
 //   scene NAME                 loads a scene, as the game's own code does
+//   open PATH                  opens a prefab by its Resources path in the current scene (a screen whose opener is not in src/)
 //   pause                      the app leaves the screen (OnApplicationPause true, then false)
 //   quit
 using System;
@@ -56,6 +57,11 @@ public static class Program
 			case "scene":
 				if (parts.Length < 2) return "usage: scene NAME";
 				UnityEngine.SceneManagement.SceneManager.LoadScene(parts[1]);
+				Run(2);
+				return "";
+			case "open":
+				if (parts.Length < 2) return "usage: open PATH";
+				UnityEngine.Object.Instantiate(Resources.Load<GameObject>(parts[1]));
 				Run(2);
 				return "";
 			case "pause":
@@ -138,6 +144,7 @@ public static class Program
 		GameObject g = Engine.Find(name, false);
 		if (g == null) return "no active object " + name;
 		EventSystem.current.SetSelectedGameObject(g);
+		foreach (var h in g.GetComponents<MonoBehaviour>().OfType<IPointerEnterHandler>()) h.OnPointerEnter(new PointerEventData());
 		Input.Press();
 		Run(1);
 		for (int i = 0; i < (int)(seconds * 30); i++)
@@ -146,6 +153,7 @@ public static class Program
 			Run(1);
 		}
 		Input.Release();
+		foreach (var h in g.GetComponents<MonoBehaviour>().OfType<IPointerExitHandler>()) h.OnPointerExit(new PointerEventData());
 		Run(2);
 		return "";
 	}

@@ -20,7 +20,7 @@ public static class Tables
 	}
 
 	/// <summary>An editor-wired click: target's method with an argument.</summary>
-	static void Wire(Button button, MonoBehaviour target, string method, object arg = null)
+	static void Wire(Button button, Object target, string method, object arg = null)
 	{
 		button.onClick.AddPersistentListener(target, method, arg);
 	}
@@ -103,13 +103,24 @@ public static class Tables
 
 		Scenes["GameMain"] = () =>
 		{
-			Add<PlanetManager>(Root("Planet"));
+			// The route panel holds the touched cities' names, its two make-route buttons and a clear button.
+			var planet = Add<PlanetManager>(Root("Planet"), ("textRouteInfoCity", 3));
+			foreach (var t in planet.textRouteInfoCity) Under(t, planet.routeInfo);
+			Under(planet.make_route_cargo, planet.routeInfo);
+			Under(planet.so_button, planet.routeInfo);
+			Wire(planet.make_route_cargo, planet.OnTouchMakeRoute);
+			Wire(planet.so_button, planet.OnTouchMakeStopOverRoute);
+			Wire(Child(planet.routeInfo, "buttonRouteInfoClear").AddComponent<Button>(), planet, "OnTouchRouteInfoClear", 0);
+			planet.routeInfo.SetActive(false);
 			Add<CameraManager>(Root("MainCamera", "MainCamera"), ("cityLabel", 10));
 			var canvas = Root("GameMainCanvas", "GameMainCanvas");
-			Add<GameMainScene>(canvas);
+			// The main screen's own objects, which a full screen or the airport view hides.
+			var main = Add<GameMainScene>(canvas).mainObjects;
+			planet.routeInfo.transform.SetParent(main.transform, false);
 			Add<CitySearch>(canvas);
-			Add<MoneyVCmgr>(Child(canvas, "MoneyVC"), ("buttons", 2));
-			var menu = Add<MainButtonMgr>(Child(canvas, "MainButton"), ("main_button", 10), ("main_button_text", 10), ("buy_plane_button_text", 1));
+			Add<MoneyVCmgr>(Child(main, "MoneyVC"), ("buttons", 2));
+			var menu = Add<MainButtonMgr>(Child(main, "MainButton"), ("main_button", 10), ("main_button_text", 10), ("buy_plane_button_text", 1));
+			Wire(menu.button_change_company, menu.OnTouchChangeCompany);
 			for (int i = 0; i < 10; i++)
 				Under(menu.main_button_text[i], menu.main_button[i].gameObject);
 			Under(menu.buy_plane_button_text[0], Child(menu.gameObject, "buttonBuyPlane").AddComponent<Button>().gameObject);
@@ -118,11 +129,8 @@ public static class Tables
 			Wire(menu.main_button[5], menu, "OpenView", "SubView/Human/HumanVC");
 			Wire(menu.main_button[6], menu, "OpenView", "SubView/MnA/MnAVC");
 			Wire(menu.main_button[7], menu, "OpenView", "SubView/Option/OptionVC");
-			var preview = Child(canvas, "PlanePreview");
-			preview.AddComponent<PlaneRotate>();
-			preview.AddComponent<SelectPlanesModel>();
 			Wire(menu.main_button[9], menu.ShowNextTurnMessage);
-			var side = Add<SideStatusManager>(Child(canvas, "SideStatus"), ("group_status", 9), ("group_status_move_point", 18),
+			var side = Add<SideStatusManager>(Child(main, "SideStatus"), ("group_status", 9), ("group_status_move_point", 18),
 				("airplane_button", 2), ("airplane_button_symbol", 2), ("airplane_button_sprite", 3),
 				("delivery_airplane_model", 2), ("delivery_airplane_num", 2), ("delivery_airplane_remain_time", 2));
 			side.group_status_show = new bool[9];
@@ -165,6 +173,17 @@ public static class Tables
 			Wire(info.buttonAirportSetting, manager.AirportManagement);
 			Wire(info.buttonAirportDesign, manager.AirportDesign);
 			Wire(city.buttonBack, manager.Back);
+			// Each gauge's figure sits on its slider, which the screen hides with it.
+			Under(manager.textCounterPer, manager.sliderCounterPer.gameObject);
+			Under(manager.textOfficePer, manager.sliderOfficePer.gameObject);
+			Under(manager.textTankPer, manager.sliderTankPer.gameObject);
+			// The route-opened frame over the background, with its button.
+			Under(manager.imageRouteOpenFrame, manager._Background);
+			foreach (var t in new[] { manager.textRouteOpenTitle, manager.textRouteOpenMessage, manager.textRouteOpenCitys })
+				Under(t, manager.imageRouteOpenFrame.gameObject);
+			var routeOpenButton = Child(manager.imageRouteOpenFrame.gameObject, "buttonRouteOpen").AddComponent<Button>();
+			Under(manager.textButton, routeOpenButton.gameObject);
+			Wire(routeOpenButton, manager.BackForRouteOpen);
 			var objects = root.AddComponent<AirportObjectManager>();
 			objects._AirportUIManager = manager;
 		};
@@ -239,7 +258,8 @@ public static class Tables
 		};
 		Prefabs["SubView/Investment/InvestmentVC"] = root =>
 		{
-			var vc = Add<InvestmentVC>(Child(root, "Investment"), ("inveContinentName", 6), ("nameValueCircle", 6), ("nameValue", 6));
+			// The screen's script sits on its root, which its close destroys.
+			var vc = Add<InvestmentVC>(root, ("inveContinentName", 6), ("nameValueCircle", 6), ("nameValue", 6));
 			Wire(vc.serviceMinusButton, vc.OnTouchMinusButton);
 			Wire(vc.servicePlusButton, vc.OnTouchPlusButton);
 			Wire(vc.namevalueButton, vc.OnTouchModify);
@@ -248,7 +268,7 @@ public static class Tables
 		};
 		Prefabs["SubView/Human/HumanVC"] = root =>
 		{
-			var vc = Add<HumanVC>(Child(root, "Human"), ("humanEmptype", 5), ("humanTotalsalary", 5), ("empRate", 5), ("empSalary", 5), ("empTotalSalary", 5),
+			var vc = Add<HumanVC>(root, ("humanEmptype", 5), ("humanTotalsalary", 5), ("empRate", 5), ("empSalary", 5), ("empTotalSalary", 5),
 				("levelImg", 6), ("imageEmpRateGraph", 5), ("imageEmpSalaryGraph", 5), ("empRateBtn", 2), ("empSalaryBtn", 2), ("satisImg", 2));
 			for (int i = 0; i < 2; i++)
 			{
@@ -271,7 +291,14 @@ public static class Tables
 		Prefabs["SubView/Misc/UserInfomationVC"] = root =>
 		{
 			var vc = Add<UserInfomationVC>(root, ("textValue", 3));
-			Add<UserInfomationLongClick>(root, ("longClickButton", 6));
+			// Each held button tells the repeater when the finger enters and leaves it.
+			var hold = Add<UserInfomationLongClick>(root, ("longClickButton", 6));
+			for (int i = 0; i < 6; i++)
+			{
+				var trigger = hold.longClickButton[i].gameObject.AddComponent<UnityEngine.EventSystems.EventTrigger>();
+				trigger.pointerEnter.AddPersistentListener(hold, "btnEntered", i);
+				trigger.pointerExit.AddPersistentListener(hold, "btnEntered", i);
+			}
 		};
 		Prefabs["SubView/AirportScene/UpgradeAirportVC"] = root =>
 		{
@@ -327,6 +354,7 @@ public static class Tables
 		Prefabs["SubView/MakeRoute/RouteManagementVC"] = root =>
 		{
 			var vc = Add<RouteManagement>(Child(root, "RouteManagement"));
+			Under(vc.textNewRouteText, vc.imageNewRoute.gameObject);
 			Child(vc.buttonCloseRoute.gameObject, "Text").AddComponent<Text>();
 			// The mark button sits in its own group, which the screen hides for other companies.
 			Under(vc.buttonFavorite, Child(vc.gameObject, "FavoriteGroup"));
@@ -347,18 +375,46 @@ public static class Tables
 		Prefabs["SubView/MakeRoute/MakeRouteVC"] = root =>
 		{
 			var vc = Add<MakeRoute>(Child(root, "MakeRoute"));
+			vc.textDistance.gameObject.tag = "Distance";
 			Wire(vc.buttonOpen, vc.OpenRoute);
 			Wire(vc.buttonCompetitor, vc.ViewCompetitor);
 			Wire(vc.buttonPlane, vc.OrderPlane);
+			// Each missing slot, counter or office leads to the airport where it is rented.
 			for (int i = 0; i < 2; i++)
-				Wire(vc.buttonSlot[i], vc, "AirportFromMakeRoute", i);
+				foreach (var b in new[] { vc.buttonSlot[i], vc.buttonCounter[i], vc.buttonOffice[i] })
+					Wire(b, vc, "AirportFromMakeRoute", i);
+			Wire(Child(root, "buttonClose").AddComponent<Button>(), vc.Close);
 		};
 		Prefabs["SubView/MakeRoute/MakeRouteStopOverVC"] = root =>
 		{
 			var vc = Add<MakeRouteStopOver>(Child(root, "MakeRouteStopOver"));
+			foreach (var t in vc.textDistance) t.gameObject.tag = "Distance";
+			for (int i = 0; i < 3; i++)
+				foreach (var (image, name) in new[] { (vc.imageSlot[i], "ButtonSlot"), (vc.imageCounter[i], "ButtonCounter"), (vc.imageOffice[i], "ButtonOffice") })
+					Wire(Child(image.gameObject, name + i).AddComponent<Button>(), vc, "AirportFromMakeRoute", i);
 			Wire(vc.buttonOpen, vc.OpenRoute);
 			for (int i = 0; i < 2; i++)
 				Wire(vc.buttonCompetitor[i], vc, "ViewCompetitor", i);
+			Wire(Child(root, "buttonClose").AddComponent<Button>(), vc.Close);
+		};
+		Prefabs["SubView/MakeRoute/SelectPlanesVC"] = root =>
+		{
+			var vc = Child(root, "SelectPlanes").AddComponent<SelectPlanes>();
+			vc.prefab = Resources.Load<GameObject>("Prefabs/SelectPlanes/SelectPlanesUnit");
+			Fill(vc);
+			var preview = Child(vc.gameObject, "PlanePreview");
+			preview.AddComponent<PlaneRotate>();
+			vc.planeModel = preview.AddComponent<SelectPlanesModel>();
+			Child(vc.buttonConfirm.gameObject, "Text").AddComponent<Text>();
+			Wire(vc.buttonConfirm, vc.Confirm);
+			Wire(Child(root, "buttonClose").AddComponent<Button>(), vc.Close);
+		};
+		// A row: its check mark is the editor's image with a mark on it.
+		Prefabs["Prefabs/SelectPlanes/SelectPlanesUnit"] = root =>
+		{
+			root.AddComponent<Button>();
+			var unit = Add<SelectPlanesUnit>(root);
+			Child(unit.buttonCheck.gameObject, "Text").AddComponent<Text>().text = "checked";
 		};
 		Prefabs["SubView/MakeRoute/EndMakeRouteVC"] = root =>
 		{
@@ -390,6 +446,8 @@ public static class Tables
 			routes.CompanyUnit = Resources.Load<GameObject>("Prefabs/TurnOver/CompanyUnit");
 			Fill(routes, ("spriteRouteType", 3));
 			Wire(routes.buttonRouteType, routes.OnRouteType);
+			// The report's close button hides it, as the editor wires a button to the object itself.
+			Wire(Child(root, "buttonClose").AddComponent<Button>(), root, "SetActive", false);
 		};
 		Prefabs["Prefabs/TurnOver/MessageUnit"] = root => Add<TurnOverInfoUnit>(root);
 		Prefabs["Prefabs/TurnOver/CompanyUnit"] = root =>

@@ -23,23 +23,34 @@ public class GameMainScene : MonoBehaviour
 		Instantiate(Resources.Load<GameObject>("SubView/Misc/TutorialVC"), transform);
 	}
 
-	/// <summary>Shows or hides the main objects; the second argument is true when the route list opens over them.</summary>
+	/// <summary>The screens hidden while the airport is shown, back on the main screen's return.</summary>
+	readonly GameObject[] hiddenScreens = new GameObject[2];
+
+	/// <summary>Shows or hides the main objects; the second argument is true when the route list opens over them.
+	/// The screens that led to the airport come back with the main objects, or go when the route list opens.</summary>
 	public void SetGameMainObject(bool state, bool routeList)
 	{
 		mainObjects.SetActive(state && !routeList);
+		for (int i = 0; state && i < hiddenScreens.Length; i++)
+		{
+			if (hiddenScreens[i] != null && routeList)
+				Destroy(hiddenScreens[i]);
+			else if (hiddenScreens[i] != null)
+				hiddenScreens[i].SetActive(true);
+			hiddenScreens[i] = null;
+		}
 	}
 
-	/// <summary>Closes the screen that was open (panel) and shows the route screen (routeList) over the main objects.</summary>
+	/// <summary>Hides the main objects and the screens that lead to the airport (a route's detail, the route list) until the return.</summary>
 	public void SetGameMainObject(GameObject panel, GameObject routeList)
 	{
-		if (routeList != null)
+		hiddenScreens[0] = panel;
+		hiddenScreens[1] = routeList;
+		foreach (GameObject screen in hiddenScreens)
 		{
-			routeList.SetActive(true);
+			if (screen != null)
+				screen.SetActive(false);
 		}
-		if (panel != null && panel != routeList)
-		{
-			Destroy(panel);
-		}
-		mainObjects.SetActive(routeList == null);
+		mainObjects.SetActive(false);
 	}
 }

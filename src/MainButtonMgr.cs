@@ -53,11 +53,11 @@ public class MainButtonMgr : BaseObject
 		}
 	}
 
-	/// <summary>Switches the view between the player's company and gl.OtherCompanyIndex.</summary>
+	/// <summary>Views gl.OtherCompanyIndex, or the player's company when that one is viewed already.</summary>
 	public void OnTouchChangeCompany()
 	{
 		gl.PlaySound_ClickButton();
-		gl.CompanyIndex = gl.CompanyIndex == 0 ? gl.OtherCompanyIndex : 0;
+		gl.CompanyIndex = gl.CompanyIndex == gl.OtherCompanyIndex ? 0 : gl.OtherCompanyIndex;
 		button_change_company.gameObject.SetActive(gl.CompanyIndex != 0);
 		UpdateMoneyView();
 		SceneLoader.Pmgr.ReDrawCurve();

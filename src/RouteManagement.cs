@@ -1198,13 +1198,15 @@ public class RouteManagement : NetworkObject {
 			FrameRouteMarking.SetActive (true);
 		}
 
-		updateAll ();
+		// The list is not rebuilt: gl.ItemOrder still holds its order, so the detail stays on its
+		// route even when the mark takes it out of the marked list.
+		updateView ();
 	}
 
 	public void OnSetFavoriteMarking(int btn_idx){
 		gl.Route [gl.CompanyIndex] [gl.SelectedRoute].favorite = btn_idx;
 		FrameRouteMarking.SetActive (false);
-		updateAll ();
+		updateView ();
 	}
 
 	public void CloseRoute() {

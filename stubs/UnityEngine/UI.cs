@@ -19,12 +19,14 @@ namespace UnityEngine.Events
 		protected readonly List<object> listeners = new List<object>();
 		public void RemoveAllListeners() { listeners.Clear(); }
 		public int GetPersistentEventCount() { return listeners.Count; }
-		/// <summary>Wires target's method (with arg) as the editor does.</summary>
-		public void AddPersistentListener(MonoBehaviour target, string method, object arg = null) { listeners.Add(new PersistentCall { target = target, method = method, arg = arg }); }
+		/// <summary>Wires target's method (with arg) as the editor does: a component's, or a game object's own (SetActive).</summary>
+		public void AddPersistentListener(Object target, string method, object arg = null) { listeners.Add(new PersistentCall { target = target, method = method, arg = arg }); }
 		protected void InvokePersistent(object l)
 		{
 			var p = (PersistentCall)l;
-			if (p.target) Engine.Call((MonoBehaviour)p.target, p.method, p.arg);
+			if (!p.target) return;
+			if (p.target is MonoBehaviour mb) Engine.Call(mb, p.method, p.arg);
+			else p.target.GetType().GetMethod(p.method).Invoke(p.target, new[] { p.arg });
 		}
 		internal UnityEventBase CloneWith(Dictionary<Object, Object> map)
 		{
@@ -73,6 +75,14 @@ namespace UnityEngine.EventSystems
 	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData e); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData e); }
 	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData e); }
+
+	/// <summary>The editor's event trigger: calls wired to a pointer entering and leaving the object.</summary>
+	public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+	{
+		public UnityEngine.Events.UnityEvent pointerEnter = new UnityEngine.Events.UnityEvent(), pointerExit = new UnityEngine.Events.UnityEvent();
+		public void OnPointerEnter(PointerEventData e) { pointerEnter.Invoke(); }
+		public void OnPointerExit(PointerEventData e) { pointerExit.Invoke(); }
+	}
 
 	/// <summary>Holds the selected object; the host selects a button before it clicks it.</summary>
 	public class EventSystem

@@ -35,6 +35,9 @@ public class AirportTests
 		Assert.True(gl.IsAirportView);
 		Assert.Equal(london, gl.SelectedCityforAirport);
 		string screen = Program.Show();
+		// The main screen's menus and the route's detail are hidden under the airport.
+		Assert.Null(GameHost.Find("main_button9"));
+		Assert.Null(GameHost.Find("RouteManagement"));
 		Assert.Contains("AirportInfo/textAirportName: London Airport(LHR)", screen);
 		Assert.Contains("AirportInfo/textAirportLevel: " + (gl.AirportInfo[london].level + 1), screen);
 		Assert.Contains("CityInfo/textCity: London, United Kingdom", screen);
@@ -55,10 +58,12 @@ public class AirportTests
 		Assert.Equal(0, field.ParkingPlanes.Count(p => p.activeSelf));
 		gl.SelectedCityforAirport = london;
 
-		// Back to the game main screen.
+		// Back to the route's detail over the game main screen.
 		GameHost.Do("click buttonBack");
 		Assert.False(gl.IsAirportView);
 		Assert.False(SceneLoader.AirportScene.gameObject.activeSelf);
+		Assert.Contains("RouteManagement/textEndCity: Paris", Program.Show());
+		Assert.NotNull(GameHost.Find("main_button9"));
 	}
 
 	[Fact]
@@ -91,6 +96,8 @@ public class AirportTests
 		TurnOverMgr.TurnOver(3);
 		Assert.Equal(level + 1, gl.AirportInfo[london].level);
 		Assert.Equal(0, gl.AirportInfo[london].order_status);
+		// The new level's costs.
+		Assert.Equal((Math.Min(level + 1, 6) + 35) * 2, gl.AirportInfo[london].fueltank_cost);
 	}
 
 	[Fact]
@@ -118,6 +125,14 @@ public class AirportTests
 		Assert.Contains("textUsingRate: 50.0%", Program.Show());
 		GameHost.Do("click buttonPlus", "click buttonPlus");
 		Assert.Contains("textUsingRate: 25.0%", Program.Show());
+		// Short of credit: the store is offered and nothing is rented.
+		gl.Credit = 11;
+		GameHost.Do("click buttonRequest", "frames 2");
+		Assert.Equal("You do not have enough credit. Open the store?", Message());
+		Assert.Equal(0, gl.UserAirport[0, london].fuel_tank);
+		Assert.Equal(11, gl.Credit);
+		GameHost.Do("click buttonCancel");
+		gl.Credit = 100;
 		GameHost.Do("click buttonRequest", "frames 2");
 		Assert.Equal(2, gl.UserAirport[0, london].fuel_tank);
 		Assert.Equal(88, gl.Credit);
@@ -159,7 +174,7 @@ public class AirportTests
 		GameHost.Do("frames 2", "click buttonSlot1", "frames 2");
 		Assert.True(gl.IsAirportFromMakeRoute);
 		Assert.Null(GameHost.Find("MakeRouteVC(Clone)"));
-		GameHost.Do("click buttonBack", "frames 2");
+		GameHost.Do("click CityInfo/buttonBack", "frames 2");
 		Assert.NotNull(GameHost.Find("MakeRouteVC(Clone)"));
 		Assert.False(gl.IsAirportFromMakeRoute);
 	}

@@ -48,7 +48,13 @@ public class CompanyTests
 		int next = Enumerable.Range(0, gl.TotalPlayerNum).First(u => gl.User[u].mna == -1 && gl.User[u].running == 1);
 		GameHost.Do("click unit_0/ButtonView", "frames 2");
 		Assert.Equal(next, gl.CompanyIndex);
-		Assert.NotNull(GameHost.Find("button_change_company"));
+		// Another company viewed from there is viewed too; the switch goes back to the player's.
+		int second = Enumerable.Range(0, gl.TotalPlayerNum).Where(u => gl.User[u].mna == -1 && gl.User[u].running == 1).Skip(1).First();
+		GameHost.Do("click main_button6", "frames 2", "click unit_1/ButtonView", "frames 2");
+		Assert.Equal(second, gl.CompanyIndex);
+		GameHost.Do("click button_change_company");
+		Assert.Equal(0, gl.CompanyIndex);
+		Assert.Null(GameHost.Find("button_change_company"));
 	}
 
 	[Fact]
@@ -71,8 +77,11 @@ public class CompanyTests
 		// No tanks: the no-tank panel.
 		Assert.Contains("inveNoTank: You have no fuel tanks", Program.Show());
 		Assert.NotNull(GameHost.Find("haveNotStorage"));
-		GameHost.Do("call Investment OnTouchModify", "frames 1");
+		GameHost.Do("call InvestmentVC(Clone) OnTouchModify", "frames 1");
 		Assert.NotNull(GameHost.Find("AdvertisementVC(Clone)"));
+		// Closing removes the whole screen.
+		GameHost.Do("click InvestmentVC(Clone)/buttonClose", "frames 1");
+		Assert.Null(GameHost.Find("InvestmentVC(Clone)"));
 	}
 
 	[Fact]
@@ -105,12 +114,16 @@ public class CompanyTests
 		InGameMain();
 		gl.CompanyCash[0] += gl.PlaneInfo[15].price;
 		Function.AddPlaneForAI(0, 15, 0);
-		gl.SelectedPlaneIndex = 0;
 		gl.CompanyPlaneColor[0, 0, 0] = 128;
 		gl.CompanyPlaneColor[0, 0, 1] = 0;
 		gl.CompanyPlaneColor[0, 0, 2] = 255;
 		gl.CompanyLogoIndex[0] = 7;
-		GameHost.Do("call PlanePreview LoadModelPlane", "frames 5");
+		// The plane choice of a new route previews the tapped plane.
+		gl.CityForRoute = new[] { 0, 2, -1 };
+		gl.IsNewRoute = true;
+		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SubView/MakeRoute/SelectPlanesVC"));
+		GameHost.Do("frames 2", "click unit_0", "frames 5");
+		Assert.Equal(0, gl.SelectedPlaneIndex);
 		var model = GameHost.Find("PlanePreview").transform.GetChild(0);
 		Assert.Equal(62f / gl.PlaneInfo[15].length, model.localScale.x, 3);
 		var body = model.GetComponent<Renderer>().materials.First(m => m.name == "body_1 (Instance)");
@@ -137,8 +150,7 @@ public class CompanyTests
 	{
 		InGameMain();
 		var ui = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SubView/Misc/UserInfomationVC"));
-		GameHost.Do("frames 2", "call UserInfomationVC(Clone) btnEntered 1");
-		GameHost.Do("hold longClickButton1 1");
+		GameHost.Do("frames 2", "hold longClickButton1 1");
 		// A held plus button repeats: red climbs by more than one.
 		Assert.True(gl.CompanyPlaneColor[0, 0, 0] > 1, gl.CompanyPlaneColor[0, 0, 0].ToString());
 

@@ -22,7 +22,7 @@ public class GameMainTests
 		string screen = Program.Show();
 		Assert.Contains("MoneyVC/textCash: $" + Currency.currencyL(gl.CompanyCash[0]) + "K", screen);
 		Assert.Contains("MoneyVC/textDate: 1961.1", screen);
-		Assert.Contains("[MainButton/main_button9] off  Next month", screen);
+		Assert.Contains("MainButton/main_button9] off  Next month", screen);
 		// Other companies' routes are drawn too where the device shows them.
 		Assert.True(gl.ShowOtherRoute);
 		int all = 0;

@@ -53,10 +53,11 @@ public class OptionTests
 		GameHost.Do("click buttonClose", "frames 1");
 		Assert.Null(GameHost.Find("CreditVC(Clone)"));
 
+		// HumanVC's page.
 		gl.HelpNum = 15;
 		Object.Instantiate(Resources.Load<GameObject>("SubView/HelpVC"));
 		GameHost.Do("frames 2");
-		Assert.Contains("textContents: A company worth less than a fifth", Program.Show());
+		Assert.Contains("textContents: Staff follow your fleet", Program.Show());
 		GameHost.Do("click buttonClose");
 
 		GameHost.Do("click buttonTips", "frames 1");
