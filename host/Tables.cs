@@ -265,6 +265,7 @@ public static class Tables
 			Wire(vc.namevalueButton, vc.OnTouchModify);
 			Wire(vc.fuelTradeButton, vc.OnTouchTrade);
 			Wire(Child(root, "buttonClose").AddComponent<Button>(), vc.OnTouchClose);
+			Wire(Child(root, "buttonHelp").AddComponent<Button>(), vc.OnTouchHelp);
 		};
 		Prefabs["SubView/Human/HumanVC"] = root =>
 		{
@@ -276,6 +277,7 @@ public static class Tables
 				Wire(vc.empSalaryBtn[i], vc, "OnTouchSalaryButton", i);
 			}
 			Wire(Child(root, "buttonClose").AddComponent<Button>(), vc.OnTouchClose);
+			Wire(Child(root, "buttonHelp").AddComponent<Button>(), vc.OnTouchHelp);
 		};
 		Prefabs["SubView/Misc/SelectCompanyLogoVC"] = root =>
 		{

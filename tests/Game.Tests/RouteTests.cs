@@ -195,9 +195,12 @@ public class RouteTests
 		GameHost.Do($"call Planet OnTouchCity {City("London")}", $"call Planet OnTouchCity {City("Rome")}", "click make_route_cargo", "frames 2", "click buttonOpen", "frames 2");
 		Assert.Contains("[SelectPlanes/UnitFrame/unit_0] on  " + gl.PlaneInfo[15].name, Program.Show());
 		Assert.Null(GameHost.Find("unit_1"));
-		// Nothing checked makes no route.
+		// Nothing checked makes no route; Close goes back to the route's checks.
 		GameHost.Do("click buttonConfirm");
 		Assert.Equal(3, gl.RouteNum[0]);
+		GameHost.Do("click SelectPlanesVC(Clone)/buttonClose", "frames 2");
+		Assert.Null(GameHost.Find("SelectPlanesVC(Clone)"));
+		GameHost.Do("click buttonOpen", "frames 2");
 		GameHost.Do("click unit_0", "click buttonConfirm", "frames 2");
 		Assert.Equal(4, gl.RouteNum[0]);
 		Assert.Equal(new[] { City("London"), City("Rome") }, gl.Route[0][3].city);
