@@ -131,11 +131,6 @@ public class GameManager : BaseObject {
 	}
 
 	/// <summary>
-	/// Builds a new game's starting state. The steps depend on one another: home cities must be set
-	/// before slots and the rank snapshot, and the city levels must be final before demand is
-	/// computed.
-	/// </summary>
-	/// <summary>
 	/// City growth scales with the turn count up to a 40% cap; at turn 240 it is 0.18, and from
 	/// about turn 534 it stays at 0.4. A new game grows the cities' levels by it once, and each
 	/// month by its change, so a level at a turn is the same however the game got there.
@@ -149,6 +144,11 @@ public class GameManager : BaseObject {
 		return rateVal;
 	}
 
+	/// <summary>
+	/// Builds a new game's starting state. The steps depend on one another: home cities must be set
+	/// before slots and the rank snapshot, and the city levels must be final before demand is
+	/// computed.
+	/// </summary>
 	private void SetStartValue()
 	{
 		int i, j;

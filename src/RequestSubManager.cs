@@ -584,12 +584,13 @@ public class RequestSubManager : NetworkObject
 				if (setNum > gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank)
                 {
 					// Short of credit: the store is offered (message 58) and nothing is rented.
-					if (gl.Credit < (setNum - gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank) * creditFacility)
+					int credit = (setNum - gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank) * creditFacility;
+					if (gl.Credit < credit)
 					{
 						showMessageBox(3, 58);
 						return;
 					}
-					gl.Credit -= ((setNum - gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank) * creditFacility);
+					gl.Credit -= credit;
 					gl.UserAirport[0, gl.SelectedCityforAirport].fuel_tank = setNum;
                     UpdateMoneyView();
 

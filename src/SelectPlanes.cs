@@ -29,9 +29,10 @@ public class SelectPlanes : NetworkObject {
 		int user = gl.CompanyIndex;
 		if (!gl.IsNewRoute) {
 			foreach (int id in gl.Route[user][FirstLeg()].plane_idx) {
-				if (gl.getPlaneArrayIndex(user, id) >= 0) {
-					planes.Add(gl.getPlaneArrayIndex(user, id));
-					checked_planes.Add(gl.getPlaneArrayIndex(user, id));
+				int plane = gl.getPlaneArrayIndex(user, id);
+				if (plane >= 0) {
+					planes.Add(plane);
+					checked_planes.Add(plane);
 				}
 			}
 		}
@@ -93,10 +94,9 @@ public class SelectPlanes : NetworkObject {
 			return;
 
 		int user = gl.CompanyIndex;
-		int route = FirstLeg();
+		int route = gl.IsNewRoute ? gl.RouteNum[user] : FirstLeg();
 		if (gl.IsNewRoute) {
 			// The route is made by the rule of the AI's routes, and counted on its city pairs.
-			route = gl.RouteNum[user];
 			if (gl.CityForRoute[2] == -1)
 				Function.AddNewRoute(user, gl.IsCargo, gl.CityForRoute, checked_planes[0]);
 			else
@@ -112,8 +112,9 @@ public class SelectPlanes : NetworkObject {
 		// Both legs of a stop-over route name the same planes; a plane keeps the first leg's id.
 		int legs = gl.Route[user][route].stop_over == 1 ? 2 : 1;
 		foreach (int id in gl.Route[user][route].plane_idx) {
-			if (gl.getPlaneArrayIndex(user, id) >= 0)
-				gl.Plane[user][gl.getPlaneArrayIndex(user, id)].route_idx = -1;
+			int plane = gl.getPlaneArrayIndex(user, id);
+			if (plane >= 0)
+				gl.Plane[user][plane].route_idx = -1;
 		}
 		for (int j = 0; j < 5; j++) {
 			int id = j < checked_planes.Count ? gl.Plane[user][checked_planes[j]].idx : -1;

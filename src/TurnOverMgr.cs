@@ -183,9 +183,8 @@ public static class TurnOverMgr
 			{
 				Global.user_airport ua = gl.UserAirport[u, c];
 				Global.airport_info a = gl.AirportInfo[c];
-				// Each counter and each office serves PASSENGERS_PER_DESK passengers a month; more is 100%.
-				ua.counter_usage = ua.counter > 0 ? Mathf.Min(100f, ua.passenger_num * 100f / (ua.counter * PASSENGERS_PER_DESK)) : 0f;
-				ua.office_usage = ua.office > 0 ? Mathf.Min(100f, ua.passenger_num * 100f / (ua.office * PASSENGERS_PER_DESK)) : 0f;
+				ua.counter_usage = DeskUsage(ua.passenger_num, ua.counter);
+				ua.office_usage = DeskUsage(ua.passenger_num, ua.office);
 				slot += (long)ua.owned_slot * a.slot_cost;
 				office += (long)ua.counter * a.counter_cost + (long)ua.office * a.office_cost;
 				facility += (long)ua.lounge * a.lounge_cost + (long)ua.fuel_tank * a.fueltank_cost + (long)ua.warehouse * a.warehouse_cost + (long)ua.mnt_depot * a.mnt_depot_cost;
@@ -244,6 +243,12 @@ public static class TurnOverMgr
 			gl.CompanyCash[u] += profit;
 			gl.CompanyValue[u] = gl.CompanyCash[u] + planes_value + user.airport_value;
 		}
+	}
+
+	/// <summary>An airport's counter or office usage in percent: each desk serves PASSENGERS_PER_DESK passengers a month; more is 100%.</summary>
+	static float DeskUsage(int passengers, int desks)
+	{
+		return desks > 0 ? Mathf.Min(100f, passengers * 100f / (desks * PASSENGERS_PER_DESK)) : 0f;
 	}
 
 	/// <summary>The month's advertising and service spending, by the investment screen's rule.</summary>
