@@ -118,7 +118,8 @@ public static class Tables
 			var main = Add<GameMainScene>(canvas).mainObjects;
 			planet.routeInfo.transform.SetParent(main.transform, false);
 			Add<CitySearch>(canvas);
-			Add<MoneyVCmgr>(Child(main, "MoneyVC"), ("buttons", 2));
+			// The money bar stays on screen over the airport view, whose screens update it as they spend.
+			Add<MoneyVCmgr>(Child(canvas, "MoneyVC"), ("buttons", 2));
 			var menu = Add<MainButtonMgr>(Child(main, "MainButton"), ("main_button", 10), ("main_button_text", 10), ("buy_plane_button_text", 1));
 			Wire(menu.button_change_company, menu.OnTouchChangeCompany);
 			for (int i = 0; i < 10; i++)

@@ -101,6 +101,20 @@ public class AirportTests
 	}
 
 	[Fact]
+	public void TheMoneyBarShowsWhatTheAirportSpendsAtOnceAndAfterBack()
+	{
+		LondonAirport();
+		Func<string> bar = () => "MoneyVC/textCash: $" + Currency.currencyL(gl.CompanyCash[0]) + "K";
+		gl.Credit = 100;
+		GameHost.Do("click buttonTank", "frames 2", "click buttonPlus", "click buttonRequest", "frames 2");
+		Assert.Contains("MoneyVC/textCredit: 94", Program.Show());
+		GameHost.Do("click buttonSubBusiness", "frames 2", "click buttonHotel", "click buttonOk", "frames 12", "click buttonMessage");
+		Assert.Contains(bar(), Program.Show());
+		GameHost.Do("click buttonBack");
+		Assert.Contains(bar(), Program.Show());
+	}
+
+	[Fact]
 	public void CountersAndTanksAreRentedWithinTheirLimits()
 	{
 		LondonAirport();
