@@ -3,7 +3,7 @@
 //   click OBJECT               a tap: select it, press, invoke its Button.onClick, release
 //   type OBJECT TEXT           typing into an input field, or setting a slider
 //   hold OBJECT SECONDS        a finger held on it, then lifted
-//   drag OBJECT DX             a finger put on it and moved sideways by DX
+//   drag OBJECT DX [DY]        a finger put on it and moved by DX sideways and DY up (a list's scroll view scrolls)
 //   frames N                   run N frames (1/30 s each)
 //   show                       each active root's visible texts and its buttons' states
 //   scene NAME                 loads a scene, as the game's own code does
@@ -82,8 +82,9 @@ public static class Program
 				if (parts.Length < 3) return "usage: hold OBJECT SECONDS";
 				return Hold(parts[1], float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture));
 			case "drag":
-				if (parts.Length < 3) return "usage: drag OBJECT DX";
-				return Drag(parts[1], float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture));
+				if (parts.Length < 3) return "usage: drag OBJECT DX [DY]";
+				return Drag(parts[1], float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture),
+					parts.Length > 3 ? float.Parse(parts[3], System.Globalization.CultureInfo.InvariantCulture) : 0);
 			default:
 				return "unknown command: " + parts[0];
 		}
@@ -158,19 +159,21 @@ public static class Program
 		return "";
 	}
 
-	/// <summary>A finger put on the object and moved sideways by dx, in steps of ten.</summary>
-	static string Drag(string name, float dx)
+	/// <summary>A finger put on the object and moved by (dx, dy), in steps of ten; each step also drags
+	/// the nearest drag handler on the object or above it (a scroll view), as the event system does.</summary>
+	static string Drag(string name, float dx, float dy)
 	{
 		GameObject g = Engine.Find(name, false);
 		if (g == null) return "no active object " + name;
+		IDragHandler handler = g.GetComponentInParent<IDragHandler>();
 		EventSystem.current.SetSelectedGameObject(g);
 		Input.Press();
 		Run(1);
-		float x = 0;
-		while (Mathf.Abs(x) < Mathf.Abs(dx))
+		int steps = Mathf.CeilToInt(Mathf.Max(Mathf.Abs(dx), Mathf.Abs(dy)) / 10f);
+		for (int i = 1; i <= steps; i++)
 		{
-			x += Mathf.Sign(dx) * Mathf.Min(10f, Mathf.Abs(dx) - Mathf.Abs(x));
-			Input.Touch(TouchPhase.Moved, new Vector2(x, 0));
+			Input.Touch(TouchPhase.Moved, new Vector2(dx * i / steps, dy * i / steps));
+			if (handler != null) handler.OnDrag(new PointerEventData { delta = new Vector2(dx / steps, dy / steps) });
 			Run(1);
 		}
 		Input.Release();

@@ -31,6 +31,18 @@ public static class Tables
 		part.transform.SetParent(parent.transform, false);
 	}
 
+	/// <summary>A list's scroll view, holding the list's layer (whose top it shows first); each move of the
+	/// layer calls the list's scrollViewDidScroll, as the editor wires the view's onValueChanged.</summary>
+	static void ScrollView(MonoBehaviour list, Transform layer)
+	{
+		var scroll = Child(list.gameObject, "ScrollView").AddComponent<ScrollRect>();
+		var content = (RectTransform)layer;
+		((RectTransform)scroll.transform).pivot = content.pivot = content.anchorMin = content.anchorMax = new Vector2(0.5f, 1);
+		content.SetParent(scroll.transform, false);
+		scroll.content = content;
+		scroll.onValueChanged.AddPersistentListener(list, "scrollViewDidScroll");
+	}
+
 	/// <summary>The options screen: sliders, toggles in their groups, graphic buttons, the auto-save stepper.</summary>
 	static void Options(GameObject root)
 	{
@@ -265,6 +277,11 @@ public static class Tables
 			Wire(vc.servicePlusButton, vc.OnTouchPlusButton);
 			Wire(vc.namevalueButton, vc.OnTouchModify);
 			Wire(vc.fuelTradeButton, vc.OnTouchTrade);
+			vc.fuelCapacity.onValueChanged.AddPersistentListener(vc, "OnFuelValueChanged");
+			// The no-tank note and the storage figures each sit in the group the screen shows.
+			Under(vc.inveNoTank, vc.haveNotStorage);
+			foreach (Component c in new Component[] { vc.fuelCapacity, vc.fuelCapacityText, vc.holdingCapacity, vc.fuelStorageCapacity, vc.fuelAveragePrice, vc.inveCurrentWholesalePrice, vc.currentWholesalePrice })
+				Under(c, vc.haveStorage);
 			Wire(Child(root, "buttonClose").AddComponent<Button>(), vc.OnTouchClose);
 			Wire(Child(root, "buttonHelp").AddComponent<Button>(), vc.OnTouchHelp);
 		};
@@ -285,6 +302,7 @@ public static class Tables
 			var vc = root.AddComponent<SelectCompanyLogo>();
 			vc.prefabScrollUnit = Resources.Load<GameObject>("Prefabs/Misc/LogoUnit");
 			Fill(vc);
+			ScrollView(vc, vc.rectTrScrollLayer);
 		};
 		Prefabs["Prefabs/Misc/LogoUnit"] = root =>
 		{
@@ -331,6 +349,9 @@ public static class Tables
 			var list = panel.AddComponent<RouteList>();
 			list.prefab_scroll_list = Resources.Load<GameObject>("Prefabs/RouteList/RouteListUnit");
 			Fill(list, ("spriteUpDown", 3), ("spritePassenger", 2), ("spriteCargo", 2));
+			// The rows lie on a layer over the scrolling one.
+			Under(list.scrolling_temp_layer.transform, list.scrolling_layer);
+			ScrollView(list, list.scrolling_layer.transform);
 			foreach (var b in new[] { list.buttonPassenger, list.buttonCargo })
 				Child(b.gameObject, "Text").AddComponent<Text>();
 			Wire(list.buttonPassenger, list.Passenger);
@@ -444,6 +465,7 @@ public static class Tables
 			var list = message.AddComponent<TurnOverInfoMessage>();
 			list.prefab_scroll_list = Resources.Load<GameObject>("Prefabs/TurnOver/MessageUnit");
 			Fill(list);
+			ScrollView(list, list.scrolling_layer.transform);
 			var all = Child(root, "AllRoute");
 			var routes = all.AddComponent<TrunOverInfoAllRoute>();
 			routes.CompanyUnit = Resources.Load<GameObject>("Prefabs/TurnOver/CompanyUnit");

@@ -344,6 +344,7 @@ public class RouteList : NetworkObject
 		rt.sizeDelta = new Vector2(rt.rect.width, total_item_num*scroll_item_distance);
 
 		rt.localPosition = new Vector3(begin_drag_position.x,begin_drag_position.y,0);
+		start_main_idx = 0;
 
 		Vector3 pos = scrolling_layer.GetComponent<RectTransform>().position;
 		

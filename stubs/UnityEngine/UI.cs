@@ -231,13 +231,35 @@ namespace UnityEngine.UI
 
 	public class Scrollbar : Selectable { public float value, size; }
 
-	public class ScrollRect : Behaviour
+	/// <summary>A finger's drag moves the content (a child of the view); at the end of the frame the content is
+	/// kept within the view's edges, and a move raises onValueChanged.</summary>
+	public class ScrollRect : MonoBehaviour, EventSystems.IDragHandler
 	{
+		public class ScrollRectEvent : UnityEvent<Vector2> { }
+		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 		public RectTransform content, viewport;
 		public bool horizontal, vertical = true;
 		public Vector2 normalizedPosition, velocity;
 		public float verticalNormalizedPosition, horizontalNormalizedPosition;
+		Vector3 last;
 		public void StopMovement() { velocity = Vector2.zero; }
+		public void OnDrag(EventSystems.PointerEventData e)
+		{
+			content.localPosition += new Vector3(horizontal ? e.delta.x : 0, vertical ? e.delta.y : 0, 0);
+		}
+		void LateUpdate()
+		{
+			if (content == null) return;
+			Rect view = (viewport ?? (RectTransform)transform).rect, c = content.rect;
+			Vector3 p = content.localPosition;
+			// On each axis that scrolls, content larger than the view covers it; smaller, it stays at the top left.
+			if (horizontal) p.x = Mathf.Min(Mathf.Max(p.x, view.xMax - c.xMax), view.xMin - c.xMin);
+			if (vertical) p.y = Mathf.Max(Mathf.Min(p.y, view.yMin - c.yMin), view.yMax - c.yMax);
+			content.localPosition = p;
+			if (p == last) return;
+			last = p;
+			onValueChanged.Invoke(normalizedPosition);
+		}
 	}
 
 	public class InputField : Selectable

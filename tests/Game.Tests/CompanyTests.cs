@@ -82,6 +82,12 @@ public class CompanyTests
 		// Closing removes the whole screen.
 		GameHost.Do("click InvestmentVC(Clone)/buttonClose", "frames 1");
 		Assert.Null(GameHost.Find("InvestmentVC(Clone)"));
+		// With tanks: the gauge's fill as a percentage, and no no-tank note.
+		gl.UserAirport[0, gl.MainCity[0]].fuel_tank = 2;
+		gl.HoldingFuel[0] = 48;
+		GameHost.Do("click main_button4", "frames 2");
+		Assert.Contains("fuelCapacityText: 60.0 %", Program.Show());
+		Assert.DoesNotContain("inveNoTank", Program.Show());
 	}
 
 	[Fact]

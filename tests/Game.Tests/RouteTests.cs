@@ -64,14 +64,14 @@ public class RouteTests
 		GameHost.Do("click buttonPassenger");
 
 		// A colour mark, then the marked filter (list type 4), then the mark cleared.
-		GameHost.Do("click RouteListVC(Clone)/RouteList/scrolling_temp_layer/scroll_content_0/ButtonFavorite",
+		GameHost.Do("click scroll_content_0/ButtonFavorite",
 			"call RouteList OnSetFavoriteMarking 2");
 		Assert.Equal(1, gl.Route[0].Take(3).Count(r => r.favorite == 2));
 		gl.RouteListType = 3;
 		GameHost.Do("call RouteList Next", "frames 2");
 		Assert.Equal(4, gl.RouteListType);
 		Assert.Contains("textRouteNum: 1 Routes", Program.Show());
-		GameHost.Do("click RouteListVC(Clone)/RouteList/scrolling_temp_layer/scroll_content_0/ButtonFavorite");
+		GameHost.Do("click scroll_content_0/ButtonFavorite");
 		Assert.Equal(0, gl.Route[0].Take(3).Count(r => r.favorite != 0));
 
 		// The fare as a ratio of the guide fare.
@@ -87,6 +87,35 @@ public class RouteTests
 		GameHost.Do("click buttonFavorite");
 		Assert.Equal(0, gl.Route[0][gl.SelectedRoute].favorite);
 		Assert.Equal(city, GameHost.Find("textEndCity").GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void ADragOnTheListReachesTheRowsPastTheSixteenthAndBack()
+	{
+		PlayerWithRoutes();
+		// 15 more routes from London: 18 in all, two more than the list's 16 rows.
+		foreach (int dest in Enumerable.Range(0, gl.City.Length).Where(c => gl.City[c].exist == 1 && c != City("London")).Take(15))
+		{
+			gl.CompanyCash[0] += gl.PlaneInfo[15].price;
+			Function.AddPlaneForAI(0, 15, 0);
+			Function.AddNewRoute(0, 0, new[] { City("London"), dest }, gl.PlaneNum[0] - 1);
+		}
+		GameHost.Do("click main_button0", "frames 3");
+		Assert.Null(GameHost.Find("scroll_content_17"));
+		GameHost.Do("drag scroll_content_3 0 2000");
+		// The rows past the 16th show the routes that no row showed; the first rows make way.
+		Func<string[]> rows = () => GameHost.Find("RouteList").GetComponentsInChildren<RouteListUnit>().Select(u => u.name).ToArray();
+		Assert.DoesNotContain("scroll_content_0", rows());
+		string row17 = GameHost.Find("scroll_content_17").GetComponent<RouteListUnit>().textCity1.text.Trim();
+		Assert.Equal(gl.City[gl.Route[0][Array.IndexOf(gl.ItemOrder, 17)].city[1]].name, row17);
+		GameHost.Do("click scroll_content_17", "frames 2");
+		Assert.Equal(row17, GameHost.Find("textEndCity").GetComponent<Text>().text);
+		// Back: the list is where it was; a drag down brings the first rows back.
+		GameHost.Do("click buttonBack", "frames 3");
+		Assert.NotNull(GameHost.Find("scroll_content_17"));
+		GameHost.Do("drag scroll_content_17 0 -2000");
+		Assert.Contains("scroll_content_0", rows());
+		Assert.Null(GameHost.Find("scroll_content_17"));
 	}
 
 	[Fact]
