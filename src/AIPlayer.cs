@@ -153,6 +153,7 @@ public class AIPlayer : MonoBehaviour
 					gl.CompanyCash[user] += (long)(gl.Plane[user][i].value*0.6f);
 					gl.User[user].sellplane_income[1] += (int)(gl.Plane[user][i].value*0.6f);
 					Function.RemovePlane(user, i);
+					--i;
 				}
 			}
 			else
@@ -377,8 +378,8 @@ public class AIPlayer : MonoBehaviour
 									gl.Plane[user][plane_array_idx].route_idx = -1;
 									if(crit_leftyear == 1)
 									{
-										gl.CompanyCash[user] += gl.Plane[user][plane_array_idx].value;
-										gl.User[user].sellplane_income[1] += gl.Plane[user][plane_array_idx].value;
+										gl.CompanyCash[user] += (long)(gl.Plane[user][plane_array_idx].value*0.8f);
+										gl.User[user].sellplane_income[1] += (int)(gl.Plane[user][plane_array_idx].value*0.8f);
 										Function.RemovePlane(user, plane_array_idx);
 									}
 								}

@@ -325,10 +325,10 @@ public class Passenger : MonoBehaviour {
                                     }
                                 }
                             }
-                            // Once less than 5 passengers' worth of demand overflows, the bonuses
-                            // are applied and the pair is done. If 20 rounds pass without this, no
-                            // bonuses are applied.
-                            if (overSeat < 5f)
+                            // Once less than 5 passengers' worth of demand overflows, or every
+                            // player is full, the bonuses are applied and the pair is done. If 20
+                            // rounds pass without this, no bonuses are applied.
+                            if (overSeat < 5f || System.Array.IndexOf(passenger, 1) < 0)
                             {
                                 for (int p = 0; p < gl.TotalPlayerNum; p++)
                                 {

@@ -112,10 +112,12 @@ public class Plane : MonoBehaviour
                     Debug.Log(gl.TurnNum + "turn  -- Plane duplicated use : " + gl.CompanyName[user_idx] + "  " + plane_used[target_plane_idx]);
                     int count = 0;
                     int left_route_idx = 0;
-                    // This rescan covers every route, stopover legs included, so any later
-                    // matching slot on a second leg is removed as a duplicate.
+                    // This rescan skips second legs as the count does; a slot removed from a
+                    // first leg is removed from its second leg with it.
                     for (int i = 0; i < gl.RouteNum[user_idx]; ++i)
                     {
+                        if (gl.Route[user_idx][i].stop_over >= 2)
+                            continue;
                         for (int j = 0; j < 5; ++j)
                         {
                             if (gl.Route[user_idx][i].plane_idx[j] == target_plane_idx)
@@ -126,11 +128,17 @@ public class Plane : MonoBehaviour
                                     left_route_idx = gl.Route[user_idx][i].idx;
                                 if (count > 1)
                                 {
-                                    // This shift does not step j back, so a duplicate that moves
-                                    // into slot j is not checked again on this route.
+                                    // j steps back, so the entry that moves into slot j is checked too.
                                     for (int k = j; k < 4; ++k)
                                         gl.Route[user_idx][i].plane_idx[k] = gl.Route[user_idx][i].plane_idx[k + 1];
                                     gl.Route[user_idx][i].plane_idx[4] = -1;
+                                    if (gl.Route[user_idx][i].stop_over == 1)
+                                    {
+                                        for (int k = j; k < 4; ++k)
+                                            gl.Route[user_idx][i + 1].plane_idx[k] = gl.Route[user_idx][i + 1].plane_idx[k + 1];
+                                        gl.Route[user_idx][i + 1].plane_idx[4] = -1;
+                                    }
+                                    --j;
                                 }
                             }
                         }

@@ -75,7 +75,7 @@ public class Plane_0_0 : MonoBehaviour
             }
             else if (gl.AirportInfo[gl.SelectedCityforAirport].level == 1)
             {
-                transform.position = new Vector3(305 + offsetPosX, baseHeight, -262.5f - offsetPosZ);
+                transform.position = new Vector3(305.5f + offsetPosX, baseHeight, -262.5f - offsetPosZ);
             }
             else if (gl.AirportInfo[gl.SelectedCityforAirport].level == 2)
             {
@@ -123,6 +123,7 @@ public class Plane_0_0 : MonoBehaviour
         // The previous model is replaced, so only one child named "Plane" is kept at a time.
         if (transform.FindChild("Plane") != null)
         {
+            foreach (Material material in transform.FindChild("Plane").GetComponent<Renderer>().materials) Destroy(material);
             Destroy(transform.FindChild("Plane").gameObject);
         }
 

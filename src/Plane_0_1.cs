@@ -103,6 +103,7 @@ public class Plane_0_1 : MonoBehaviour {
 	/// </summary>
 	void SetPlaneModel() {
 		if (transform.FindChild ("Plane") != null) {
+			foreach (Material material in transform.FindChild ("Plane").GetComponent<Renderer> ().materials) Destroy (material);
 			Destroy (transform.FindChild ("Plane").gameObject);
 		}
 

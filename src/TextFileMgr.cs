@@ -298,7 +298,7 @@ public class TextFileMgr : MonoBehaviour
 		byte[] bytes = new byte[encrypted_str.Length];
 		bytes = System.Convert.FromBase64String (encrypted_str);
 
-		FileStream file;
+		FileStream file = null;
 
 		try { //여는데 실패할 확률도 있겠지?
 
@@ -308,6 +308,7 @@ public class TextFileMgr : MonoBehaviour
 			file.Write (bytes, 0, bytes.Length);
 			
 		} catch (Exception e) {
+			if (file != null) file.Close ();
 			return false;// 실패
 			
 		}
@@ -731,10 +732,15 @@ public class TextFileMgr : MonoBehaviour
 			version = int.Parse (spl [splitIndex++]);
 			
 			if (version >= 100) {
-				gl.GameSlotTime = DateTime.Parse (spl [splitIndex++]);
-				gl.GameSlotTurnNum = int.Parse (spl [splitIndex++]);
-				gl.GameSlotLevel = int.Parse (spl [splitIndex++]);
-				gl.GameSlotCompanyName = spl [splitIndex++];
+				try {
+					gl.GameSlotTime = DateTime.Parse (spl [splitIndex++]);
+					gl.GameSlotTurnNum = int.Parse (spl [splitIndex++]);
+					gl.GameSlotLevel = int.Parse (spl [splitIndex++]);
+					gl.GameSlotCompanyName = spl [splitIndex++];
+				} catch (Exception e) {
+					file.Close ();
+					return false;
+				}
 				
 				file.Close ();
 				return true;

@@ -83,6 +83,19 @@ public class TurnTests
 		Assert.Equal(0, gl.PlaneNum[0]);
 		Assert.Equal(cash + 600, gl.CompanyCash[0]);
 		Assert.Contains(gl.Alarm, a => a.msg_index == 3);
+
+		// Five years past its end a fast plane leaves its route; the slower plane left caps the schedule.
+		int slow = Fly(0, 15, "London", "New York");
+		gl.CompanyCash[0] += gl.PlaneInfo[0].price;
+		Function.AddPlaneForAI(0, 0, 0);
+		gl.Plane[0][1].route_idx = gl.Route[0][0].idx;
+		gl.Route[0][0].plane_idx[1] = gl.Plane[0][1].idx;
+		gl.Route[0][0].schedule = 40;
+		gl.Plane[0][1].lifetime_left = -60;
+		Function.MakeArrayIndex();
+		Plane.ProcessLifetimeEndPlane();
+		Assert.Equal(new[] { gl.Plane[0][slow].idx, -1 }, gl.Route[0][0].plane_idx.Take(2));
+		Assert.Equal(gl.GetMaxSchedule(City("London"), City("New York"), 830f), gl.Route[0][0].schedule);
 	}
 
 	[Fact]
@@ -120,6 +133,18 @@ public class TurnTests
 		Assert.True(a > b);
 		for (int k = 0; k < 3; k++)
 			Assert.True(gl.Route[1][0].passenger_class[k] <= gl.Route[1][0].total_seat[k]);
+
+		// With one flight a week and one fare each, both are full; a disaster in London still halves them.
+		gl.Route[1][0].schedule = gl.Route[2][0].schedule = 1;
+		for (int k = 0; k < 3; k++) gl.Route[2][0].fare[k] /= 2;
+		HumanVC.CountStaffAndSeats(1);
+		HumanVC.CountStaffAndSeats(2);
+		gl.DisasterCity[0] = City("London");
+		gl.DisasterCityDownRate[0] = 0.5f;
+		Passenger.CalcPassengerNum(0);
+		Assert.Equal(gl.Route[1][0].total_seat[0] / 2, gl.Route[1][0].passenger_class[0]);
+		gl.DisasterCity[0] = -1;
+		Passenger.CalcPassengerNum(0);
 
 		// The month's accounts turn those passengers into the route's history and the company's cash.
 		TurnOverMgr.TurnOver(1);
