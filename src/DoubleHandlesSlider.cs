@@ -128,7 +128,7 @@ public class DoubleHandlesSlider : MonoBehaviour {
 		Touch touch1;
 		
 		touch1 = Input.GetTouch (0);
-		if (touch1.phase != TouchPhase.Ended)
+		if (touch1.phase != TouchPhase.Ended && touch1.phase != TouchPhase.Canceled)
 			return;
 
 		touchedHandle = 0;

@@ -34,10 +34,10 @@ public class MessageMgr : MonoBehaviour {
 	void Start()
 	{
 		gl = SceneLoader.gl;
-		lang_mgr = new Etc.Classes.Lang.Lang("language", "message_box_" + gl.Language.ToString());
 
 		if (gl != null)
 		{
+			lang_mgr = new Etc.Classes.Lang.Lang("language", "message_box_" + gl.Language.ToString());
 			if (gl.Language == 1 || gl.Language == 4 || gl.Language == 5 || gl.Language == 6)
 			{
 				textMessage.fontSize = 26;

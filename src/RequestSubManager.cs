@@ -116,7 +116,7 @@ public class RequestSubManager : NetworkObject
                             {
                                 Minus();
                                 _isButtonTouchState = true;
-								StartCoroutine(OnMinus());
+								StartCoroutine("OnMinus");
 
 							}
                         }
@@ -126,7 +126,7 @@ public class RequestSubManager : NetworkObject
                             {
                                 Minus();
                                 _isButtonTouchState = true;
-								StartCoroutine(OnMinus());
+								StartCoroutine("OnMinus");
                                 
                             }
                             else
@@ -138,7 +138,7 @@ public class RequestSubManager : NetworkObject
                                 {
                                     Minus();
 															_isButtonTouchState = true;
-															StartCoroutine(OnMinus());
+															StartCoroutine("OnMinus");
                                 }
                             }
                         }
@@ -161,7 +161,7 @@ public class RequestSubManager : NetworkObject
                     {
                         Plus();
                         _isButtonTouchState = true;
-						StartCoroutine(OnPlus());
+						StartCoroutine("OnPlus");
                     }                  
                 }
             }
@@ -182,10 +182,9 @@ public class RequestSubManager : NetworkObject
 
 	void stopChangeValue(){
 		_isButtonTouchState = false;
-		// StopCoroutine is given a new enumerator here, not the running one. Clearing
-		// _isButtonTouchState is what actually ends the while loops.
-		StopCoroutine(OnMinus());
-		StopCoroutine(OnPlus());
+		// The repeat coroutines are started and stopped by name, so a release ends them at once.
+		StopCoroutine("OnMinus");
+		StopCoroutine("OnPlus");
 		EventSystem.current.SetSelectedGameObject(null);
 	}
 

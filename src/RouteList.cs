@@ -425,7 +425,7 @@ public class RouteList : NetworkObject
 
 		// Rows scrolled past the top, in row units. Example: begin y 0, layer y 250 and distance
 		// 56 give 4.46, so row 4 is the first visible one.
-		float cur_scroll_idx = (begin_drag_position.y + scroll_position.y) / scroll_item_distance;
+		float cur_scroll_idx = (scroll_position.y - begin_drag_position.y) / scroll_item_distance;
 
 		// Scroll down only while more items lie below the pool and the view has moved more than
 		// one row past the current first row; the one-row slack keeps a row above the visible

@@ -913,7 +913,8 @@ public class RouteManagement : NetworkObject {
 				SetGui.SetButtonEnable (buttonSetAirplanes);
 			}
 			
-			SetGui.SetButtonEnable(buttonSetSchedules);
+			if (gl.Route [gl.CompanyIndex] [gl.SelectedRoute].plane_idx [0] >= 1)
+				SetGui.SetButtonEnable(buttonSetSchedules);
 			SetGui.SetButtonEnable(buttonSetService);
 			textFlightTime.gameObject.SetActive(true);
 		}

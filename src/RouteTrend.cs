@@ -283,6 +283,8 @@ public class RouteTrend : MonoBehaviour
 	}
 
 	void updateGraph() {
+		if (SceneLoader.gl == null)
+			return;
 		// Index 0 of each history array is the current month, so 12 - i writes it to the last
 		// graph column and the oldest month (index 12) to column 0, drawing time left to right.
 		for (int i = 0; i < HISTORY_NUM; i++) {	// 12 month

@@ -190,7 +190,7 @@ public class SelectCompanyLogo : BaseObject
 				updateScrollListUnit((start_main_idx % unit_num), (start_main_idx + unit_num));
 				start_main_idx++;
 				
-				if (start_main_idx == total_item_num-1)
+				if (start_main_idx + unit_num >= total_item_num)
 					break;
 			}
 			drawScrollList();

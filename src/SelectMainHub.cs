@@ -411,7 +411,7 @@ public class SelectMainHub : NetworkObject {
     /// the view.
     /// </summary>
     public void touchCity(int city_idx) {
-        if (gl.City[city_idx].exist == 0) {
+        if (gl.City[city_idx].exist == 0 || gl.CitySelection[city_idx] == 0) {
             return;
         }
 
@@ -420,9 +420,8 @@ public class SelectMainHub : NetworkObject {
         if (sel_idx[Area] != gl.CountryContinent[gl.City[city_idx].country]) {
             sel_idx[Area] = (int)gl.CountryContinent[gl.City[city_idx].country];
             drawScrollView(Area);
-            // Scrolls by the region number rather than by its row, so it matches the row only when
-            // no earlier region is hidden.
-            rectTrScrollLayer[Area].localPosition = new Vector3(rectTrScrollLayer[Area].localPosition.x, unit_height * sel_idx[Area]);
+            // Scrolls to the region's row, which skips hidden regions.
+            rectTrScrollLayer[Area].localPosition = new Vector3(rectTrScrollLayer[Area].localPosition.x, unit_height * setArea[sel_idx[Area]]);
         }
 
         if (sel_idx[Country] != gl.City[city_idx].country) {
@@ -451,9 +450,9 @@ public class SelectMainHub : NetworkObject {
                 idx++;
                 for (int i = 0; i < 487; i++) {
                     gl.City[i].exist = int.Parse(split_data[idx++]);
-                    float busi_growth = float.Parse(split_data[idx++]);
-                    float tour_growth = float.Parse(split_data[idx++]);
-                    float tr_rate = float.Parse(split_data[idx++]);
+                    float busi_growth = float.Parse(split_data[idx++], System.Globalization.CultureInfo.InvariantCulture);
+                    float tour_growth = float.Parse(split_data[idx++], System.Globalization.CultureInfo.InvariantCulture);
+                    float tr_rate = float.Parse(split_data[idx++], System.Globalization.CultureInfo.InvariantCulture);
                     // Levels are the growth values scaled by the rate and truncated: 2.5 * 3 = 7.5
                     // gives 7.
                     gl.City[i].busi_level = (int)(busi_growth * tr_rate);

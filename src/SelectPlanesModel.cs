@@ -15,6 +15,7 @@ public class SelectPlanesModel : BaseObject {
 	public void LoadModelPlane()
 	{
 		if (modelling != null) {
+			foreach (Material material in modelling.GetComponent<Renderer> ().materials) Destroy (material);
 			Destroy (modelling);
 		}
 		// Any earlier preview is destroyed first, so only one model is ever a child of this

@@ -61,11 +61,12 @@ public class SideStatusManager : NetworkObject {
                         delivery_airplane_remain_time[i].gameObject.SetActive(true);
                     }
                 } else {
-                    if (airplane_button[i].gameObject.activeSelf) {
-                        airplane_button[i].gameObject.SetActive(false);
-                        delivery_airplane_model[i].gameObject.SetActive(false);
-                        delivery_airplane_num[i].gameObject.SetActive(false);
-                        delivery_airplane_remain_time[i].gameObject.SetActive(false);
+                    // An owned slot shows outside the tutorial; in it the slot and its group close.
+                    if (airplane_button[i].gameObject.activeSelf == gl.TutorialOn) {
+                        airplane_button[i].gameObject.SetActive(!gl.TutorialOn);
+                        delivery_airplane_model[i].gameObject.SetActive(!gl.TutorialOn);
+                        delivery_airplane_num[i].gameObject.SetActive(!gl.TutorialOn);
+                        delivery_airplane_remain_time[i].gameObject.SetActive(!gl.TutorialOn);
 
                         group_status_show[i + 7] = false;
                         group_status[i + 7].anchoredPosition = group_status_move_point[(i + 7) * 2].anchoredPosition;

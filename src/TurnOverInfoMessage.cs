@@ -235,7 +235,7 @@ public class TurnOverInfoMessage : MonoBehaviour {
         Vector3 scrolling_pos = scrolling_layer.GetComponent<RectTransform>().localPosition;
         // i is how many whole steps the layer has scrolled. Example: moving 132 from the start
         // with a step of 66 gives i = 2.
-        float i = (begin_drag_position.y + scrolling_pos.y) / scroll_item_distance;
+        float i = (scrolling_pos.y - begin_drag_position.y) / scroll_item_distance;
 
         //下へドラッグし、下部にあるアイテムを移動する
         if (start_main_idx + max_display_scroll_num < total_item_num && i > start_main_idx + 1)

@@ -9,13 +9,12 @@ public class WebViewVC : BaseObject {
 
 	void Start() {
 		_webView = GetComponent<UniWebView> ();
-		// The load callback is only attached when the web view is created here; a UniWebView
-		// already on the object gets no completion handler and is never shown.
+		// A UniWebView already on the object is used; else one is added.
 		if(_webView == null)
 		{
 			_webView = gameObject.AddComponent<UniWebView> ();
-			_webView.OnLoadComplete += OnLoadComplete;
 		}
+		_webView.OnLoadComplete += OnLoadComplete;
 		// The top inset leaves 8% of the screen height free for the window's own header.
 		_webView.insets = new UniWebViewEdgeInsets ((int)(UniWebViewHelper.screenHeight * 0.08f), 5, 5, 5);
 		string mnaulAddr = "/at4_manual_";

@@ -150,6 +150,14 @@ public class AirportTests
 		GameHost.Do("click buttonRequest", "frames 2");
 		Assert.Equal(2, gl.UserAirport[0, london].fuel_tank);
 		Assert.Equal(88, gl.Credit);
+
+		// A held minus repeats after half a second and stops when lifted.
+		gl.UserAirport[0, london].counter = 20;
+		GameHost.Do("click buttonCounter", "frames 2", "hold buttonMinus 1.5");
+		string held = Screen<RequestSubManager>("RequestSub").textUsingCounter.text;
+		Assert.True(int.Parse(held) < 19);
+		GameHost.Do("frames 10");
+		Assert.Equal(held, Screen<RequestSubManager>("RequestSub").textUsingCounter.text);
 	}
 
 	[Fact]

@@ -65,6 +65,11 @@ public class OptionTests
 		Assert.True(web.shown);
 		Assert.Contains("How to play", web.pageText);
 		GameHost.Do("click buttonBack", "frames 1");
+		// A web view already on the screen's object shows the manual as well.
+		web = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Misc/WebViewVC")).AddComponent<UniWebView>();
+		GameHost.Do("frames 2");
+		Assert.True(web.shown);
+		Object.Destroy(web.gameObject);
 
 		// A language whose manual is not there: the load fails with message 15.
 		gl.Language = 5;

@@ -125,6 +125,11 @@ public class RouteTests
 		GameHost.Do("click main_button0", "frames 3", "click buttonSort0", "click scroll_content_0", "frames 2");
 		var detail = GameHost.Find("RouteManagement").GetComponent<RouteManagement>();
 		Assert.Equal("Madrid", detail.textEndCity.text);
+		Assert.True(detail.buttonSetSchedules.interactable);
+		// A route whose plane has left takes no schedules.
+		gl.Route[0][gl.SelectedRoute].plane_idx[0] = -1;
+		GameHost.Do("click buttonRight", "click buttonLeft");
+		Assert.False(detail.buttonSetSchedules.interactable);
 		GameHost.Do("click buttonRight");
 		Assert.Equal("New York", detail.textEndCity.text);
 

@@ -87,7 +87,9 @@ public class ServerTests : IDisposable
 	{
 		ContinueInGameMain();
 		long cash = GameHost.gl.CompanyCash[0];
-		GameHost.Do("call SideStatus OnTouchAirplaneButton 1");
+		// The owned slot and the one beyond it show on the side panel.
+		GameHost.Do("frames 31", "click airplane_button1");
+		Assert.True(GameHost.Find("airplane_button0").activeSelf);
 		Assert.Equal("Spend 100 credit on more order slots?", Message());
 		GameHost.Do("click buttonOk");
 		Await("You do not have enough credit");
