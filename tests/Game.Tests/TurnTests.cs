@@ -155,6 +155,26 @@ public class TurnTests
 	}
 
 	[Fact]
+	public void AnAIBuysTheModelsInProductionButNotModel94()
+	{
+		Fresh();
+		// Only models 15 and 94 can be had; each month's scan starts at a random model.
+		for (int m = 0; m < 155; m++)
+		{
+			gl.PlaneInfo[m].time_production = m == 15 || m == 94 ? 0 : 100000;
+			gl.PlaneInfo[m].time_prod_end = 100000;
+		}
+		gl.PlaneInfo[94].price = gl.PlaneInfo[15].price;
+		for (int i = 0; i < 20; i++)
+		{
+			gl.CompanyCash[1] = 100000000;
+			AIPlayer.DoAIPlayer(1);
+		}
+		Assert.Contains(gl.Plane[1].Take(gl.PlaneNum[1]), p => p.model == 15);
+		Assert.DoesNotContain(gl.Plane[1].Take(gl.PlaneNum[1]), p => p.model == 94);
+	}
+
+	[Fact]
 	public void HistoriesShiftAndCompaniesRankByValue()
 	{
 		Fresh();
