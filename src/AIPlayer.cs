@@ -37,9 +37,9 @@ public class AIPlayer : MonoBehaviour
 	{
 		Global gl = SceneLoader.gl;
 		System.Random rnd = new System.Random();
-		int[] cityroutenum = new int[487];
+		int[] cityroutenum = new int[Global.CITY_NUM];
 		
-		for(int i=0; i<487; ++i)
+		for(int i=0; i<Global.CITY_NUM; ++i)
 			cityroutenum[i] = 0;
 		for(int i=0; i<gl.RouteNum[user]; i++)
 		{
@@ -65,9 +65,9 @@ public class AIPlayer : MonoBehaviour
 					int route_classify = gl.Route[user][ri].classify;
 					int cur_payload = gl.PlaneInfo[gl.Plane[user][i].model].max_payload;
 					
-					for(int m=0; m<155; m++)
+					for(int m=0; m<Global.PLANE_MODEL_NUM; m++)
 					{
-						if(m == 94)
+						if(m == GameConstants.Concorde_Idx)
 							continue;
 						
 						// The first pass looks for a replacement whose payload is between 2/3 and
@@ -117,9 +117,9 @@ public class AIPlayer : MonoBehaviour
 					
 					if(new_plane_found == 0)
 					{
-						for(int m=0; m<155; m++)
+						for(int m=0; m<Global.PLANE_MODEL_NUM; m++)
 						{
-							if(m == 94)
+							if(m == GameConstants.Concorde_Idx)
 								continue;
 							
 							if(gl.PlaneInfo[m].time_production <= gl.TurnNum && gl.PlaneInfo[m].time_prod_end >= gl.TurnNum && gl.PlaneInfo[m].flight_range > dist && 
@@ -192,7 +192,7 @@ public class AIPlayer : MonoBehaviour
 				int viplounge_select = -1;
 				int viplounge_select_level = 200;
 				
-				for(int c=0; c<487; ++c)
+				for(int c=0; c<Global.CITY_NUM; ++c)
 				{
 					// Only unowned airports where this company holds slots qualify. The city's
 					// combined business and tourism level must exceed 200, and the highest such
@@ -270,14 +270,14 @@ public class AIPlayer : MonoBehaviour
 					buy_local = 0;
 				
 				int buyplane = 0;
-				// The scan starts at a random model and wraps modulo 155, so each model is checked
+				// The scan starts at a random model and wraps modulo Global.PLANE_MODEL_NUM, so each model is checked
 				// once per turn. Model 94 is always skipped.
-				int k = rnd.Next(0,155);
-				for(int p=0; p<155; p++)
+				int k = rnd.Next(0,Global.PLANE_MODEL_NUM);
+				for(int p=0; p<Global.PLANE_MODEL_NUM; p++)
 				{
-					if(k == 94 || gl.PlaneInfo[k].time_production > gl.TurnNum || gl.PlaneInfo[k].time_prod_end < gl.TurnNum || gl.PlaneInfo[k].price >= plane_price_limit)
+					if(k == GameConstants.Concorde_Idx || gl.PlaneInfo[k].time_production > gl.TurnNum || gl.PlaneInfo[k].time_prod_end < gl.TurnNum || gl.PlaneInfo[k].price >= plane_price_limit)
 					{
-						k = (k+1)%155;
+						k = (k+1)%Global.PLANE_MODEL_NUM;
 						continue;
 					}
 					
@@ -304,7 +304,7 @@ public class AIPlayer : MonoBehaviour
 						break;
 					}
 					
-					k = (k+1)%155;
+					k = (k+1)%Global.PLANE_MODEL_NUM;
 					
 					if(buyplane == 1)
 						break;
@@ -463,7 +463,7 @@ public class AIPlayer : MonoBehaviour
 					int best_level = 0;
 					cities[0] = -1;
 
-					for(int c=0; c<487; ++c)
+					for(int c=0; c<Global.CITY_NUM; ++c)
 					{
 						if(gl.CitySelection[c] == 1 && gl.City[c].exist == 1)
 						{
@@ -489,7 +489,7 @@ public class AIPlayer : MonoBehaviour
 					// If no city qualifies, the fallback allows cities with exactly one route.
 					if(cities[0] < 0)
 					{
-						for(int c=0; c<487; ++c)
+						for(int c=0; c<Global.CITY_NUM; ++c)
 						{
 							if(gl.CitySelection[c] == 1 && gl.City[c].exist == 1)
 							{
@@ -522,11 +522,11 @@ public class AIPlayer : MonoBehaviour
 					{
 						// The destination scan starts at a random city and wraps around. Only
 						// eligible cities count toward search_num1.
-						int selected_city1 = rnd.Next(0,487);
+						int selected_city1 = rnd.Next(0,Global.CITY_NUM);
 
 						cities[1] = -1;
 						
-						for(int j=0; j<487; ++j)
+						for(int j=0; j<Global.CITY_NUM; ++j)
 						{
 							// A city pair is skipped once three companies serve it in this flight
 							// type.
@@ -575,7 +575,7 @@ public class AIPlayer : MonoBehaviour
 									break;
 								}
 							}
-							selected_city1 = (selected_city1+1)%487;
+							selected_city1 = (selected_city1+1)%Global.CITY_NUM;
 						}
 						
 						if(cities[1] >= 0)
@@ -597,14 +597,14 @@ public class AIPlayer : MonoBehaviour
 					}
 					else
 					{
-						int selected_city1 = rnd.Next(0,487);
+						int selected_city1 = rnd.Next(0,Global.CITY_NUM);
 
 						int max_level2 = 0;
 						int distance1=0;
 						
 						cities[1] = -1;
 						
-						for(int j=0; j<487; ++j)
+						for(int j=0; j<Global.CITY_NUM; ++j)
 						{
 							if(gl.CitySelection[selected_city1] == 1 && gl.City[selected_city1].exist == 1 && selected_city1 != cities[0] && gl.RouteSum[cities[0],selected_city1].company_num [local_flag]<3)
 							{
@@ -635,7 +635,7 @@ public class AIPlayer : MonoBehaviour
 									break;
 								}
 							}
-							selected_city1 = (selected_city1 + 1)%487;
+							selected_city1 = (selected_city1 + 1)%Global.CITY_NUM;
 						}
 						
 						if(cities[1] < 0)
@@ -646,14 +646,14 @@ public class AIPlayer : MonoBehaviour
 						
 						// find second city
 
-						selected_city1 = rnd.Next(0,487);
+						selected_city1 = rnd.Next(0,Global.CITY_NUM);
 
 						search_num = 0;
 						max_level = 0;
 						
 						cities[2] = -1;
 
-						for(int j=0; j<487; ++j)
+						for(int j=0; j<Global.CITY_NUM; ++j)
 						{
 							if(gl.CitySelection[selected_city1] == 1 && gl.City[selected_city1].exist == 1 && selected_city1 != cities[0] && selected_city1 != cities[1] && gl.RouteSum[cities[1],selected_city1].company_num [local_flag] < 3)
 							{
@@ -683,7 +683,7 @@ public class AIPlayer : MonoBehaviour
 									break;
 								}
 							}
-							selected_city1 = (selected_city1 + 1)%487;
+							selected_city1 = (selected_city1 + 1)%Global.CITY_NUM;
 						}
 						
 						if(cities[1] >= 0 && cities[2] >= 0)
@@ -811,8 +811,8 @@ public class AIPlayer : MonoBehaviour
 		// build travel agency, limousine, fuel tank, mnt center
 		if(gl.TurnNum % 3 == 1 && crit_leftyear == 0 && gl.RouteNum[user] > 12 && rnd.Next(0,4) == 0)
 		{
-			int select_city = rnd.Next(0,487);
-			for(int i=0; i<487; i++)
+			int select_city = rnd.Next(0,Global.CITY_NUM);
+			for(int i=0; i<Global.CITY_NUM; i++)
 			{
 				if(gl.CitySelection[select_city] == 1 && gl.City[select_city].exist == 1 && cityroutenum[select_city] > 6)
 				{
@@ -829,12 +829,12 @@ public class AIPlayer : MonoBehaviour
 						break;
 					}
 				}
-				select_city = (select_city+1)%487;
+				select_city = (select_city+1)%Global.CITY_NUM;
 			}
 		}
 		
 		int total_fuel_tank_level=0;
-		for(int i=0; i<487; i++)
+		for(int i=0; i<Global.CITY_NUM; i++)
 		{
 			if(gl.CitySelection[i] == 1 && gl.City[i].exist == 1)
 			{
@@ -854,15 +854,15 @@ public class AIPlayer : MonoBehaviour
 			// exceeds total capacity.
 			if(gl.User[user].fuel_consumption * consume_rate > 40* total_fuel_tank_level)
 			{
-				int select_city = rnd.Next(0,487);
-				for(int i=0; i<487; i++)
+				int select_city = rnd.Next(0,Global.CITY_NUM);
+				for(int i=0; i<Global.CITY_NUM; i++)
 				{
 					if(cityroutenum[select_city] > 0 && gl.UserAirport[user,select_city].fuel_tank < 3)
 					{
 						gl.UserAirport[user,select_city].fuel_tank++;
 						break;
 					}
-					select_city = (select_city+1)%487;
+					select_city = (select_city+1)%Global.CITY_NUM;
 				}
 			}
 		}
@@ -891,8 +891,8 @@ public class AIPlayer : MonoBehaviour
 			if(gl.GameLevel == 2) 
 				min_city_num = 5;
 			
-			int select_city = rnd.Next(0,487);
-			for(int i=0; i<487; i++)
+			int select_city = rnd.Next(0,Global.CITY_NUM);
+			for(int i=0; i<Global.CITY_NUM; i++)
 			{
 				// Each turn, one maintenance depot is granted free at a random city above the
 				// route threshold.
@@ -901,7 +901,7 @@ public class AIPlayer : MonoBehaviour
 					gl.UserAirport[user,select_city].mnt_depot = 1;
 					break;
 				}
-				select_city = (select_city+1)%487;
+				select_city = (select_city+1)%Global.CITY_NUM;
 			}
 		}
 		
@@ -911,15 +911,15 @@ public class AIPlayer : MonoBehaviour
 			if(gl.GameLevel == 2) 
 				min_city_num = 7;
 			
-			int select_city = rnd.Next(0,487);
-			for(int i=0; i<487; i++)
+			int select_city = rnd.Next(0,Global.CITY_NUM);
+			for(int i=0; i<Global.CITY_NUM; i++)
 			{
 				if(cityroutenum[select_city] > min_city_num && gl.UserAirport[user,select_city].lounge < 1)
 				{
 					gl.UserAirport[user,select_city].lounge = 1;
 					break;
 				}
-				select_city = (select_city+1)%487;
+				select_city = (select_city+1)%Global.CITY_NUM;
 			}
 		}
 		

@@ -242,7 +242,7 @@ public class GameManager : BaseObject {
 		// to max_num - 350. The home city must be selectable, existing and not already taken by an
 		// earlier company.
 		for (i = gl.PlayerNum; i < (gl.PlayerNum + gl.AIPlayerNum); i++) {
-			int ir = UnityEngine.Random.Range (0, 487); 
+			int ir = UnityEngine.Random.Range (0, Global.CITY_NUM); 
 			for (j = 0; j < 3896; j++) {
 				int k, exist;
 
@@ -256,11 +256,11 @@ public class GameManager : BaseObject {
 				if (exist == 0 && gl.CitySelection[ir] == 1 && gl.City[ir].exist == 1 && (gl.City[ir].tour_level + gl.City[ir].busi_level) >= max_num) {
 					gl.MainCity [i] = ir;
 					break;
-				} else if (j % 487 == (487 - 1)) {
+				} else if (j % Global.CITY_NUM == (Global.CITY_NUM - 1)) {
 					max_num -= 50;
 				}
 
-				ir = (ir + 1) % 487;
+				ir = (ir + 1) % Global.CITY_NUM;
 			}
 		}
 
@@ -338,24 +338,24 @@ public class GameManager : BaseObject {
 
 		for (i = 0; i < gl.TurnNum; i++) {
 			if (i % 3 == 0) {	// 3턴 마다
-				int ir = UnityEngine.Random.Range (0, 487);
-				for (j = 0; j < 487; j++) {
+				int ir = UnityEngine.Random.Range (0, Global.CITY_NUM);
+				for (j = 0; j < Global.CITY_NUM; j++) {
 				    if (gl.City[ir].exist == 0) {
 						gl.City[ir].exist = 1;
 						break;
 					} 
-					ir = (ir + 1) % 487;
+					ir = (ir + 1) % Global.CITY_NUM;
 				} 
 			}
 
 			if (i % 10 == 0) { //	10턴 마다
-				int ir = UnityEngine.Random.Range (0, 487);
-				for (j = 0; j < 487; j++) {
+				int ir = UnityEngine.Random.Range (0, Global.CITY_NUM);
+				for (j = 0; j < Global.CITY_NUM; j++) {
 					if (gl.City [ir].development_rate < 1f) {
 						gl.City [ir].development_rate = 1f;
 						break;
 					} 
-					ir = (ir + 1) % 487;
+					ir = (ir + 1) % Global.CITY_NUM;
 				} 
 
 			}
@@ -363,7 +363,7 @@ public class GameManager : BaseObject {
 
 		float rateVal = CityGrowthRate(gl.TurnNum);
 
-		for (i = 0; i < 487; i++)
+		for (i = 0; i < Global.CITY_NUM; i++)
 		{
 			gl.City[i].busi_level_pre = gl.City[i].busi_level_pre * ( 1 + rateVal );
 			gl.City[i].tour_level_pre = gl.City[i].tour_level_pre * ( 1 + rateVal );
@@ -375,13 +375,13 @@ public class GameManager : BaseObject {
 
 		// 수요값 새로운 계산식
 		gl.TravelerHistory [0] = 0;
-		for (ix = 0; ix < 487; ix++) {
+		for (ix = 0; ix < Global.CITY_NUM; ix++) {
 			gl.TravelerHistory [0] += Mathf.Pow( (gl.City [ix].busi_level+gl.City[ix].tour_level), 1.4f);
 
 		}
 
 		// Demand is the mean of (busi+tour)^1.4 over all cities, copied into both history entries.
-		gl.TravelerHistory [0] = gl.TravelerHistory [1] = gl.TravelerHistory [0] / 487;
+		gl.TravelerHistory [0] = gl.TravelerHistory [1] = gl.TravelerHistory [0] / Global.CITY_NUM;
 
 
 		// Fuel starts at 260 + 0.6 per turn, so turn 100 gives 320.
@@ -404,7 +404,7 @@ public class GameManager : BaseObject {
 			gl.User [i].level = 1;
 		}
 
-		for (i = 0; i < 487; i++) {
+		for (i = 0; i < Global.CITY_NUM; i++) {
 			if (gl.CitySelection [i] == 1 && gl.AirportInfo [i].level >= 0) {
 				// The cast truncates before the multiply by 100. Level 0 gives 200 and level 3
 				// gives (int)(5.28*2)=10, so 1000; level 7 is fixed at 2600.
@@ -416,7 +416,7 @@ public class GameManager : BaseObject {
 		}
 
 		// 공항 runaway, slot const reflection func
-		for(i = 0; i < 487; i++)
+		for(i = 0; i < Global.CITY_NUM; i++)
 		{
 			if (gl.CitySelection [i] == 1 && gl.AirportInfo [i].level >= 0) {
 				// Runways follow (level+2)/2 with integer division: levels 0 and 1 give 1, 2 and 3
@@ -429,7 +429,7 @@ public class GameManager : BaseObject {
 		}
 
 
-		for (i = 0; i < 487; i++) {
+		for (i = 0; i < Global.CITY_NUM; i++) {
 			SetAirportCost(i);
 		}
 

@@ -84,14 +84,14 @@ public class Plane : MonoBehaviour
     public static void CheckPlaneDoubleUse()
     {
         Global gl = SceneLoader.gl;
-        // Counts are indexed by plane id, so ids of 40000 or more are not counted and are never
+        // Counts are indexed by plane id, so ids of MAX_ID or more are not counted and are never
         // deduplicated; the array is reset for each company.
-        int[] plane_used = new int[40000];
+        int[] plane_used = new int[Global.MAX_ID];
         for (int user_idx = 0; user_idx < gl.TotalPlayerNum; ++user_idx)
         {
             if (gl.User[user_idx].running == 0)
                 continue;
-            for (int i = 0; i < 40000; ++i)
+            for (int i = 0; i < Global.MAX_ID; ++i)
                 plane_used[i] = 0;
             for (int i = 0; i < gl.RouteNum[user_idx]; ++i)
             {
@@ -101,11 +101,11 @@ public class Plane : MonoBehaviour
                     continue;
                 for (int j = 0; j < 5; ++j)
                 {
-                    if (gl.Route[user_idx][i].plane_idx[j] > 0 && gl.Route[user_idx][i].plane_idx[j] < 40000)
+                    if (gl.Route[user_idx][i].plane_idx[j] > 0 && gl.Route[user_idx][i].plane_idx[j] < Global.MAX_ID)
                         ++plane_used[gl.Route[user_idx][i].plane_idx[j]];
                 }
             }
-            for (int target_plane_idx = 0; target_plane_idx < 40000; ++target_plane_idx)
+            for (int target_plane_idx = 0; target_plane_idx < Global.MAX_ID; ++target_plane_idx)
             {
                 if (plane_used[target_plane_idx] > 1)
                 {
@@ -231,7 +231,7 @@ public class Plane : MonoBehaviour
     public static void SearchNewAirplane()
     {
         Global gl = SceneLoader.gl;
-        for (int planeidx = 0; planeidx < 155; ++planeidx)
+        for (int planeidx = 0; planeidx < Global.PLANE_MODEL_NUM; ++planeidx)
         {
             if (gl.PlaneInfo[planeidx].time_test == gl.TurnNum)
             {
@@ -543,7 +543,7 @@ public class Plane : MonoBehaviour
             int real_basic_fare;
             // Reads slot 0 without checking it is filled, so the route must hold at least one
             // plane when this is called.
-            if(gl.Plane[user_idx][gl.PlaneArrayIndex[user_idx,gl.Route[user_idx][route_idx].plane_idx[0]]].model == 94)
+            if(gl.Plane[user_idx][gl.PlaneArrayIndex[user_idx,gl.Route[user_idx][route_idx].plane_idx[0]]].model == GameConstants.Concorde_Idx)
             {
                 // Model 94 triples the basic fare; CheckCurrentRunningPlaneModel also leaves this
                 // model out of the production list.
@@ -963,9 +963,9 @@ public class Plane : MonoBehaviour
     {
         Global gl = SceneLoader.gl;
         gl.CurrentRunningPlaneModelNum = 0;
-        for (int i = 0; i < 155; ++i)
+        for (int i = 0; i < Global.PLANE_MODEL_NUM; ++i)
         {
-            if (gl.PlaneInfo[i].time_production <= gl.TurnNum && gl.PlaneInfo[i].time_prod_end > gl.TurnNum && gl.PlaneInfo[i].classnum > 0 && i != 94)
+            if (gl.PlaneInfo[i].time_production <= gl.TurnNum && gl.PlaneInfo[i].time_prod_end > gl.TurnNum && gl.PlaneInfo[i].classnum > 0 && i != GameConstants.Concorde_Idx)
             {
                 gl.CurrentRunningPlaneModelIdx[gl.CurrentRunningPlaneModelNum] = i;
                 ++gl.CurrentRunningPlaneModelNum;

@@ -59,7 +59,7 @@ public class TextFileMgr : MonoBehaviour
 
 		// All city and airport tables are written for a fixed 487 entries. The load loops must use
 		// the same count.
-		for (int i = 0; i < 487; i++) {
+		for (int i = 0; i < Global.CITY_NUM; i++) {
 			AppendData (builder, gl.CitySelection [i]);
 			AppendData (builder, gl.City [i].exist);
 			AppendData (builder, gl.City [i].busi_level_pre);
@@ -68,7 +68,7 @@ public class TextFileMgr : MonoBehaviour
 			AppendData (builder, gl.City [i].developing);
 		}
 
-		for (int i = 0; i < 487; i++) {
+		for (int i = 0; i < Global.CITY_NUM; i++) {
 			AppendData (builder, gl.AirportInfo [i].own);
 			AppendData (builder, gl.AirportInfo [i].level);
 			AppendData (builder, gl.AirportInfo [i].airport_style);
@@ -177,7 +177,7 @@ public class TextFileMgr : MonoBehaviour
 			AppendData (builder, gl.User [i].landing_trial);
 			AppendData (builder, gl.User [i].company_profit);
 			AppendData (builder, gl.User [i].ai_character);
-			for (int j = 0; j < 487; j++) {
+			for (int j = 0; j < Global.CITY_NUM; j++) {
 				AppendData (builder, gl.UserAirport [i, j].owned_slot);
 				AppendData (builder, gl.UserAirport [i, j].used_slot);
 				AppendData (builder, gl.UserAirport [i, j].counter);
@@ -381,7 +381,7 @@ public class TextFileMgr : MonoBehaviour
 					gl.FuelCrisisStartTurn = int.Parse (spl [splitIndex++]);
 					gl.FuelCrisisRisingPeriod = int.Parse (spl [splitIndex++]);
 					
-					for (int i = 0; i < 487; i++) {
+					for (int i = 0; i < Global.CITY_NUM; i++) {
 						gl.CitySelection [i] = int.Parse (spl [splitIndex++]);
 						gl.City [i].exist = int.Parse (spl [splitIndex++]);
 						gl.City [i].busi_level_pre = float.Parse (spl [splitIndex++]);
@@ -394,7 +394,7 @@ public class TextFileMgr : MonoBehaviour
 						gl.City [i].tour_level = gl.City [i].tour_level_pre * gl.City [i].development_rate;
 					}
 	
-					for (int i = 0; i < 487; i++) {
+					for (int i = 0; i < Global.CITY_NUM; i++) {
 						gl.AirportInfo [i].own = int.Parse (spl [splitIndex++]);
 						gl.AirportInfo [i].level = int.Parse (spl [splitIndex++]);
 						gl.AirportInfo [i].airport_style = int.Parse (spl [splitIndex++]);
@@ -521,7 +521,7 @@ public class TextFileMgr : MonoBehaviour
 							gl.User [i].company_profit = 0;
 						gl.User [i].ai_character = int.Parse (spl [splitIndex++]);
 						
-						for (int j = 0; j < 487; j++) {
+						for (int j = 0; j < Global.CITY_NUM; j++) {
 							gl.UserAirport [i, j].owned_slot = int.Parse (spl [splitIndex++]);
 							gl.UserAirport [i, j].used_slot = int.Parse (spl [splitIndex++]);
 							gl.UserAirport [i, j].counter = int.Parse (spl [splitIndex++]);
@@ -648,8 +648,8 @@ public class TextFileMgr : MonoBehaviour
 					
 					// Route totals are not saved. They are zeroed for every city pair and then
 					// rebuilt from the loaded routes, so this must run after all routes are read.
-					for (int i = 0; i < 487; i++)
-						for (int j = 0; j < 487; j++) {
+					for (int i = 0; i < Global.CITY_NUM; i++)
+						for (int j = 0; j < Global.CITY_NUM; j++) {
 							gl.RouteSum [i, j].company_num [0] = 0;
 							gl.RouteSum [i, j].schedule_num [0] = 0;
 							gl.RouteSum [i, j].company_num [1] = 0;
