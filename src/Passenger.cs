@@ -10,10 +10,10 @@ public class Passenger : MonoBehaviour {
     public static void CalcPassengerNum(int classify)
     {
         Global gl = SceneLoader.gl;
-        int[] b = new int[487];
+        int[] event_bonus = new int[Global.CITY_NUM];
         // Per-city event demand bonus in percent, with 0 for cities without an event. A later
         // event on the same city overwrites an earlier one.
-        for (int i = 0; i < 486; i++) b[i] = 0;
+        for (int i = 0; i < 486; i++) event_bonus[i] = 0;
         for (int i = 0; i < 100; i++)
         {
             // The event list ends at the first entry whose event_idx is 0.
@@ -22,42 +22,42 @@ public class Passenger : MonoBehaviour {
             // through start_turn+period-1 the full bonus applies.
             if (gl.gameEvent[i].start_turn - 1 == gl.TurnNum)
             {
-                if (gl.gameEvent[i].event_idx == 1) b[gl.gameEvent[i].city_idx] = 35;
-                else if (gl.gameEvent[i].event_idx == 2) b[gl.gameEvent[i].city_idx] = 25;
-                else if (gl.gameEvent[i].event_idx == 3) b[gl.gameEvent[i].city_idx] = 35;
-                else if (gl.gameEvent[i].event_idx == 4) b[gl.gameEvent[i].city_idx] = 15;
-                else if (gl.gameEvent[i].event_idx == 5) b[gl.gameEvent[i].city_idx] = -20;
+                if (gl.gameEvent[i].event_idx == 1) event_bonus[gl.gameEvent[i].city_idx] = 35;
+                else if (gl.gameEvent[i].event_idx == 2) event_bonus[gl.gameEvent[i].city_idx] = 25;
+                else if (gl.gameEvent[i].event_idx == 3) event_bonus[gl.gameEvent[i].city_idx] = 35;
+                else if (gl.gameEvent[i].event_idx == 4) event_bonus[gl.gameEvent[i].city_idx] = 15;
+                else if (gl.gameEvent[i].event_idx == 5) event_bonus[gl.gameEvent[i].city_idx] = -20;
             }
             else if (gl.gameEvent[i].start_turn <= gl.TurnNum && gl.gameEvent[i].start_turn + gl.gameEvent[i].period > gl.TurnNum)
             {
-                if (gl.gameEvent[i].event_idx == 1) b[gl.gameEvent[i].city_idx] = 90;
-                else if (gl.gameEvent[i].event_idx == 2) b[gl.gameEvent[i].city_idx] = 60;
-                else if (gl.gameEvent[i].event_idx == 3) b[gl.gameEvent[i].city_idx] = 85;
-                else if (gl.gameEvent[i].event_idx == 4) b[gl.gameEvent[i].city_idx] = 30;
-                else if (gl.gameEvent[i].event_idx == 5) b[gl.gameEvent[i].city_idx] = -70;
+                if (gl.gameEvent[i].event_idx == 1) event_bonus[gl.gameEvent[i].city_idx] = 90;
+                else if (gl.gameEvent[i].event_idx == 2) event_bonus[gl.gameEvent[i].city_idx] = 60;
+                else if (gl.gameEvent[i].event_idx == 3) event_bonus[gl.gameEvent[i].city_idx] = 85;
+                else if (gl.gameEvent[i].event_idx == 4) event_bonus[gl.gameEvent[i].city_idx] = 30;
+                else if (gl.gameEvent[i].event_idx == 5) event_bonus[gl.gameEvent[i].city_idx] = -70;
             }
         }
 
 
 
-        float r, v;
-        int x;
-        int[] y = new int[25], zArray = new int[25], passenger = new int[25];
-        int po;
-        float v1, v2, v3;
-        float[,,] grade = new float[25, 6, 6];
+        float class_fare, demand;
+        int any_room;
+        int[] had_route = new int[Global.MAX_COMPANY], route_pos = new int[Global.MAX_COMPANY], has_room = new int[Global.MAX_COMPANY];
+        int any_route;
+        float ramp, fare_ratio, satisfaction_rate;
+        float[,,] grade = new float[Global.MAX_COMPANY, 6, 6];
         float[]
-                class_percent = new float[25], f = new float[25];
+                class_percent = new float[Global.MAX_COMPANY], appeal = new float[Global.MAX_COMPANY];
         float totalF;
         float[]
                 
-            ratio = new float[25];
+            ratio = new float[Global.MAX_COMPANY];
         float currentRatio;
         float[]
                 classFareClass = { 1f, 2.5f, 5f };
         float[]
                 passRate = { 1f,0.9f,0.85f,0.8f,0.9f,1f,1.25f,1.3f,1f,0.9f,0.85f,1.3f };
-        int[,,] route_check = new int[487, 3, 25];
+        int[,,] route_check = new int[Global.CITY_NUM, 3, Global.MAX_COMPANY];
         float[]
                 worldOil = new float[850];
         worldOil[0] = 10.0f;
@@ -113,7 +113,7 @@ public class Passenger : MonoBehaviour {
         for (int st = 0; st < 486; st++)
         {
             if (gl.CitySelection[st] == 0 || gl.City[st].exist == 0) continue;
-            for (int ed = st + 1; ed < 487; ed++)
+            for (int ed = st + 1; ed < Global.CITY_NUM; ed++)
             {
                 for (int j = 0; j < 3; j++)
                 {
@@ -147,7 +147,7 @@ public class Passenger : MonoBehaviour {
 
             }
 
-            for (int ed = st + 1; ed < 487; ed++)
+            for (int ed = st + 1; ed < Global.CITY_NUM; ed++)
             {
                 int dis = gl.GetDistance(st, ed);
                 // Pairs closer than 150 or farther than 20000, or pairs no company serves in this
@@ -162,21 +162,21 @@ public class Passenger : MonoBehaviour {
                 float passNum = Function.GetBasicPassenger(classify, st, ed, dis);
                 if (classify == 0)
                 {
-                    passNum *= (1 + b[st] * 0.01f) * (1 + b[ed] * 0.01f);
+                    passNum *= (1 + event_bonus[st] * 0.01f) * (1 + event_bonus[ed] * 0.01f);
                     // Monthly seasonal factor, taken from the turn modulo 12, applies only to
                     // classify 0.
                     passNum *= passRate[gl.TurnNum % 12];
                 }
                 else
                 {
-                    passNum *= (1 + b[st] * 0.003f) * (1 + b[ed] * 0.003f);
+                    passNum *= (1 + event_bonus[st] * 0.003f) * (1 + event_bonus[ed] * 0.003f);
                 }
                 for (int k = 0; k < 3; k++)
                 {
                     // Classify 1 has only class 0, so classes 1 and 2 are skipped.
                     if (classify == 1 && (k == 1)) break;
-                    po = 0;
-                    r = rate * classFareClass[k];
+                    any_route = 0;
+                    class_fare = rate * classFareClass[k];
 
 
                     if (k == 0)
@@ -186,111 +186,110 @@ public class Passenger : MonoBehaviour {
                             // Class 0 demand is what remains after the premium shares: 1.2x the
                             // class 1 share, which is the class 1 share plus the class 2 share of
                             // 0.2x.
-                            v = passNum * (1.0f - busiABrate * 1.2f);
+                            demand = passNum * (1.0f - busiABrate * 1.2f);
                         }
                         else
                         {
-                            v = passNum;
+                            demand = passNum;
                         }
                     }
                     else if (k == 1)
                     {
-                        v = passNum * busiABrate;
+                        demand = passNum * busiABrate;
                     }
                     else
                     {
-                        v = passNum * busiABrate * 0.2f;
+                        demand = passNum * busiABrate * 0.2f;
                     }
                     for (int p = 0; p < gl.TotalPlayerNum; p++)
                     {
                         if (gl.User[p].running == 0) continue;
 
-                        y[p] = 0;
-                        // 5000 marks a player without a route. It is read only where passenger[p]
-                        // or y[p] is 1, and both are always set together with zArray.
-                        zArray[p] = 5000;
-                        passenger[p] = 0;
+                        had_route[p] = 0;
+                        // 5000 marks a player without a route. It is read only where has_room[p]
+                        // or had_route[p] is 1, and both are always set together with route_pos.
+                        route_pos[p] = 5000;
+                        has_room[p] = 0;
                         if (route_check[ed, k, p] >= 0)
                         {
                             int value = route_check[ed, k, p];
-                            zArray[p] = value;
-                            float valuetest, classRate;
+                            route_pos[p] = value;
+                            float reference_fare, classRate;
                             int t = -1;
                             if (gl.Route[p][value].plane_idx[0] > -1)
                                 t = gl.PlaneArrayIndex[p, gl.Route[p][value].plane_idx[0]];
                             if (t >= 0)
                             {
-                                if (gl.Plane[p][t].model == 94)
+                                if (gl.Plane[p][t].model == GameConstants.Concorde_Idx)
                                 {
                                     // Planes of model 94 are judged against three times the
                                     // reference fare, at half the weight.
-                                    valuetest = r * 3;
+                                    reference_fare = class_fare * 3;
                                     classRate = 0.5f;
                                 }
                                 else
                                 {
-                                    valuetest = r;
+                                    reference_fare = class_fare;
                                     classRate = 1f;
                                 }
                             }
                             else
                             {
-                                valuetest = r;
+                                reference_fare = class_fare;
                                 classRate = 1f;
                             }
-                            y[p] = 1;
-                            passenger[p] = 1;
-                            po = 1;
+                            had_route[p] = 1;
+                            has_room[p] = 1;
+                            any_route = 1;
                             if (gl.TurnNum - gl.Route[p][value].start_turn < 10)
                             {
                                 // New routes ramp up over their first 10 turns. At age 0 the
                                 // factor is -1/1.5+1.09 ≈ 0.42, at age 9 it is ≈ 0.99, and after
                                 // that it is 1.
-                                float yac = -1.0f / (float)(gl.TurnNum - gl.Route[p][value].start_turn + 1.5f) + 1.09f;
-                                v1 = yac;
+                                ramp = -1.0f / (gl.TurnNum - gl.Route[p][value].start_turn + 1.5f) + 1.09f;
                             }
-                            else v1 = 1f;
-                            v2 = gl.Route[p][value].fare[k] / valuetest;
-                            v3 = gl.Route[p][value].satisfaction * 0.005f + 0.6f;
+                            else ramp = 1f;
+                            fare_ratio = gl.Route[p][value].fare[k] / reference_fare;
+                            satisfaction_rate = gl.Route[p][value].satisfaction * 0.005f + 0.6f;
                             // A fare equal to the reference gives a price factor of 1. Higher
                             // fares lower it, and it can go negative, so it is held at a floor of
                             // 0.01 below.
-                            f[p] = (2 - ((v2 * 0.85f) + 0.15f)) * v3 * v1 * classRate;
+                            appeal[p] = (2 - ((fare_ratio * 0.85f) + 0.15f)) * satisfaction_rate * ramp * classRate;
 
-                            if (f[p] < 0.01f) f[p] = 0.01f;
+                            if (appeal[p] < 0.01f) appeal[p] = 0.01f;
                             // Share weight is the price and satisfaction factor, times the
                             // continent grade, times (20 + schedule), so frequency adds weight.
-                            ratio[p] = f[p] * grade[p, gl.CountryContinent[gl.City[st].country],
+                            ratio[p] = appeal[p] * grade[p, gl.CountryContinent[gl.City[st].country],
                                 gl.CountryContinent[gl.City[ed].country]] * (20 + gl.Route[p][value].schedule);
                         }
 
                     }
-                    if (po == 1)
+                    if (any_route == 1)
                     {
                         // Reallocation runs at most 20 rounds. Each round, players whose demand
                         // exceeds their seats are filled to capacity and dropped, and the reduced
-                        // demand v is split again among the rest.
+                        // demand is split again among the rest.
                         for (int pp = 0; pp < 20; pp++)
                         {
 
                             totalF = 0f;
-                            x = 0;
+                            any_room = 0;
                             for (int p = 0; p < gl.TotalPlayerNum; p++)
                             {
-                                if (passenger[p] == 1)
+                                if (has_room[p] == 1)
                                 {
                                     totalF += ratio[p];
-                                    x = 1;
+                                    any_room = 1;
                                 }
                             }
-                            if (x == 0) break;
+                            if (any_room == 0) break;
                             for (int p = 0; p < gl.TotalPlayerNum; p++)
                             {
-                                if (passenger[p] == 1)
+                                if (has_room[p] == 1)
                                 {
                                     if (totalF != 0f)
                                     {
-                                        class_percent[p] = ratio[p] * v / totalF;
+                                        class_percent[p] = ratio[p] * demand / totalF;
                                     }
                                     else
                                     {
@@ -305,66 +304,66 @@ public class Passenger : MonoBehaviour {
                             float overSeat = 0f;
                             for (int p = 0; p < gl.TotalPlayerNum; p++)
                             {
-                                if (passenger[p] == 1)
+                                if (has_room[p] == 1)
                                 {
-                                    int count = gl.Route[p][zArray[p]].total_seat[k];
-                                    float currentPass = class_percent[p] * f[p];
+                                    int count = gl.Route[p][route_pos[p]].total_seat[k];
+                                    float currentPass = class_percent[p] * appeal[p];
                                     if (currentPass > count)
                                     {
 
-                                        gl.Route[p][zArray[p]].passenger_class[k] = count;
-                                        overSeat += ((currentPass - count) / f[p]);
+                                        gl.Route[p][route_pos[p]].passenger_class[k] = count;
+                                        overSeat += ((currentPass - count) / appeal[p]);
                                         // Takes from the pool the demand that matches the seats
-                                        // just filled, in the same units as f-scaled shares.
-                                        v -= ((int)(count / f[p]));
-                                        passenger[p] = 0;
+                                        // just filled, in the same units as appeal-scaled shares.
+                                        demand -= ((int)(count / appeal[p]));
+                                        has_room[p] = 0;
                                     }
                                     else
                                     {
-                                        gl.Route[p][zArray[p]].passenger_class[k] = (int)currentPass;
+                                        gl.Route[p][route_pos[p]].passenger_class[k] = (int)currentPass;
                                     }
                                 }
                             }
                             // Once less than 5 passengers' worth of demand overflows, or every
                             // player is full, the bonuses are applied and the pair is done. If 20
                             // rounds pass without this, no bonuses are applied.
-                            if (overSeat < 5f || System.Array.IndexOf(passenger, 1) < 0)
+                            if (overSeat < 5f || System.Array.IndexOf(has_room, 1) < 0)
                             {
                                 for (int p = 0; p < gl.TotalPlayerNum; p++)
                                 {
                                     // Bonuses go to every player that had a route, including those
                                     // filled to capacity in an earlier round.
-                                    if (y[p] == 1)
+                                    if (had_route[p] == 1)
                                     {
-                                        int count = gl.Route[p][zArray[p]].total_seat[k];
+                                        int count = gl.Route[p][route_pos[p]].total_seat[k];
                                         currentRatio = 1f;
                                         if (classify == 0)
                                         {
 
-                                            if (gl.UserAirport[p, gl.Route[p][zArray[p]].city[0]].travel_agency == 1) currentRatio += 0.07f;
-                                            if (gl.UserAirport[p, gl.Route[p][zArray[p]].city[1]].travel_agency == 1) currentRatio += 0.07f;
+                                            if (gl.UserAirport[p, gl.Route[p][route_pos[p]].city[0]].travel_agency == 1) currentRatio += 0.07f;
+                                            if (gl.UserAirport[p, gl.Route[p][route_pos[p]].city[1]].travel_agency == 1) currentRatio += 0.07f;
                                         }
-                                        gl.Route[p][zArray[p]].passenger_class[k] = (int)(gl.Route[p][zArray[p]].passenger_class[k] * currentRatio);
-                                        if (gl.Route[p][zArray[p]].stop_over > 0) gl.Route[p][zArray[p]].passenger_class[k] = (int)(gl.Route[p][zArray[p]].passenger_class[k] * 1.1f);
+                                        gl.Route[p][route_pos[p]].passenger_class[k] = (int)(gl.Route[p][route_pos[p]].passenger_class[k] * currentRatio);
+                                        if (gl.Route[p][route_pos[p]].stop_over > 0) gl.Route[p][route_pos[p]].passenger_class[k] = (int)(gl.Route[p][route_pos[p]].passenger_class[k] * 1.1f);
                                         if (k > 0)
                                         {
-                                            if (gl.UserAirport[p, gl.Route[p][zArray[p]].city[0]].lounge == 1)
-                                                gl.Route[p][zArray[p]].passenger_class[k] = (int)(gl.Route[p][zArray[p]].passenger_class[k] * 1.15f);
-                                            if (gl.UserAirport[p, gl.Route[p][zArray[p]].city[1]].lounge == 1)
-                                                gl.Route[p][zArray[p]].passenger_class[k] = (int)(gl.Route[p][zArray[p]].passenger_class[k] * 1.15f);
+                                            if (gl.UserAirport[p, gl.Route[p][route_pos[p]].city[0]].lounge == 1)
+                                                gl.Route[p][route_pos[p]].passenger_class[k] = (int)(gl.Route[p][route_pos[p]].passenger_class[k] * 1.15f);
+                                            if (gl.UserAirport[p, gl.Route[p][route_pos[p]].city[1]].lounge == 1)
+                                                gl.Route[p][route_pos[p]].passenger_class[k] = (int)(gl.Route[p][route_pos[p]].passenger_class[k] * 1.15f);
                                         }
                                         // Bonuses cannot push the count past the seats. The
                                         // disaster cut below is applied after this cap.
-                                        if (gl.Route[p][zArray[p]].passenger_class[k] > count) gl.Route[p][zArray[p]].passenger_class[k] = count;
+                                        if (gl.Route[p][route_pos[p]].passenger_class[k] > count) gl.Route[p][route_pos[p]].passenger_class[k] = count;
                                         // Only the first disaster that matches applies, even if
                                         // both cities are hit.
                                         if (st == gl.DisasterCity[0] || ed == gl.DisasterCity[0])
                                         {
-                                            gl.Route[p][zArray[p]].passenger_class[k] = (int)(gl.Route[p][zArray[p]].passenger_class[k] * (1f - gl.DisasterCityDownRate[0]));
+                                            gl.Route[p][route_pos[p]].passenger_class[k] = (int)(gl.Route[p][route_pos[p]].passenger_class[k] * (1f - gl.DisasterCityDownRate[0]));
                                         }
                                         else if (st == gl.DisasterCity[1] || ed == gl.DisasterCity[1])
                                         {
-                                            gl.Route[p][zArray[p]].passenger_class[k] = (int)(gl.Route[p][zArray[p]].passenger_class[k] * (1f - gl.DisasterCityDownRate[1]));
+                                            gl.Route[p][route_pos[p]].passenger_class[k] = (int)(gl.Route[p][route_pos[p]].passenger_class[k] * (1f - gl.DisasterCityDownRate[1]));
                                         }
                                     }
                                 }

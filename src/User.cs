@@ -45,7 +45,7 @@ public class User : MonoBehaviour {
 			}
 		}
 		
-		int[,] tmp_pre_rank = new int[25, 3];
+		int[,] tmp_pre_rank = new int[Global.MAX_COMPANY, 3];
 		for (int i = 0; i < gl.TotalPlayerNum; i++) {
 			for (int j = 0; j < 3; j++) {
 				tmp_pre_rank [i, j] = gl.User [i].my_rank [j];
@@ -155,7 +155,7 @@ public class User : MonoBehaviour {
 		Global gl = SceneLoader.gl;
 		Function.MakeArrayIndex();
 		
-		for (i = 0; i < 487; i++) {
+		for (i = 0; i < Global.CITY_NUM; i++) {
 			// Airport ownership is stored one-based, with a company index plus 1.
 			if (gl.AirportInfo [i].own == mna_user_idx + 1)
 				gl.AirportInfo [i].own = user_idx + 1;
@@ -233,30 +233,30 @@ public class User : MonoBehaviour {
 		
 		for (i = 0; i < gl.RouteNum [mna_user_idx]; i++) {
 			tmp_just = 0;
-			int[] mna_city = new int[2];
 			int[] user_city = new int[2];
+			int[] mna_city = new int[2];
 			
 			// Both routes' endpoints are put in ascending order so A to B matches B to A.
 			if (gl.Route [mna_user_idx][i].city [0] < gl.Route [mna_user_idx][i].city [1]) {
-				user_city [0] = gl.Route [mna_user_idx][i].city [0];
-				user_city [1] = gl.Route [mna_user_idx][i].city [1];
+				mna_city [0] = gl.Route [mna_user_idx][i].city [0];
+				mna_city [1] = gl.Route [mna_user_idx][i].city [1];
 			}
 			else {
-				user_city [0] = gl.Route [mna_user_idx][i].city [1];
-				user_city [1] = gl.Route [mna_user_idx][i].city [0];
+				mna_city [0] = gl.Route [mna_user_idx][i].city [1];
+				mna_city [1] = gl.Route [mna_user_idx][i].city [0];
 			}
 			
 			for (j = 0; j < gl.RouteNum [user_idx]; j++) {
 				if (gl.Route [user_idx][j].city [0] < gl.Route [user_idx][j].city [1]) {
-					mna_city [0] = gl.Route [user_idx][j].city [0];
-					mna_city [1] = gl.Route [user_idx][j].city [1];
+					user_city [0] = gl.Route [user_idx][j].city [0];
+					user_city [1] = gl.Route [user_idx][j].city [1];
 				}
 				else {
-					mna_city [0] = gl.Route [user_idx][j].city [1];
-					mna_city [1] = gl.Route [user_idx][j].city [0];
+					user_city [0] = gl.Route [user_idx][j].city [1];
+					user_city [1] = gl.Route [user_idx][j].city [0];
 				}
 				
-				if (mna_city [0] == user_city [0] && mna_city [1] == user_city [1] &&
+				if (user_city [0] == mna_city [0] && user_city [1] == mna_city [1] &&
 					gl.Route [mna_user_idx][i].classify == gl.Route [user_idx][j].classify) {
 					tmp_just = 1;
 					
@@ -281,7 +281,7 @@ public class User : MonoBehaviour {
 									tmp_plane_idx = gl.PlaneArrayIndex [user_idx, gl.Route [mna_user_idx][i].plane_idx [tmp_count] + tmp_pidx];
 									gl.Plane [user_idx][tmp_plane_idx].route_idx = gl.Route [user_idx][j].idx;
 									
-									tmp_num += gl.GetMaxSchedule (user_city [0], user_city [1], gl.Plane [user_idx][tmp_plane_idx].speed);
+									tmp_num += gl.GetMaxSchedule (mna_city [0], mna_city [1], gl.Plane [user_idx][tmp_plane_idx].speed);
 									tmp_count++;
 								}
 							}
@@ -294,8 +294,8 @@ public class User : MonoBehaviour {
 							}
 						}
 
-						gl.UserAirport [user_idx, user_city [0]].used_slot += tmp_num;
-						gl.UserAirport [user_idx, user_city [1]].used_slot += tmp_num;
+						gl.UserAirport [user_idx, mna_city [0]].used_slot += tmp_num;
+						gl.UserAirport [user_idx, mna_city [1]].used_slot += tmp_num;
 
 						gl.Route [user_idx][j].schedule += tmp_num;
 					}
