@@ -3,32 +3,32 @@ using UnityEngine;
 public class AIPlayer : MonoBehaviour
 {	
 	/// <summary>The price an AI pays for an airport: by its level and its city's levels.</summary>
-	public static int AirportPrice(int viplounge_select)
+	public static int AirportPrice(int city)
 	{
 		Global gl = SceneLoader.gl;
 		int price = 0;
-		int viplounge_level = gl.AirportInfo[viplounge_select].level;
+		int level = gl.AirportInfo[city].level;
 		
-		if(viplounge_level >= 7)
+		if(level >= 7)
 			price += 4600000;
-		else if(viplounge_level == 6)
+		else if(level == 6)
 			price += 3400000;
-		else if(viplounge_level == 5)
+		else if(level == 5)
 			price += 2650000;
-		else if(viplounge_level == 4)
+		else if(level == 4)
 			price += 2050000;
-		else if(viplounge_level == 3)
+		else if(level == 3)
 			price += 1500000;
-		else if(viplounge_level == 2)
+		else if(level == 2)
 			price += 1000000;
-		else if(viplounge_level == 1)
+		else if(level == 1)
 			price += 600000;
-		else if(viplounge_level == 0)
+		else if(level == 0)
 			price += 300000;
 			
 		// Price example: airport level 3, busi_level 50, tour_level 30 gives 1500000 +
 		// (50*2+30)*400 + 300000 = 1852000.
-		price += (int)((gl.City[viplounge_select].busi_level * 2 + gl.City[viplounge_select].tour_level) * 400);
+		price += (int)((gl.City[city].busi_level * 2 + gl.City[city].tour_level) * 400);
 		price += 300000;
 		return price;
 	}
@@ -182,31 +182,31 @@ public class AIPlayer : MonoBehaviour
 		
 		
 		
-		// build new VIP Lounge
+		// buy a new airport
 		if(gl.TurnNum % 3 == 0)
 		{
-			// Lounge building is tried every third turn, and only with a large reserve or large
+			// An airport purchase is tried every third turn, and only with a large reserve or large
 			// cash.
 			if(gl.User[user].cash_save > 700000 || gl.CompanyCash[user] > 2000000)
 			{
-				int viplounge_select = -1;
-				int viplounge_select_level = 200;
+				int airport_city = -1;
+				int airport_city_level = 200;
 				
 				for(int c=0; c<Global.CITY_NUM; ++c)
 				{
 					// Only unowned airports where this company holds slots qualify. The city's
 					// combined business and tourism level must exceed 200, and the highest such
 					// city wins.
-					if(gl.CitySelection[c] == 1 && gl.City[c].exist == 1 && gl.AirportInfo[c].own == 0 && gl.UserAirport[user,c].owned_slot > 0 && gl.City[c].busi_level + gl.City[c].tour_level > viplounge_select_level)
+					if(gl.CitySelection[c] == 1 && gl.City[c].exist == 1 && gl.AirportInfo[c].own == 0 && gl.UserAirport[user,c].owned_slot > 0 && gl.City[c].busi_level + gl.City[c].tour_level > airport_city_level)
 					{
-						viplounge_select = c;
-						viplounge_select_level = (int)(gl.City[c].busi_level + gl.City[c].tour_level);
+						airport_city = c;
+						airport_city_level = (int)(gl.City[c].busi_level + gl.City[c].tour_level);
 					}
 				}
 				
-				if(viplounge_select >= 0)
+				if(airport_city >= 0)
 				{
-					int price = AirportPrice(viplounge_select);
+					int price = AirportPrice(airport_city);
 					
 					if(gl.CompanyCash[user] >= price)
 					{
@@ -214,7 +214,7 @@ public class AIPlayer : MonoBehaviour
 						if(gl.User[user].cash_save < 0)
 							gl.User[user].cash_save = 0;
 						gl.CompanyCash[user] -= price;
-						gl.AirportInfo[viplounge_select].own = user + 1;
+						gl.AirportInfo[airport_city].own = user + 1;
 					}
 				}
 			}
@@ -270,7 +270,7 @@ public class AIPlayer : MonoBehaviour
 					buy_local = 0;
 				
 				int buyplane = 0;
-				// The scan starts at a random model and wraps modulo Global.PLANE_MODEL_NUM, so each model is checked
+				// The scan starts at a random model and wraps round the model list, so each model is checked
 				// once per turn. Model 94 is always skipped.
 				int k = rnd.Next(0,Global.PLANE_MODEL_NUM);
 				for(int p=0; p<Global.PLANE_MODEL_NUM; p++)

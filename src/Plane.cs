@@ -870,7 +870,7 @@ public class Plane : MonoBehaviour
         int acciCand = 0;
         // At most 5000 candidates are collected; once the limit is reached, the break ends only
         // the current company's scan.
-        int[,] aciPlaneCand = new int[planeCand, 2];
+        int[,] acciPlaneCand = new int[planeCand, 2];
         for (int user_idx = 0; user_idx < gl.TotalPlayerNum; ++user_idx)
         {
             if (gl.User[user_idx].running == 0)
@@ -883,8 +883,8 @@ public class Plane : MonoBehaviour
                     {
                         if (acciCand < planeCand)
                         {
-                            aciPlaneCand[acciCand, 0] = user_idx;
-                            aciPlaneCand[acciCand, 1] = i;
+                            acciPlaneCand[acciCand, 0] = user_idx;
+                            acciPlaneCand[acciCand, 1] = i;
                             ++acciCand;
                         }
                         else
@@ -908,9 +908,9 @@ public class Plane : MonoBehaviour
             if (acciCand > planeCand)
                 acciCand = planeCand;
             int target_plane_cand = sys_rand.Next(0, acciCand);
-            int user_idx = aciPlaneCand[target_plane_cand, 0];
-            int plane_idx = aciPlaneCand[target_plane_cand, 1];
-            int route_idx = gl.RouteArrayIndex[user_idx,gl.Plane[user_idx][plane_idx].route_idx];
+            int user_idx = acciPlaneCand[target_plane_cand, 0];
+            int plane_idx = acciPlaneCand[target_plane_cand, 1];
+            int route_array_idx = gl.RouteArrayIndex[user_idx,gl.Plane[user_idx][plane_idx].route_idx];
             int isFatalAccident;
             // An accident is fatal with probability 1/5, and a fatal one costs 30% of the model's
             // list price in compensation.
@@ -921,36 +921,36 @@ public class Plane : MonoBehaviour
             int compensation = 0;
             if (isFatalAccident == 1)
                 compensation = (int)(gl.PlaneInfo[gl.Plane[user_idx][plane_idx].model].price * 0.3f);
-            Info.AddNewNews(isFatalAccident + 16, gl.Route[user_idx][route_idx].city[0], gl.Route[user_idx][route_idx].city[1],user_idx, gl.TurnNum + 1);
+            Info.AddNewNews(isFatalAccident + 16, gl.Route[user_idx][route_array_idx].city[0], gl.Route[user_idx][route_array_idx].city[1],user_idx, gl.TurnNum + 1);
             gl.Plane[user_idx][plane_idx].route_idx = -1;
             // A value of 1 marks the plane as written off; on a later turn ProcessLifetimeEndPlane
             // then removes it without any sale proceeds.
             gl.Plane[user_idx][plane_idx].value = 1; // 폐기처리
             for (int i = 0; i < 5; ++i)
             {
-                if (gl.Plane[user_idx][plane_idx].idx == gl.Route[user_idx][route_idx].plane_idx[i])
+                if (gl.Plane[user_idx][plane_idx].idx == gl.Route[user_idx][route_array_idx].plane_idx[i])
                 {
                     for (int k = i; k < 4; ++k)
-                        gl.Route[user_idx][route_idx].plane_idx[k] = gl.Route[user_idx][route_idx].plane_idx[k + 1];
-                    gl.Route[user_idx][route_idx].plane_idx[4] = -1;
+                        gl.Route[user_idx][route_array_idx].plane_idx[k] = gl.Route[user_idx][route_array_idx].plane_idx[k + 1];
+                    gl.Route[user_idx][route_array_idx].plane_idx[4] = -1;
                     break;
                 }
             }
-            if (gl.Route[user_idx][route_idx].stop_over == 1)
+            if (gl.Route[user_idx][route_array_idx].stop_over == 1)
             {
                 for (int i = 0; i < 5; ++i)
                 {
-                    if (gl.Plane[user_idx][plane_idx].idx == gl.Route[user_idx][route_idx + 1].plane_idx[i])
+                    if (gl.Plane[user_idx][plane_idx].idx == gl.Route[user_idx][route_array_idx + 1].plane_idx[i])
                     {
                         for (int k = i; k < 4; ++k)
-                            gl.Route[user_idx][route_idx + 1].plane_idx[k] = gl.Route[user_idx][route_idx + 1].plane_idx[k + 1];
-                        gl.Route[user_idx][route_idx + 1].plane_idx[4] = -1;
+                            gl.Route[user_idx][route_array_idx + 1].plane_idx[k] = gl.Route[user_idx][route_array_idx + 1].plane_idx[k + 1];
+                        gl.Route[user_idx][route_array_idx + 1].plane_idx[4] = -1;
                         break;
                     }
                 }
             }
             if (user_idx == 0)
-                Info.AddNewAlarm(isFatalAccident + 13, gl.Route[user_idx][route_idx].city[0] * 1000 + gl.Route[user_idx][route_idx].city[1], gl.Plane[user_idx][plane_idx].model, compensation, gl.TurnNum + 1);
+                Info.AddNewAlarm(isFatalAccident + 13, gl.Route[user_idx][route_array_idx].city[0] * 1000 + gl.Route[user_idx][route_array_idx].city[1], gl.Plane[user_idx][plane_idx].model, compensation, gl.TurnNum + 1);
             gl.CompanyCash[user_idx] -= compensation;
         }
     }
