@@ -87,9 +87,9 @@ public class AirportManager : MonoBehaviour {
 			gl.SetPlaneAnimationCut [i] = (gl.SetPlaneAnimationCut [0] + i) % 6;
 		}
 		
-		// Each runway owns two planes, indices i*2 and i*2+1; runaway_num above 3 shows all three.
+		// Each runway owns two planes, indices i*2 and i*2+1; runway_num above 3 shows all three.
 		for(int i=0; i<3; i++) {
-			if(i < gl.AirportInfo[gl.SelectedCityforAirport].runaway_num) {
+			if(i < gl.AirportInfo[gl.SelectedCityforAirport].runway_num) {
 				Runaways[i].SetActive(true);
 				Planes[i*2].SetActive(true);
 				Planes[i*2+1].SetActive(true);

@@ -415,15 +415,15 @@ public class GameManager : BaseObject {
 			}
 		}
 
-		// 공항 runaway, slot const reflection func
+		// 공항 runway, slot const reflection func
 		for(i = 0; i < Global.CITY_NUM; i++)
 		{
 			if (gl.CitySelection [i] == 1 && gl.AirportInfo [i].level >= 0) {
 				// Runways follow (level+2)/2 with integer division: levels 0 and 1 give 1, 2 and 3
 				// give 2, and level 4 and above is capped at 3.
-				gl.AirportInfo[i].runaway_num = ((gl.AirportInfo [i].level+2) / 2);
-				if (gl.AirportInfo[i].runaway_num > 3) {
-					gl.AirportInfo[i].runaway_num = 3;
+				gl.AirportInfo[i].runway_num = ((gl.AirportInfo [i].level+2) / 2);
+				if (gl.AirportInfo[i].runway_num > 3) {
+					gl.AirportInfo[i].runway_num = 3;
 				}
 			}
 		}

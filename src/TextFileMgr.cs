@@ -73,7 +73,7 @@ public class TextFileMgr : MonoBehaviour
 			AppendData (builder, gl.AirportInfo [i].level);
 			AppendData (builder, gl.AirportInfo [i].airport_style);
 			AppendData (builder, gl.AirportInfo [i].background_img);
-			AppendData (builder, gl.AirportInfo [i].runaway_num);
+			AppendData (builder, gl.AirportInfo [i].runway_num);
 			AppendData (builder, gl.AirportInfo [i].total_slot);
 			AppendData (builder, gl.AirportInfo [i].used_slot);
 			AppendData (builder, gl.AirportInfo [i].passanger_num);
@@ -399,7 +399,7 @@ public class TextFileMgr : MonoBehaviour
 						gl.AirportInfo [i].level = int.Parse (spl [splitIndex++]);
 						gl.AirportInfo [i].airport_style = int.Parse (spl [splitIndex++]);
 						gl.AirportInfo [i].background_img = int.Parse (spl [splitIndex++]);
-						gl.AirportInfo [i].runaway_num = int.Parse (spl [splitIndex++]);
+						gl.AirportInfo [i].runway_num = int.Parse (spl [splitIndex++]);
 						gl.AirportInfo [i].total_slot = int.Parse (spl [splitIndex++]);
 						gl.AirportInfo [i].used_slot = int.Parse (spl [splitIndex++]);
 						gl.AirportInfo [i].passanger_num = int.Parse (spl [splitIndex++]);

@@ -359,7 +359,7 @@ public static class TurnOverMgr
 			a.order_status = 0;
 			a.level = Mathf.Min(a.level + 1, 7);
 			a.total_slot = a.level == 7 ? 2600 : (int)(Mathf.Pow(a.level + 1, 1.2f) * 2) * 100;
-			a.runaway_num = Mathf.Min((a.level + 2) / 2, 3);
+			a.runway_num = Mathf.Min((a.level + 2) / 2, 3);
 			GameManager.SetAirportCost(c);
 		}
 

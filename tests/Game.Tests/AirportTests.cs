@@ -48,7 +48,7 @@ public class AirportTests
 
 		// The field follows the level: a runway and its two moving planes each, parked planes by level.
 		var field = SceneLoader.AirportScene._AirportUIManager._AirportManager;
-		int runways = gl.AirportInfo[london].runaway_num;
+		int runways = gl.AirportInfo[london].runway_num;
 		Assert.Equal(runways, field.Runaways.Count(r => r.activeSelf));
 		Assert.True(field.Planes[0].activeSelf && field.Planes[1].activeSelf);
 		Assert.Equal(6, field.ParkingPlanes.Count(p => p.activeSelf));
