@@ -17,8 +17,6 @@ public class LoadingMgr : MonoBehaviour
 	private float mask_width;
 	private float screen_width;
 
-	private float test;
-
 	void Awake()
 	{
 		rot = 0f;

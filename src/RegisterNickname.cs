@@ -28,7 +28,7 @@ public class RegisterNickname : BaseObject {
         gl.PlaySound_ClickButton();
         // Without a TitleVC object in the scene, Register does nothing.
         if (null != TitleVC) {
-            TitleVC.SendMessage("RegisterNickname", inputNickname.text.ToString(), SendMessageOptions.DontRequireReceiver);
+            TitleVC.SendMessage("RegisterNickname", inputNickname.text, SendMessageOptions.DontRequireReceiver);
         }
     }
 
@@ -44,7 +44,7 @@ public class RegisterNickname : BaseObject {
         if (inputNickname.text.Length < 3) {
             setButtonEnabled(false);
             showMessageBox(2, 51);
-        } else if (!checkValidString(inputNickname.text.ToString())) {
+        } else if (!checkValidString(inputNickname.text)) {
             setButtonEnabled(false);
             showMessageBox(2, 152);
         } else {

@@ -15,7 +15,7 @@ public class TextFileMgr : MonoBehaviour
 	public static bool SaveGameSlot (int slot)
 	{
 		Global gl = SceneLoader.gl;
-		System.Text.StringBuilder builder = new StringBuilder ();
+		StringBuilder builder = new StringBuilder ();
 
 		// The slot time is set before it is appended, so the file records the moment of saving.
 		// The in-game value changes even if the write later fails.
@@ -716,15 +716,15 @@ public class TextFileMgr : MonoBehaviour
 			str = TGEncode.Decode (str);
 			
 			int splitIndex = 0; 
-			int seed_save = 0;
+			int saved_version = 0;
 			string[] spl = Regex.Split (str, "`");
 			// TryParse leaves 0 when the first field is not a number, so an unreadable header or a
 			// version of 0 returns false here instead of throwing.
-			int.TryParse (spl [0], out seed_save);
+			int.TryParse (spl [0], out saved_version);
 			
 			
 			
-			if (seed_save == 0) {
+			if (saved_version == 0) {
 				file.Close ();
 				return false;
 			}
