@@ -135,10 +135,7 @@ public class AirportUIManager : BaseObject
 		// The total is reset first, because countFuelTank runs on every OnEnable and
 		// updateTotalView and would otherwise keep adding.
 		totalFuelTank = 0;
-		// The bound 487 must match the city dimension of gl.UserAirport. If the array is smaller
-		// this throws IndexOutOfRangeException, and if it is larger the extra cities are never
-		// counted.
-		for (int i = 0; i < 487; ++i)
+		for (int i = 0; i < Global.CITY_NUM; ++i)
 		{
 			totalFuelTank += gl.UserAirport[0, i].fuel_tank;
 		}

@@ -248,7 +248,7 @@ public class HumanVC : NetworkObject
         // Cabin crew start from a base of 10, plus 6 per airport where slots are held, plus one
         // per 1000 scheduled seats on each route.
         gl.EmployeeNum[gl.CompanyIndex,1] = 10;
-        for (int i=0; i<487; i++)
+        for (int i=0; i<Global.CITY_NUM; i++)
         {
             if (gl.UserAirport[gl.CompanyIndex,i].owned_slot > 0)
             {
@@ -264,7 +264,7 @@ public class HumanVC : NetworkObject
         // airports then add fixed staff on top of that.
         gl.EmployeeNum[gl.CompanyIndex,3] = (int)((gl.EmployeeNum[gl.CompanyIndex,0] + gl.EmployeeNum[gl.CompanyIndex,1] + gl.EmployeeNum[gl.CompanyIndex,2] + gl.EmployeeNum[gl.CompanyIndex,4]) * 0.1f);
 
-        for (int i=0; i<487; i++)
+        for (int i=0; i<Global.CITY_NUM; i++)
         {
             if (gl.AirportInfo[i].own == gl.CompanyIndex + 1)
             {

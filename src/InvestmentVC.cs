@@ -113,7 +113,7 @@ public class InvestmentVC : NetworkObject
         // the screen is reopened.
         invest_adv_exp_basic = new int[6];
         total_oil_storage = 0;
-        for (int i=0; i<487; i++) {
+        for (int i=0; i<Global.CITY_NUM; i++) {
             total_oil_storage += gl.UserAirport[gl.CompanyIndex,i].fuel_tank;
         }        
     }
@@ -148,7 +148,7 @@ public class InvestmentVC : NetworkObject
             }
         }
 
-        for (int i=0; i<487; i++)
+        for (int i=0; i<Global.CITY_NUM; i++)
         {
             if (gl.UserAirport[gl.CompanyIndex,i].owned_slot > 0)
             {
@@ -156,7 +156,7 @@ public class InvestmentVC : NetworkObject
             }
         }
 
-        for (int i=0; i<487; i++)
+        for (int i=0; i<Global.CITY_NUM; i++)
         {
             if (gl.AirportInfo[i].own == gl.CompanyIndex + 1)
             {

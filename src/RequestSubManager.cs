@@ -265,9 +265,8 @@ public class RequestSubManager : NetworkObject
     void countFuelTank()
     {
         totalFuelTank = 0;
-		// Sums the player's tanks over 487 airport slots, the range this loop expects in
-		// UserAirport's second dimension.
-		for (int j = 0; j < 487; j++)
+		// Sums the player's tanks over every city.
+		for (int j = 0; j < Global.CITY_NUM; j++)
 		{
 			totalFuelTank += gl.UserAirport[0, j].fuel_tank;
 		}

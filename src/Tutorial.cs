@@ -399,7 +399,7 @@ public class Tutorial : NetworkObject {
 	{
 		int maxBtiLevel = 0;
 
-		for(int i = 0; i < 487; i ++)
+		for(int i = 0; i < Global.CITY_NUM; i ++)
 		{
 			if ( gl.MainCity[0] == i ) continue;
 			if ( gl.City[i].exist == 0 ) continue;
