@@ -108,27 +108,27 @@ public class AirportManager : MonoBehaviour {
 			DestroyImmediate(AirportField.transform.FindChild("AirportGround").gameObject);
 		}
 		
-		int pk = 0;
+		int city = 0;
 		
 		// Same condition as OnEnable: the full view uses the selected airport, the route animation
 		// uses the first city of the route.
 		if (gl.IsAirportView || (gl.IsEndTurn && !gl.IsAirportView)) {
-			pk = gl.SelectedCityforAirport;
+			city = gl.SelectedCityforAirport;
 		} else {
-			pk = gl.CityForRoute[0];
+			city = gl.CityForRoute[0];
 		}
 		
 		// background_img 1 to 4 pick sand, sea or snow ground; any other value falls back to
 		// Ground_A.
-		int babo = gl.AirportInfo [pk].background_img;
+		int background_img = gl.AirportInfo [city].background_img;
 		string prefabname = "";
-		if (babo == 1) {
+		if (background_img == 1) {
 			prefabname = "Sand_A";
-		} else if (babo == 2) {
+		} else if (background_img == 2) {
 			prefabname = "Sea_A";
-		} else if (babo == 3) {
+		} else if (background_img == 3) {
 			prefabname = "Sea_B";
-		} else if (babo == 4) {
+		} else if (background_img == 4) {
 			prefabname = "Snow_A";
 		} else {
 			prefabname = "Ground_A";

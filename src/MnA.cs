@@ -206,23 +206,23 @@ public class MnA : NetworkObject {
 					mna_company[j].user_idx = i;
 					mna_company[j].logo_idx = gl.CompanyLogoIndex[i];
 
-					int billct = 0;
-					int cargoct = 0;
+					int passenger_ct = 0;
+					int cargo_ct = 0;
 					long value = 0;
 					for(int k = 0; k < gl.PlaneNum[i]; k ++)
 					{
 						// Model class 0 counts as a cargo plane; every other class counts as
 						// passenger.
 						if (gl.PlaneInfo [gl.Plane[i][k].model].classnum == 0) {
-							cargoct ++;
+							cargo_ct ++;
 						} else {
-							billct ++;
+							passenger_ct ++;
 						}
 						// Plane values are summed as a long so that large fleets do not overflow.
 						value += gl.Plane[i][k].value;
 					}
-					mna_company[j].passenger_plane_num = billct;
-					mna_company[j].cargo_plane_num = cargoct;
+					mna_company[j].passenger_plane_num = passenger_ct;
+					mna_company[j].cargo_plane_num = cargo_ct;
 
 					int passenger = 0;
 					int cargo = 0;

@@ -110,7 +110,7 @@ public class Plane_0_1 : MonoBehaviour {
 		// The index is drawn from the running-model list, so gl.CurrentRunningPlaneModelNum must
 		// be at least 1 and no more than the length of gl.CurrentRunningPlaneModelIdx.
 		int rand = UnityEngine.Random.Range(0, gl.CurrentRunningPlaneModelNum);
-		GameObject tempPlane = Instantiate(Resources.Load<GameObject>("Airplane/Modelling/" + gl.PlaneInfo[gl.CurrentRunningPlaneModelIdx[rand]].name)) as GameObject;
+		GameObject tempPlane = Instantiate(Resources.Load<GameObject>("Airplane/Modelling/" + gl.PlaneInfo[gl.CurrentRunningPlaneModelIdx[rand]].name));
 		tempPlane.name = "Plane";
 		tempPlane.transform.SetParent(transform);
 		tempPlane.transform.localPosition = Vector3.zero;
@@ -120,29 +120,29 @@ public class Plane_0_1 : MonoBehaviour {
 
 		// Renderer.materials returns per-instance copies, so recolouring them leaves the shared
 		// assets untouched. Their names therefore carry the " (Instance)" suffix matched below.
-		Material[] tempMeterial = tempPlane.GetComponent<Renderer> ().materials;
+		Material[] tempMaterial = tempPlane.GetComponent<Renderer> ().materials;
 
 		// partMaterial slots and modelLogo are never cleared here, so a model lacking a part keeps
 		// the reference from the previous model, which has already been destroyed.
-		for (int i = 0; i < tempMeterial.Length; i++) {
-			if (tempMeterial [i].name.Equals ("body_1 (Instance)")) {
-				partMaterial [0] = tempMeterial [i];
-			} else if (tempMeterial [i].name.Equals ("body_2 (Instance)")) {
-				partMaterial [1] = tempMeterial [i];
-			} else if (tempMeterial [i].name.Equals ("body_3 (Instance)")) {
-				partMaterial [2] = tempMeterial [i];
-			} else if (tempMeterial [i].name.Equals ("wingTop (Instance)")) {
-				partMaterial [3] = tempMeterial [i];
-			} else if (tempMeterial [i].name.Equals ("enginebody (Instance)")) {
-				partMaterial [4] = tempMeterial [i];
-			} else if (tempMeterial [i].name.Equals ("backwing_1 (Instance)")) {
-				partMaterial [5] = tempMeterial [i];
-			} else if (tempMeterial [i].name.Equals ("backwing_2 (Instance)")) {
-				partMaterial [6] = tempMeterial [i];
-			}else if (tempMeterial [i].name.Equals ("body_4 (Instance)")) {
-				partMaterial [7] = tempMeterial [i];
-			}  else if (tempMeterial [i].name.Equals ("logo (Instance)")) {
-				modelLogo = tempMeterial [i];
+		for (int i = 0; i < tempMaterial.Length; i++) {
+			if (tempMaterial [i].name.Equals ("body_1 (Instance)")) {
+				partMaterial [0] = tempMaterial [i];
+			} else if (tempMaterial [i].name.Equals ("body_2 (Instance)")) {
+				partMaterial [1] = tempMaterial [i];
+			} else if (tempMaterial [i].name.Equals ("body_3 (Instance)")) {
+				partMaterial [2] = tempMaterial [i];
+			} else if (tempMaterial [i].name.Equals ("wingTop (Instance)")) {
+				partMaterial [3] = tempMaterial [i];
+			} else if (tempMaterial [i].name.Equals ("enginebody (Instance)")) {
+				partMaterial [4] = tempMaterial [i];
+			} else if (tempMaterial [i].name.Equals ("backwing_1 (Instance)")) {
+				partMaterial [5] = tempMaterial [i];
+			} else if (tempMaterial [i].name.Equals ("backwing_2 (Instance)")) {
+				partMaterial [6] = tempMaterial [i];
+			}else if (tempMaterial [i].name.Equals ("body_4 (Instance)")) {
+				partMaterial [7] = tempMaterial [i];
+			}  else if (tempMaterial [i].name.Equals ("logo (Instance)")) {
+				modelLogo = tempMaterial [i];
 			}
 		}
 

@@ -39,9 +39,9 @@ public class Tutorial : NetworkObject {
 		updateView ();
 	}
 
-	public void SetFrameEnable(bool _bool)
+	public void SetFrameEnable(bool show)
 	{
-		imageFrame.gameObject.SetActive (_bool);
+		imageFrame.gameObject.SetActive (show);
 	}
 
 	public void SetFramePositionUp()
@@ -94,9 +94,9 @@ public class Tutorial : NetworkObject {
 		}
 	}
 
-	public void SetArrowEnable(bool _bool)
+	public void SetArrowEnable(bool show)
 	{
-		imageArrow.gameObject.SetActive (_bool);
+		imageArrow.gameObject.SetActive (show);
 	}
 
 	public void Skip()

@@ -188,11 +188,11 @@ public class UserInfomationLongClick : MonoBehaviour {
 			yield return new WaitForSeconds(now_speed);
 			
 			// --------------------------------------- 쿼리 반복
-			int refeat_cnt = 0;
+			int repeat_cnt = 0;
 			
-			refeat_cnt = 1;
+			repeat_cnt = 1;
 			
-			for(int i = 0; i < refeat_cnt; i++)
+			for(int i = 0; i < repeat_cnt; i++)
 			{
 				switch(index)
 				{
