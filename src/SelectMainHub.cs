@@ -69,15 +69,14 @@ public class SelectMainHub : NetworkObject {
             sel_idx[i] = 0;
         }
         
-        // Sizes 165, 487 and 6 are the country, city and region counts used by every loop in this
-        // class.
-        country_order = new int[165];
-        city_order = new int[487];
-        country_num_in_region = new int[6];
-        city_num_in_country = new int[165];
+        // The country, city and region counts size the tables that every loop in this class walks.
+        country_order = new int[Global.COUNTRY_NUM];
+        city_order = new int[Global.CITY_NUM];
+        country_num_in_region = new int[Global.CONTINENT_NUM];
+        city_num_in_country = new int[Global.COUNTRY_NUM];
 
         unit_height = (int)prefabScrollUnit.GetComponent<RectTransform>().rect.height;
-        setArea = new int[6];
+        setArea = new int[Global.CONTINENT_NUM];
 
         list_units = new List<Transform>[3];
         for (int i = 0; i < 3; i++) {
@@ -86,7 +85,7 @@ public class SelectMainHub : NetworkObject {
 
         // Clears slot counts in player 0's row of UserAirport for all cities before a hub is
         // chosen.
-        for (int i = 0; i < 487; i++) {
+        for (int i = 0; i < Global.CITY_NUM; i++) {
             gl.UserAirport[0, i].used_slot = 0;
             gl.UserAirport[0, i].owned_slot = 0;
         }
@@ -112,22 +111,22 @@ public class SelectMainHub : NetworkObject {
     /// City[].exist or CitySelection changes.
     /// </summary>
     void getOrder() {
-        for (int i = 0; i < 6; i++) {
+        for (int i = 0; i < Global.CONTINENT_NUM; i++) {
             country_num_in_region[i] = 0;
         }
 
-        for (int i = 0; i < 165; i++) {
+        for (int i = 0; i < Global.COUNTRY_NUM; i++) {
             city_num_in_country[i] = 0;
         }
         
-        for (int i = 0; i < 487; i++) {
+        for (int i = 0; i < Global.CITY_NUM; i++) {
             city_order[i] = 0;
             if (gl.City[i].exist == 1 && gl.CitySelection[i] == 1) {
                 city_num_in_country[gl.City[i].country]++;
             }
         }
 
-        for (int i = 0; i < 165; i++) {
+        for (int i = 0; i < Global.COUNTRY_NUM; i++) {
             country_order[i] = 0;
             if (city_num_in_country[i] != 0) {
                 country_num_in_region[(int)gl.CountryContinent[i]]++;
@@ -137,10 +136,10 @@ public class SelectMainHub : NetworkObject {
         // Pairwise comparison: each pair gives one point to the name that sorts later, so a
         // country's count ends up equal to the number of names before it, for example 0, 1 and 2
         // for three names. Equal names would both get points and their ranks would collide.
-        for (int i = 0; i < 6; i++) {
+        for (int i = 0; i < Global.CONTINENT_NUM; i++) {
             for (int j = 0; j < 164; j++) {
                 if ((int)gl.CountryContinent[j] == i && city_num_in_country[j] != 0) {
-                    for (int k = j+1; k < 165; k++) {
+                    for (int k = j+1; k < Global.COUNTRY_NUM; k++) {
                         if ((int)gl.CountryContinent[k] == i && city_num_in_country[k] != 0) {
                             if (String.Compare(gl.CountryName[j], gl.CountryName[k]) > 0) {
                                 country_order[j]++;
@@ -153,10 +152,10 @@ public class SelectMainHub : NetworkObject {
             }
         }
         
-        for (int i = 0; i < 165; i++) {
+        for (int i = 0; i < Global.COUNTRY_NUM; i++) {
             for (int j = 0; j < 486; j++) {
                 if (gl.City[j].country == i && gl.City[j].exist == 1 && gl.CitySelection[j] == 1) {
-                    for (int k = j+1; k < 487; k++) {
+                    for (int k = j+1; k < Global.CITY_NUM; k++) {
                         if (gl.City[k].country == i && gl.City[k].exist == 1 && gl.CitySelection[k] == 1) {
                             if (String.Compare(gl.City[j].name, gl.City[k].name) > 0) {
                                 city_order[j]++;
@@ -177,7 +176,7 @@ public class SelectMainHub : NetworkObject {
         
         // Starts from the first region that has any country; if none has one, region 0 is used.
         int continent = 0;
-        for (int i = 0; i < 6; i++) {
+        for (int i = 0; i < Global.CONTINENT_NUM; i++) {
             if (country_num_in_region[i] > 0) {
                 continent = i;
                 break;
@@ -266,7 +265,7 @@ public class SelectMainHub : NetworkObject {
             list_units[type].Clear();
             
             int idx = 0;
-            for (int i = 0; i < 6; i++) {
+            for (int i = 0; i < Global.CONTINENT_NUM; i++) {
                 if (country_num_in_region[i] > 0) {
                     addScrollViewUnit(type, i, i);
                     setArea[i] = idx;
@@ -275,7 +274,7 @@ public class SelectMainHub : NetworkObject {
             }
             
             // The area list always reserves six rows, even when some regions are hidden.
-            rectTrScrollLayer[type].sizeDelta = new Vector2(rectTrScrollLayer[type].sizeDelta.x, 6 * unit_height);
+            rectTrScrollLayer[type].sizeDelta = new Vector2(rectTrScrollLayer[type].sizeDelta.x, Global.CONTINENT_NUM * unit_height);
         } else if (type == Country) {
             foreach (Transform tr in list_units[type]) {
                 Destroy(tr.gameObject);
@@ -285,7 +284,7 @@ public class SelectMainHub : NetworkObject {
             // Outer loop over rank, inner loop over country, so units are created in alphabetical
             // order.
             for (int i = 0; i < country_num_in_region[sel_idx[Area]]; i++) {
-                for (int j = 0; j < 165; j++) {
+                for (int j = 0; j < Global.COUNTRY_NUM; j++) {
                     if ((int)gl.CountryContinent[j] == sel_idx[Area] && country_order[j] == i && city_num_in_country[j] > 0) {
                         addScrollViewUnit(type, i, j);
                     }
@@ -300,7 +299,7 @@ public class SelectMainHub : NetworkObject {
             list_units[type].Clear();
             
             for (int i = 0; i < city_num_in_country[sel_idx[Country]]; i++) {
-                for (int j = 0; j < 487; j++) {
+                for (int j = 0; j < Global.CITY_NUM; j++) {
                     if (gl.City[j].country == sel_idx[Country] && city_order[j] == i && gl.City[j].exist == 1 && gl.CitySelection[j] == 1) {
                         addScrollViewUnit(type, i, j);
                     }
@@ -345,13 +344,13 @@ public class SelectMainHub : NetworkObject {
         if (type == Area) {
             sel_idx[type] = idx;
             // There is no break here, so if two countries shared rank 0 the last one would win.
-            for (int i = 0; i < 165; i++) {
+            for (int i = 0; i < Global.COUNTRY_NUM; i++) {
                 if ((int)gl.CountryContinent[i] == sel_idx[Area] && country_order[i] == 0 && city_num_in_country[i] > 0) {
                     sel_idx[Country] = i;
                 }
             }
 
-            for (int i = 0; i < 487; i++) {
+            for (int i = 0; i < Global.CITY_NUM; i++) {
                 if (gl.City[i].country == sel_idx[Country] && city_order[i] == 0 && gl.City[i].exist == 1 && gl.CitySelection[i] == 1) {
                     sel_idx[City] = i;
                 }
@@ -368,7 +367,7 @@ public class SelectMainHub : NetworkObject {
             }
         } else if (type == Country) {            
             int prev_country = sel_idx[Country];
-            for (int i = 0; i < 165; i++) {
+            for (int i = 0; i < Global.COUNTRY_NUM; i++) {
                 if ((int)gl.CountryContinent[i] == sel_idx[Area] && country_order[i] == idx && city_num_in_country[i] > 0) {
                     sel_idx[Country] = i;
                     break;
@@ -378,7 +377,7 @@ public class SelectMainHub : NetworkObject {
             // Clicking the country that is already selected changes nothing, so the city selection
             // and scroll positions are kept.
             if (sel_idx[Country] != prev_country) {
-                for (int i = 0; i < 487; i++) {
+                for (int i = 0; i < Global.CITY_NUM; i++) {
                     if (gl.City[i].country == sel_idx[Country] && city_order[i] == 0 && gl.City[i].exist == 1 && gl.CitySelection[i] == 1) {
                         sel_idx[City] = i;
                         break;
@@ -393,7 +392,7 @@ public class SelectMainHub : NetworkObject {
                 rectTrScrollLayer[City].localPosition = new Vector3(rectTrScrollLayer[City].localPosition.x, 0f);
             }    
         } else if (type == City) {
-            for (int i = 0; i < 487; i++) {
+            for (int i = 0; i < Global.CITY_NUM; i++) {
                 if (gl.City[i].country == sel_idx[Country] && city_order[i] == idx && gl.City[i].exist == 1 && gl.CitySelection[i] == 1) {
                     sel_idx[City] = i;
                     break;
@@ -444,11 +443,11 @@ public class SelectMainHub : NetworkObject {
         if (request_idx == REQUEST.GET_CITY_INFO) {
             int idx = 0;
             string[] split_data = System.Text.RegularExpressions.Regex.Split(content, "` ");
-            // The first field is skipped, then five fields follow per city for all 487 cities. A
+            // The first field is skipped, then five fields follow per city for every city. A
             // shorter reply throws.
             if (String.Compare(split_data[split_data.Length-1], "load_ok") == 0) {
                 idx++;
-                for (int i = 0; i < 487; i++) {
+                for (int i = 0; i < Global.CITY_NUM; i++) {
                     gl.City[i].exist = int.Parse(split_data[idx++]);
                     float busi_growth = float.Parse(split_data[idx++], System.Globalization.CultureInfo.InvariantCulture);
                     float tour_growth = float.Parse(split_data[idx++], System.Globalization.CultureInfo.InvariantCulture);
