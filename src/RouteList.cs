@@ -790,21 +790,20 @@ public class RouteList : NetworkObject
 				}
 			}
 		}
-		string toPrint = "Sorting Time : ";
-		Debug.Log(toPrint + stopWatch.Elapsed);
+		Debug.Log("Sorting Time : " + stopWatch.Elapsed);
 
 		if (gl.RouteListSortUp)
 		{
-			int[] tmp_orderr = new int[total_item_num];
+			int[] prev_order = new int[total_item_num];
 			for (int i = 0; i < total_item_num; i++)
 			{
-				tmp_orderr[i] = gl.ItemOrder[i];
+				prev_order[i] = gl.ItemOrder[i];
 			}
 
 			for (int i = 0; i < total_item_num; i++)
 			{
 				// Reverses the order: rank r becomes n-1-r. Example: with n 5, rank 0 becomes 4.
-				gl.ItemOrder[i] = total_item_num - tmp_orderr[i] - 1;
+				gl.ItemOrder[i] = total_item_num - prev_order[i] - 1;
 			}
 
 			if (sort_by == 1)
@@ -1064,12 +1063,12 @@ public class RouteList : NetworkObject
 					unit.textPlane.color = new Color(65/255f, 65/255f, 65/255f);
 					if (plane_idx > 0)
 					{
-						int du_num = 0;
+						int extra_planes = 0;
 						for (int n = 1; n < 5; n++)
 						{
 							if (gl.Route[gl.CompanyIndex][route[index]].plane_idx[n] > 0)
 							{
-								du_num++;	
+								extra_planes++;	
 							}
 						}
 						
@@ -1079,7 +1078,7 @@ public class RouteList : NetworkObject
 						}
 						else if (gl.Route[gl.CompanyIndex][route[index]].plane_idx[1] > 0)
 						{
-							unit.textPlane.text = gl.PlaneInfo[gl.Plane[gl.CompanyIndex][gl.getPlaneArrayIndex(gl.CompanyIndex, plane_idx)].model].name + " +" + du_num;
+							unit.textPlane.text = gl.PlaneInfo[gl.Plane[gl.CompanyIndex][gl.getPlaneArrayIndex(gl.CompanyIndex, plane_idx)].model].name + " +" + extra_planes;
 						}
 						else
 						{
@@ -1160,7 +1159,7 @@ public class RouteList : NetworkObject
 					int basic_fare = gl.GetBasicFare(gl.Route[gl.CompanyIndex][route[index]].city[0], gl.Route[gl.CompanyIndex][route[index]].city[1], gl.IsCargo);
 					
 					// Model 94 gets triple the basic fare as its reference.
-					if (gl.Route[gl.CompanyIndex][route[index]].plane_idx[0] > 0 && gl.Plane[gl.CompanyIndex][gl.getPlaneArrayIndex(gl.CompanyIndex, gl.Route[gl.CompanyIndex][route[index]].plane_idx[0])].model == 94)
+					if (gl.Route[gl.CompanyIndex][route[index]].plane_idx[0] > 0 && gl.Plane[gl.CompanyIndex][gl.getPlaneArrayIndex(gl.CompanyIndex, gl.Route[gl.CompanyIndex][route[index]].plane_idx[0])].model == GameConstants.Concorde_Idx)
 					{
 						basic_fare *= 3;
 					}

@@ -149,7 +149,7 @@ public class RouteManagement : NetworkObject {
 		for (int i=0; i<5; i++) {
 			if (gl.Route [gl.CompanyIndex] [gl.SelectedRoute].plane_idx [i] > 0) {
 				gl.SelectedPlanes [i] = gl.getPlaneArrayIndex(gl.CompanyIndex, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].plane_idx [i]);
-				if (gl.Plane [gl.CompanyIndex] [gl.SelectedPlanes [i]].model == 94) {
+				if (gl.Plane [gl.CompanyIndex] [gl.SelectedPlanes [i]].model == GameConstants.Concorde_Idx) {
 					selected_concorde = true;
 				}
 				gl.SelectedPlaneNum++;
@@ -263,7 +263,7 @@ public class RouteManagement : NetworkObject {
 		int originFare = gl.GetBasicFare (gl.Route [gl.CompanyIndex] [gl.SelectedRoute].city [0], gl.Route [gl.CompanyIndex] [gl.SelectedRoute].city [1], gl.Route [gl.CompanyIndex] [gl.SelectedRoute].classify);
 		// When the first assigned plane's model is 94, the base fare is tripled. The same rule is
 		// repeated in updateView, and the two must stay in step.
-		if (gl.Route [gl.CompanyIndex] [gl.SelectedRoute].plane_idx [0] > 0 && gl.Plane [gl.CompanyIndex] [gl.getPlaneArrayIndex(gl.CompanyIndex, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].plane_idx [0])].model == 94)
+		if (gl.Route [gl.CompanyIndex] [gl.SelectedRoute].plane_idx [0] > 0 && gl.Plane [gl.CompanyIndex] [gl.getPlaneArrayIndex(gl.CompanyIndex, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].plane_idx [0])].model == GameConstants.Concorde_Idx)
 			originFare = originFare * 3;
 		
 		int[] minFare = new int[3];
@@ -438,33 +438,33 @@ public class RouteManagement : NetworkObject {
 				imageFirstState.gameObject.SetActive(false);
 			}
 			
-			int mount_z;
+			int history_back;
 
 			// Index 0 is the current value. The comparison uses 1 back for weekly change or 12
 			// back for monthly change, depending on IncrementRoutes.
 			if (SceneLoader.gl.IncrementRoutes == 0) {
-				mount_z=1; // 주간 변화
+				history_back=1; // 주간 변화
 			} else {
-				mount_z=12; // 월간 변화
+				history_back=12; // 월간 변화
 			}
 			
 			// The shown difference is always positive. Its direction is carried by the arrow
 			// sprite and the colour, and no arrow is shown when the values are equal.
 			if (gl.Route [gl.CompanyIndex] [gl.SelectedRoute].profit [0] - 
-			    gl.Route [gl.CompanyIndex] [gl.SelectedRoute].profit [mount_z] > 0) {
+			    gl.Route [gl.CompanyIndex] [gl.SelectedRoute].profit [history_back] > 0) {
 				
 				imageProfitVariation.sprite = spriteArrowUp;
 				imageProfitVariation.gameObject.SetActive(true);
 				textProfitVariation.text = Currency.currency (gl.Route [gl.CompanyIndex] [gl.SelectedRoute].profit [0] - 
-				                                              gl.Route [gl.CompanyIndex] [gl.SelectedRoute].profit [mount_z]) + "K";
+				                                              gl.Route [gl.CompanyIndex] [gl.SelectedRoute].profit [history_back]) + "K";
 				textProfitVariation.color = gl.Green;
 			} 
 			else if (gl.Route [gl.CompanyIndex] [gl.SelectedRoute].profit [0] - 
-			         gl.Route [gl.CompanyIndex] [gl.SelectedRoute].profit [mount_z] < 0) {
+			         gl.Route [gl.CompanyIndex] [gl.SelectedRoute].profit [history_back] < 0) {
 				
 				imageProfitVariation.sprite = spriteArrowDown;
 				imageProfitVariation.gameObject.SetActive(true);
-				textProfitVariation.text = Currency.currency (gl.Route [gl.CompanyIndex] [gl.SelectedRoute].profit [mount_z] - 
+				textProfitVariation.text = Currency.currency (gl.Route [gl.CompanyIndex] [gl.SelectedRoute].profit [history_back] - 
 				                                              gl.Route [gl.CompanyIndex] [gl.SelectedRoute].profit [0]) + "K";
 				textProfitVariation.color = gl.Red;
 			}
@@ -475,20 +475,20 @@ public class RouteManagement : NetworkObject {
 			
 			
 			if (Function.GetRoutePassenger (false, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [0]) - 
-			    Function.GetRoutePassenger (false, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [mount_z]) > 0) {
+			    Function.GetRoutePassenger (false, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [history_back]) > 0) {
 				
 				imagePassengerVariation.sprite = spriteArrowUp;
 				imagePassengerVariation.gameObject.SetActive (true);
 				textPassengerVariation.text = Currency.currency (Function.GetRoutePassenger (false, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [0]) - 
-				                                                 Function.GetRoutePassenger (false, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [mount_z]));
+				                                                 Function.GetRoutePassenger (false, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [history_back]));
 				textPassengerVariation.color = gl.Green;
 			} 
 			else if (Function.GetRoutePassenger (false, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [0]) - 
-			         Function.GetRoutePassenger (false, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [mount_z]) < 0) {
+			         Function.GetRoutePassenger (false, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [history_back]) < 0) {
 				
 				imagePassengerVariation.sprite = spriteArrowDown;
 				imagePassengerVariation.gameObject.SetActive (true);
-				textPassengerVariation.text = Currency.currency (Function.GetRoutePassenger (false, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [mount_z]) - 
+				textPassengerVariation.text = Currency.currency (Function.GetRoutePassenger (false, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [history_back]) - 
 				                                                 Function.GetRoutePassenger (false, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [0]));
 				textPassengerVariation.color = gl.Red;
 			}
@@ -501,20 +501,20 @@ public class RouteManagement : NetworkObject {
 			// GetRoutePassenger(true, ...) gives the occupancy percentage, and false gives the
 			// passenger or tonnage count.
 			if (Function.GetRoutePassenger (true, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [0]) - 
-			    Function.GetRoutePassenger (true, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [mount_z]) > 0) {
+			    Function.GetRoutePassenger (true, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [history_back]) > 0) {
 
 				imageOccupancyVariation.sprite = spriteArrowUp;
 				imageOccupancyVariation.gameObject.SetActive (true);
 				textOccupancyVariation.text = Currency.currency (Function.GetRoutePassenger (true, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [0]) - 
-				                                                 Function.GetRoutePassenger (true, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [mount_z])) + "%";
+				                                                 Function.GetRoutePassenger (true, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [history_back])) + "%";
 				textOccupancyVariation.color = gl.Green;
 			} 
 			else if (Function.GetRoutePassenger (true, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [0]) - 
-			         Function.GetRoutePassenger (true, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [mount_z]) < 0) {
+			         Function.GetRoutePassenger (true, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [history_back]) < 0) {
 				
 				imageOccupancyVariation.sprite = spriteArrowDown;
 				imageOccupancyVariation.gameObject.SetActive (true);
-				textOccupancyVariation.text = Currency.currency (Function.GetRoutePassenger (true, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [mount_z]) - 
+				textOccupancyVariation.text = Currency.currency (Function.GetRoutePassenger (true, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [history_back]) - 
 				                                                 Function.GetRoutePassenger (true, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].passenger [0])) + "%";
 				textOccupancyVariation.color = gl.Red;
 			}
@@ -717,7 +717,7 @@ public class RouteManagement : NetworkObject {
 		}
 		
 		int origin_fare = gl.GetBasicFare (gl.Route [gl.CompanyIndex] [gl.SelectedRoute].city [0], gl.Route [gl.CompanyIndex] [gl.SelectedRoute].city [1], gl.Route [gl.CompanyIndex] [gl.SelectedRoute].classify);
-		if (gl.Route [gl.CompanyIndex] [gl.SelectedRoute].plane_idx [0] > 0 && gl.Plane [gl.CompanyIndex] [gl.getPlaneArrayIndex(gl.CompanyIndex, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].plane_idx [0])].model == 94)
+		if (gl.Route [gl.CompanyIndex] [gl.SelectedRoute].plane_idx [0] > 0 && gl.Plane [gl.CompanyIndex] [gl.getPlaneArrayIndex(gl.CompanyIndex, gl.Route [gl.CompanyIndex] [gl.SelectedRoute].plane_idx [0])].model == GameConstants.Concorde_Idx)
 			origin_fare = origin_fare * 3;
 		
 		// The rate is the fare divided by its class base. For example, a business fare of 300 on
@@ -1232,7 +1232,7 @@ public class RouteManagement : NetworkObject {
 		else {
 			// Rebuilds the route list with its opening animation turned off, so that going back
 			// looks immediate.
-			GameObject screen = Instantiate (Resources.Load<GameObject> ("SubView/RouteListVC")) as GameObject;			
+			GameObject screen = Instantiate (Resources.Load<GameObject> ("SubView/RouteListVC"));			
 			GameObject subPanel = screen.transform.FindChild("RouteList").gameObject;
 			subPanel.SendMessage("SetView", SendMessageOptions.DontRequireReceiver);
 			subPanel.GetComponent<Animator>().enabled = false;
@@ -1277,7 +1277,7 @@ public class RouteManagement : NetworkObject {
 				Destroy (gameObject.transform.parent.gameObject);
 			}
 			else {
-				GameObject screen = Instantiate (Resources.Load<GameObject> ("SubView/RouteListVC")) as GameObject;			
+				GameObject screen = Instantiate (Resources.Load<GameObject> ("SubView/RouteListVC"));			
 				GameObject subPanel = screen.transform.FindChild("RouteList").gameObject;
 				subPanel.GetComponent<Animator>().enabled = false;
 				

@@ -20,7 +20,7 @@ public class SelectPlanesModel : BaseObject {
 		}
 		// Any earlier preview is destroyed first, so only one model is ever a child of this
 		// object.
-		modelling = Instantiate (Resources.Load<GameObject> ("Airplane/Modelling/" + gl.PlaneInfo [gl.Plane [gl.CompanyIndex] [gl.SelectedPlaneIndex].model].name)) as GameObject;
+		modelling = Instantiate (Resources.Load<GameObject> ("Airplane/Modelling/" + gl.PlaneInfo [gl.Plane [gl.CompanyIndex] [gl.SelectedPlaneIndex].model].name));
 		modelling.transform.SetParent (transform);
 		modelling.transform.localPosition = Vector3.zero;
 		modelling.transform.localEulerAngles = Vector3.zero;

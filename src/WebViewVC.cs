@@ -17,22 +17,22 @@ public class WebViewVC : BaseObject {
 		_webView.OnLoadComplete += OnLoadComplete;
 		// The top inset leaves 8% of the screen height free for the window's own header.
 		_webView.insets = new UniWebViewEdgeInsets ((int)(UniWebViewHelper.screenHeight * 0.08f), 5, 5, 5);
-		string mnaulAddr = "/at4_manual_";
+		string manualAddr = "/at4_manual_";
 		// Any language without its own manual falls back to English.
 		if(SceneLoader.gl.Language == 1)
-			mnaulAddr += "ko";
+			manualAddr += "ko";
 		else if(SceneLoader.gl.Language == 4)
-			mnaulAddr += "cht";
+			manualAddr += "cht";
 		else if(SceneLoader.gl.Language == 5)
-			mnaulAddr += "jp";
+			manualAddr += "jp";
 		else if(SceneLoader.gl.Language == 6)
-			mnaulAddr += "chs";
+			manualAddr += "chs";
 		else
-			mnaulAddr += "en";
-		mnaulAddr += ".html";
+			manualAddr += "en";
+		manualAddr += ".html";
 
 		string manualURL = string.Empty;
-		manualURL = "file:///android_asset" + mnaulAddr;
+		manualURL = "file:///android_asset" + manualAddr;
 		_webView.zoomEnable = true;
 		_webView.url = manualURL;
 		_webView.Load();
