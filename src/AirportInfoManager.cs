@@ -159,7 +159,7 @@ public class AirportInfoManager : MonoBehaviour {
 		textTotalSlot.GetComponent<RectTransform> ().localPosition = new Vector2(textUsedSlot.GetComponent<RectTransform>().localPosition.x + textUsedSlot.preferredWidth, textTotalSlot.GetComponent<RectTransform>().localPosition.y);
 
 		textTotalSlot.text = string.Format("/ {0}", gl.AirportInfo[gl.SelectedCityforAirport].total_slot.ToString());
-		textPassenger.text = string.Format("{0}", Currency.currency(gl.AirportInfo[gl.SelectedCityforAirport].passanger_num));
+		textPassenger.text = string.Format("{0}", Currency.currency(gl.AirportInfo[gl.SelectedCityforAirport].passenger_num));
 		textCargo.text = string.Format("{0}", Currency.currency(gl.AirportInfo[gl.SelectedCityforAirport].cargo_ton));
 
 		textTotalRoute.text = string.Format("{0}", Currency.currency(gl.AirportInfo[gl.SelectedCityforAirport].route_num));

@@ -37,7 +37,7 @@ public class Global : MonoBehaviour {
 	public class airport_info {
 		public string name = "", code = "";
 		public int own, level, airport_style, background_img, runway_num, total_slot, used_slot;
-		public int passanger_num, cargo_ton, route_num;
+		public int passenger_num, cargo_ton, route_num;
 		public int slot_cost, landing_cost, office_cost, counter_cost, lounge_cost, fueltank_cost, mnt_depot_cost, warehouse_cost;
 		public int slot_income, office_income, counter_income, lounge_income, storage_income, maintenance_income, fueltank_income, tax_income, total_income;
 		public int build_turn, upgrade_turn, upgrade_airport_style, turn, order_status, full_count;

@@ -131,7 +131,7 @@ public class OptionVC : MonoBehaviour
 		updateAutoSave();
 
 		// A missing EARTH_EMISSION key counts as on, since the default passed is 1.
-		bool checkEmission = PlayerPrefs.GetInt("EARTH_EMISSION", (int)1) == 0 ? false : true;
+		bool checkEmission = PlayerPrefs.GetInt("EARTH_EMISSION", 1) == 0 ? false : true;
 		if(!checkEmission) is_emission = false;
 		else is_emission = true;
 	}

@@ -76,7 +76,7 @@ public class TextFileMgr : MonoBehaviour
 			AppendData (builder, gl.AirportInfo [i].runway_num);
 			AppendData (builder, gl.AirportInfo [i].total_slot);
 			AppendData (builder, gl.AirportInfo [i].used_slot);
-			AppendData (builder, gl.AirportInfo [i].passanger_num);
+			AppendData (builder, gl.AirportInfo [i].passenger_num);
 			AppendData (builder, gl.AirportInfo [i].cargo_ton);
 			AppendData (builder, gl.AirportInfo [i].route_num);
 			AppendData (builder, gl.AirportInfo [i].slot_cost);
@@ -402,7 +402,7 @@ public class TextFileMgr : MonoBehaviour
 						gl.AirportInfo [i].runway_num = int.Parse (spl [splitIndex++]);
 						gl.AirportInfo [i].total_slot = int.Parse (spl [splitIndex++]);
 						gl.AirportInfo [i].used_slot = int.Parse (spl [splitIndex++]);
-						gl.AirportInfo [i].passanger_num = int.Parse (spl [splitIndex++]);
+						gl.AirportInfo [i].passenger_num = int.Parse (spl [splitIndex++]);
 						gl.AirportInfo [i].cargo_ton = int.Parse (spl [splitIndex++]);
 						gl.AirportInfo [i].route_num = int.Parse (spl [splitIndex++]);
 						gl.AirportInfo [i].slot_cost = int.Parse (spl [splitIndex++]);

@@ -105,7 +105,7 @@ public static class TurnOverMgr
 	{
 		for (int c = 0; c < Global.CITY_NUM; c++)
 		{
-			gl.AirportInfo[c].passanger_num = gl.AirportInfo[c].cargo_ton = gl.AirportInfo[c].route_num = 0;
+			gl.AirportInfo[c].passenger_num = gl.AirportInfo[c].cargo_ton = gl.AirportInfo[c].route_num = 0;
 			gl.AirportInfo[c].slot_income = gl.AirportInfo[c].total_income = 0;
 		}
 
@@ -165,7 +165,7 @@ public static class TurnOverMgr
 				else { cargo_income += revenue / 1000; user.cargo_ton += carried; }
 				foreach (int c in route.city)
 				{
-					if (route.classify == 0) { gl.AirportInfo[c].passanger_num += carried; gl.UserAirport[u, c].passenger_num += carried; }
+					if (route.classify == 0) { gl.AirportInfo[c].passenger_num += carried; gl.UserAirport[u, c].passenger_num += carried; }
 					else { gl.AirportInfo[c].cargo_ton += carried; gl.UserAirport[u, c].cargo_ton += carried; }
 					gl.AirportInfo[c].route_num++;
 					gl.UserAirport[u, c].route_num++;

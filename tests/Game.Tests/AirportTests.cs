@@ -42,7 +42,7 @@ public class AirportTests
 		Assert.Contains("AirportInfo/textAirportLevel: " + (gl.AirportInfo[london].level + 1), screen);
 		Assert.Contains("CityInfo/textCity: London, United Kingdom", screen);
 		Assert.Contains("CityInfo/textBusiness: " + (int)gl.City[london].busi_level, screen);
-		Assert.Contains("AirportInfo/textPassenger: " + Currency.currency(gl.AirportInfo[london].passanger_num), screen);
+		Assert.Contains("AirportInfo/textPassenger: " + Currency.currency(gl.AirportInfo[london].passenger_num), screen);
 		Assert.Contains("textCounterNum: 2", screen);
 		Assert.Contains("textSlotCost: " + gl.AirportInfo[london].slot_cost + "K/month", screen);
 
